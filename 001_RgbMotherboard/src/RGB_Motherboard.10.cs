@@ -1,0 +1,7 @@
+using RGBFI;
+namespace RgbMotherboard
+{
+	public partial class RGB_Motherboard : IRGBDev, ICorrection, IDStripLight
+	{
+	}
+}
