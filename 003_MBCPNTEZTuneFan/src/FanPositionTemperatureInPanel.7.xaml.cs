@@ -166,12 +166,12 @@ namespace MB.CPNT.EZTune.Fan
                 {
                     this.ChangePosition4TemperatureInputCount9(
                         true,
-                        pchPosition: pchPosition,
-                        cpuPosition: cpuPosition,
-                        pcieX16Position: pcieX16Position,
-                        pcie2ndX16Position: pcie2ndX16Position,
-                        pcieATXPower4PinPosition: pcieATXPower4PinPosition,
-                        pch2Position: MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        pchPosition,
+                        cpuPosition,
+                        pcieX16Position,
+                        pcie2ndX16Position,
+                        pcieATXPower4PinPosition,
+                        MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
 
                     result = true;
                 }
@@ -212,12 +212,12 @@ namespace MB.CPNT.EZTune.Fan
                 {
                     this.ChangePosition4TemperatureInputCount9(
                         true,
-                        pchPosition: pchPosition,
-                        cpuPosition: cpuPosition,
-                        pcieX16Position: pcieX16Position,
-                        pcie2ndX16Position: pcie2ndX16Position,
-                        pcieATXPower4PinPosition: pcieATXPower4PinPosition,
-                        pch2Position: MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        pchPosition,
+                        cpuPosition,
+                        pcieX16Position,
+                        pcie2ndX16Position,
+                        pcieATXPower4PinPosition,
+                        MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
 
                     result = true;
                 }
@@ -266,11 +266,11 @@ namespace MB.CPNT.EZTune.Fan
                         // first x16 button goes to the left of the 24-pin power connector and
                         // system1 goes behind the last PCIe slot.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID4XXX09XX(
-                            isSystem2ToggleButtonVisible: true,
-                            pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.None,
-                            cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU,
-                            pcieX16MotherboardLayoutPosition: MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin,
-                            system1MotherboardLayoutPosition: MotherboardLayoutComponentPositions.BackOfLastPCIeSlot);
+                            true,
+                            MotherboardLayoutComponentPositions.None,
+                            MotherboardLayoutComponentPositions.RightSideOfCPU,
+                            MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin,
+                            MotherboardLayoutComponentPositions.BackOfLastPCIeSlot);
 
                         result = true;
 
@@ -287,8 +287,8 @@ namespace MB.CPNT.EZTune.Fan
                         // The six-input helper gets no PCH position and places the CPU button at
                         // its right side.
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID4XXX06XX(
-                            pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.None,
-                            cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                            MotherboardLayoutComponentPositions.None,
+                            MotherboardLayoutComponentPositions.RightSideOfCPU);
 
                         result = true;
 
@@ -303,8 +303,8 @@ namespace MB.CPNT.EZTune.Fan
                         // The five-input helper uses the same PCH and CPU positions as the
                         // six-input case.
                         this.ChangePosition4AmdTemperatureInputCount5ATX4MGID4XXX05XX(
-                            pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.None,
-                            cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                            MotherboardLayoutComponentPositions.None,
+                            MotherboardLayoutComponentPositions.RightSideOfCPU);
 
                         result = true;
 
@@ -354,12 +354,12 @@ namespace MB.CPNT.EZTune.Fan
                 {
                     this.ChangePosition4TemperatureInputCount9(
                         true,
-                        pchPosition: MotherboardLayoutComponentPositions.None,
-                        cpuPosition: MotherboardLayoutComponentPositions.FrontOfCPU,
-                        pcieX16Position: MotherboardLayoutComponentPositions.BackOfLastPCIeSlot,
-                        pcie2ndX16Position: MotherboardLayoutComponentPositions.PCIEX16_2,
-                        pcieATXPower4PinPosition: MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin,
-                        pch2Position: MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        MotherboardLayoutComponentPositions.None,
+                        MotherboardLayoutComponentPositions.FrontOfCPU,
+                        MotherboardLayoutComponentPositions.BackOfLastPCIeSlot,
+                        MotherboardLayoutComponentPositions.PCIEX16_2,
+                        MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin,
+                        MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
 
                     result = true;
                 }
@@ -405,11 +405,11 @@ namespace MB.CPNT.EZTune.Fan
                         // Same nine-input helper and positions as group 4, except the PCH button
                         // is placed at PCH instead of None.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID4XXX09XX(
-                            isSystem2ToggleButtonVisible: true,
-                            pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.PCH,
-                            cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU,
-                            pcieX16MotherboardLayoutPosition: MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin,
-                            system1MotherboardLayoutPosition: MotherboardLayoutComponentPositions.BackOfLastPCIeSlot);
+                            true,
+                            MotherboardLayoutComponentPositions.PCH,
+                            MotherboardLayoutComponentPositions.RightSideOfCPU,
+                            MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin,
+                            MotherboardLayoutComponentPositions.BackOfLastPCIeSlot);
 
                         result = true;
 
@@ -423,8 +423,8 @@ namespace MB.CPNT.EZTune.Fan
                         // Six-input layout with the PCH button placed at PCH and the CPU button at
                         // the right side of the CPU.
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID4XXX06XX(
-                            pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.PCH,
-                            cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                            MotherboardLayoutComponentPositions.PCH,
+                            MotherboardLayoutComponentPositions.RightSideOfCPU);
 
                         result = true;
 
@@ -440,25 +440,25 @@ namespace MB.CPNT.EZTune.Fan
                         if (newFormFactor == MotherboardFormFactors.MicroATX)
                         {
                             this.ChangePosition4AmdTemperatureInputCount5MicroATX4MGID6XXX05XX(
-                                pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.PCH,
-                                cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.FrontOfCPU,
-                                system1MotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                                MotherboardLayoutComponentPositions.PCH,
+                                MotherboardLayoutComponentPositions.FrontOfCPU,
+                                MotherboardLayoutComponentPositions.RightSideOfCPU);
                         }
                         else if (newFormFactor == MotherboardFormFactors.MiniITX)
                         {
                             this.ChangePosition4AmdTemperatureInputCount5MiniITX4MGID6XXX05XX(
-                                pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.PCH,
-                                cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.FrontOfCPU,
-                                system1MotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                                MotherboardLayoutComponentPositions.PCH,
+                                MotherboardLayoutComponentPositions.FrontOfCPU,
+                                MotherboardLayoutComponentPositions.RightSideOfCPU);
                         }
                         else
                         {
                             // Fallback for form factors that are neither MicroATX nor MiniITX,
                             // such as ATX. It uses the MicroATX five-input layout.
                             this.ChangePosition4AmdTemperatureInputCount5MicroATX4MGID6XXX05XX(
-                                pchMotherboardLayoutPosition: MotherboardLayoutComponentPositions.PCH,
-                                cpuMotherboardLayoutPosition: MotherboardLayoutComponentPositions.FrontOfCPU,
-                                system1MotherboardLayoutPosition: MotherboardLayoutComponentPositions.RightSideOfCPU);
+                                MotherboardLayoutComponentPositions.PCH,
+                                MotherboardLayoutComponentPositions.FrontOfCPU,
+                                MotherboardLayoutComponentPositions.RightSideOfCPU);
                         }
 
                         result = true;
@@ -529,11 +529,11 @@ namespace MB.CPNT.EZTune.Fan
                         // Only the nine-input helper receives the 4-pin and 8-pin power-connector
                         // positions. Both are placed relative to the 24-pin connector.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID9XXX09XX(
-                            isSystem2ToggleButtonVisible: true,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            pcieATXPower4PinMotherboardLayoutPositino: pcieATXPower4PinMotherboardLayoutPositino,
-                            pcieATXPower8PinMotherboardLayoutPosition: pcieATXPower8PinMotherboardLayoutPosition);
+                            true,
+                            pchMotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            pcieATXPower4PinMotherboardLayoutPositino,
+                            pcieATXPower8PinMotherboardLayoutPosition);
 
                         result = true;
 
@@ -548,11 +548,11 @@ namespace MB.CPNT.EZTune.Fan
                         // The six-input helper also receives the form factor, so it can vary
                         // placement by board size.
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
-                            newFormFactor: newFormFactor,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            pcieX16MotherboardLayoutPosition: pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition: system1MotherboardLayoutPosition);
+                            newFormFactor,
+                            pchMotherboardLayoutPosition,
+                            pcieX16MotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            system1MotherboardLayoutPosition);
 
                         break;
 
@@ -569,11 +569,11 @@ namespace MB.CPNT.EZTune.Fan
                         system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
 
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
-                            newFormFactor: newFormFactor,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            pcieX16MotherboardLayoutPosition: pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition: system1MotherboardLayoutPosition);
+                            newFormFactor,
+                            pchMotherboardLayoutPosition,
+                            pcieX16MotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            system1MotherboardLayoutPosition);
 
                         result = true;
 
@@ -625,11 +625,11 @@ namespace MB.CPNT.EZTune.Fan
                     case 9:
                         // Same nine-input call and positions as the group 9 dispatcher.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID9XXX09XX(
-                            isSystem2ToggleButtonVisible: true,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            pcieATXPower4PinMotherboardLayoutPositino: pcieATXPower4PinMotherboardLayoutPositino,
-                            pcieATXPower8PinMotherboardLayoutPosition: pcieATXPower8PinMotherboardLayoutPosition);
+                            true,
+                            pchMotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            pcieATXPower4PinMotherboardLayoutPositino,
+                            pcieATXPower8PinMotherboardLayoutPosition);
 
                         result = true;
 
@@ -640,11 +640,11 @@ namespace MB.CPNT.EZTune.Fan
                     // Type 9_5XX 08_X
                     case 6:
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
-                            newFormFactor: newFormFactor,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            pcieX16MotherboardLayoutPosition: pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition: system1MotherboardLayoutPosition);
+                            newFormFactor,
+                            pchMotherboardLayoutPosition,
+                            pcieX16MotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            system1MotherboardLayoutPosition);
 
                         break;
 
@@ -660,11 +660,11 @@ namespace MB.CPNT.EZTune.Fan
                         system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
 
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
-                            newFormFactor: newFormFactor,
-                            pchMotherboardLayoutPosition: pchMotherboardLayoutPosition,
-                            pcieX16MotherboardLayoutPosition: pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition: cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition: system1MotherboardLayoutPosition);
+                            newFormFactor,
+                            pchMotherboardLayoutPosition,
+                            pcieX16MotherboardLayoutPosition,
+                            cpuMotherboardLayoutPosition,
+                            system1MotherboardLayoutPosition);
 
                         result = true;
 

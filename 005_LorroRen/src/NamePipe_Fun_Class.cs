@@ -330,7 +330,10 @@ namespace LorroRen
                     StreamString ss = new StreamString(serverPipe);
                     request = ss.ReadString();
                     ss.WriteString("OK");
-                    serverPipe.WaitForPipeDrain();
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    {
+                        serverPipe.WaitForPipeDrain();  // not supported by Mono on Linux
+                    }
                 }
                 catch (EndOfStreamException)
                 {
@@ -371,6 +374,13 @@ namespace LorroRen
 
         private NamedPipeServerStream Create_PipeServer(String Pipe_Server_name)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                // Mono on Linux supports neither pipe ACLs nor Message mode; the length-prefixed StreamString needs only Byte mode.
+                return new NamedPipeServerStream(Pipe_Server_name, PipeDirection.InOut, MaxServerInstances,
+                    PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 512, 512);
+            }
+
             PipeSecurity ps = new PipeSecurity();
             ps.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
                 PipeAccessRights.ReadWrite, AccessControlType.Allow));

@@ -29,8 +29,8 @@ namespace LanriNor
         private static RgbCommon.PLATFORM m_CpuVendor;
         private static RgbCommon.MBIdentify m_MbPlatformID;
         private static bool m_bIsSystemProjectID = false;
-        public event GBT_Capability_Event_delegate device_Plug_Event;
-        public event GBT_Capability_Event_delegate UI_Event;
+        public event IXTELIO_Capability_Event_delegate device_Plug_Event;
+        public event IXTELIO_Capability_Event_delegate UI_Event;
         //For GiMATE registry path
         private const string REG_GCC_PATH = @"SOFTWARE\Norrano\Control Center";
         private const string REG_PCWARE_PATH = @"SOFTWARE\PCWare";
@@ -74,7 +74,7 @@ namespace LanriNor
                 tempDevice.Device_Category_ID = (int)Category_ID_Enum.MB;
                 tempDevice.Device_ID = 0;
                 tempDevice.Ext_Desp = new Dictionary<string, string>();
-                tempDevice.Support_Flag = (int)Capability_Keys.Update;
+                tempDevice.Support_Flag = (int)Capability_Keys.Cap_Update;
                 lstEventArgs.Add(tempDevice);
             }
             catch (Exception er)
@@ -100,7 +100,7 @@ namespace LanriNor
 
         public void SyncUI(UI_Ini_Device_Args_Class DevInfo)
         {
-            if (DevInfo.FunctionPage == Capability_Keys.Update)
+            if (DevInfo.FunctionPage == Capability_Keys.Cap_Update)
             {
                 // Clearing the WebUI flag here selects the Control Center or PCWare registry path
                 // in gettingAllUpdatesList.
@@ -355,7 +355,7 @@ namespace LanriNor
             }
 
             // Create UI List
-            lstUI.Support_Flag = (int)Capability_Keys.Update;
+            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
             lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
             // Device_ID tells the host which mode produced the list: 0 for CKD/WebUI (and local),
             // 1 for the normal version.
@@ -494,7 +494,7 @@ namespace LanriNor
                 return rtString;
             }
 
-            lstUI.Support_Flag = (int)Capability_Keys.Update;
+            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
             lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
             lstUI.Device_ID = 0;
             if (BDR_INFO_Obj == null)
@@ -528,7 +528,7 @@ namespace LanriNor
         {
             Device_Capability_Desp lstUI = new Device_Capability_Desp();
             List<Device_Capability_Desp> lstUIs = new List<Device_Capability_Desp>();
-            lstUI.Support_Flag = (int)Capability_Keys.Update;
+            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
             lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
             lstUI.Device_ID = 0;
             lstUI.Device_Desp_Name = "";
@@ -1027,7 +1027,7 @@ namespace LanriNor
                             }
                             break;
                             
-                            case MB_Update_Lib.ExceptionDriverID.INTEL_AIOC:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_INTEL_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckIntelAiOcSupport())
                                 {
@@ -1037,7 +1037,7 @@ namespace LanriNor
                             }
                             break;
 
-                            case MB_Update_Lib.ExceptionDriverID.AMD_AIOC:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_AMD_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckAmdAiOcSupport())
                                 {
@@ -1066,7 +1066,7 @@ namespace LanriNor
                             break;
 
                             //XTU
-                            case MB_Update_Lib.ExceptionDriverID.XTU_Start:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_XTU:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.INTEL && RAW_Table_Info.CheckXTUSupport())
                                 {
@@ -1087,7 +1087,7 @@ namespace LanriNor
                         switch ((MB_Update_Lib.ExceptionDriverID)item.DriverID)
                         {
                             //norton
-                            case MB_Update_Lib.ExceptionDriverID.Norton:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_Norton:
                             {
                                 // Norton is offered only when the OEM support check returns false.
                                 if (RAW_Table_Info.CheckNortonOemSupport())
@@ -1117,7 +1117,7 @@ namespace LanriNor
                             break;
 
                             //DragonLan
-                            case MB_Update_Lib.ExceptionDriverID.DragonLan_Start:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_Dragon:
                             {
                                 if (m_bIsShowDragonFlag)
                                 {
@@ -1137,7 +1137,7 @@ namespace LanriNor
                             break;
 
                             //Ryzen Master for AMD
-                            case MB_Update_Lib.ExceptionDriverID.Ryzen_Master:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_RyzenMaster:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.AMD && m_MbPlatformID != RgbCommon.MBIdentify.AMD_X570)
                                 {
@@ -1147,7 +1147,7 @@ namespace LanriNor
                             break;
 
                             //Ryzen Master X570 for AMD special
-                            case MB_Update_Lib.ExceptionDriverID.Ryzen_Master_X570:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_RyzenMaster_AM4:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.AMD && m_MbPlatformID == RgbCommon.MBIdentify.AMD_X570)
                                 {
@@ -1157,7 +1157,7 @@ namespace LanriNor
                             break;
 
                             //XTU
-                            case MB_Update_Lib.ExceptionDriverID.XTU_Start:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_XTU:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.INTEL && RAW_Table_Info.CheckXTUSupport())
                                 {
@@ -1167,7 +1167,7 @@ namespace LanriNor
                             break;
 
                             //AI Boost for Intel
-                            case MB_Update_Lib.ExceptionDriverID.AIBoost:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_AIBOOST:
                             {
                                 // BDR_INFO_Obj is non-null here because the caller returns earlier
                                 // when it is null in this mode.
@@ -1176,7 +1176,7 @@ namespace LanriNor
                             break;
                         
                             //intel AI OC for MSFT
-                            case MB_Update_Lib.ExceptionDriverID.INTEL_AIOC:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_INTEL_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckIntelAiOcSupport())
                                 {
@@ -1187,7 +1187,7 @@ namespace LanriNor
                             break;
 
                             //AMD AI OC for MSFT
-                            case MB_Update_Lib.ExceptionDriverID.AMD_AIOC:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_AMD_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckAmdAiOcSupport())
                                 {
@@ -1197,7 +1197,7 @@ namespace LanriNor
                             break;
 
                             //AMD XD3
-                            case MB_Update_Lib.ExceptionDriverID.AMDX3D:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_AMD_X3D:
                             {
                                 // Both checks run through || before the vendor test. So the
                                 // privilege call inside TryEnablePrivilegeAndCheckTurboModeVar is
@@ -1210,7 +1210,7 @@ namespace LanriNor
                             break;
 
                             //Google Chrome
-                            case MB_Update_Lib.ExceptionDriverID.GoogleChromeUpd:
+                            case MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome:
                             {
                                 IntPtr hwnd = IntPtr.Zero;
                                 isInstall = MB_Update_Lib.GoogleNativeMethods.GoogleChromeCompatibilityCheck(false ,2 , hwnd);
@@ -1235,11 +1235,11 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, false);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.GameWin;
+                            updateItemInfo.ItemType = UpdateType.Software;
                             //Google Need to install 1st.
-                            if(item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.GoogleChromeUpd)
+                            if(item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome)
                             {
-                                updateItemInfo.Product = Category_ID_Enum.UwpApp;
+                                updateItemInfo.Product = Category_ID_Enum.Unknown;
                                 // The Chrome entry reports "Latest" instead of a numeric new
                                 // version.
                                 updateItemInfo.NewVersion = "Latest";
@@ -1250,7 +1250,7 @@ namespace LanriNor
                                 lstUpdateItems.Insert(0, updateItemInfo);
                             }
                             //Norton need to install 1st.
-                            else if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.Norton)
+                            else if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
                             {
                                 lstUpdateItems.Insert(0, updateItemInfo);
                             }
@@ -1264,15 +1264,15 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, true);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.GameWin;
+                            updateItemInfo.ItemType = UpdateType.Software;
                             //Google Need to install 1st.
-                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.GoogleChromeUpd)
+                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome)
                             {
-                                updateItemInfo.Product = Category_ID_Enum.UwpApp;
+                                updateItemInfo.Product = Category_ID_Enum.Unknown;
                                 noUpdateItems.Insert(0, updateItemInfo);
                             }
                             //Norton need to install 1st.
-                            else if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.Norton)
+                            else if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
                             {
                                 noUpdateItems.Insert(0, updateItemInfo);
                             }
@@ -1534,7 +1534,7 @@ namespace LanriNor
                     {
 
                         //norton
-                        case MB_Update_Lib.ExceptionDriverID.Norton:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_Norton:
                             {
                                 if (RAW_Table_Info.CheckNortonOemSupport())
                                 {
@@ -1561,7 +1561,7 @@ namespace LanriNor
                             break;
 
                         //DragonLan
-                        case MB_Update_Lib.ExceptionDriverID.DragonLan_Start:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_Dragon:
                             {
                                 ////2022/9/30 Check dragon nic for defination
                                 if (m_bIsShowDragonFlag) 
@@ -1582,7 +1582,7 @@ namespace LanriNor
                             break;
 
                         //Ryzen Master for AMD
-                        case MB_Update_Lib.ExceptionDriverID.Ryzen_Master:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_RyzenMaster:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.AMD && m_MbPlatformID != RgbCommon.MBIdentify.AMD_X570)
                                 {
@@ -1591,7 +1591,7 @@ namespace LanriNor
                             }
                             break;
                         //Ryzen Master X570 for AMD special
-                        case MB_Update_Lib.ExceptionDriverID.Ryzen_Master_X570:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_RyzenMaster_AM4:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.AMD && m_MbPlatformID == RgbCommon.MBIdentify.AMD_X570)
                                 {
@@ -1601,7 +1601,7 @@ namespace LanriNor
                             break;
 
                         //XTU
-                        case MB_Update_Lib.ExceptionDriverID.XTU_Start:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_XTU:
                             {
                                 if (cpuPlatform == RgbCommon.PLATFORM.INTEL && RAW_Table_Info.CheckXTUSupport())
                                 {
@@ -1611,14 +1611,14 @@ namespace LanriNor
                             break;
 
                         //AI Boost for Intel
-                        case MB_Update_Lib.ExceptionDriverID.AIBoost:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_AIBOOST:
                             {
                                 isInstall = CheckAiBoostSupport(BDR_INFO_Obj.BiosPartNumber);
                             }
                             break;
                         
                         //intel AI OC for MSFT
-                        case MB_Update_Lib.ExceptionDriverID.INTEL_AIOC:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_INTEL_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckIntelAiOcSupport())
                                 {
@@ -1628,7 +1628,7 @@ namespace LanriNor
                             break;
 
                         //AMD AI OC for MSFT
-                        case MB_Update_Lib.ExceptionDriverID.AMD_AIOC:
+                        case MB_Update_Lib.ExceptionDriverID.ExDrv_AMD_AI_OC:
                             {
                                 if (RAW_Table_Info.CheckAmdAiOcSupport())
                                 {
@@ -1649,10 +1649,10 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, false);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.GameWin;
+                            updateItemInfo.ItemType = UpdateType.Software;
 
                             //Norton need install 1st.
-                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.Norton)
+                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
                             {
                                 lstUpdateItems.Insert(0, updateItemInfo);
                             }
@@ -1666,9 +1666,9 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, true);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.GameWin;
+                            updateItemInfo.ItemType = UpdateType.Software;
 
-                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.Norton)
+                            if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
                             {
                                 noUpdateItems.Insert(0, updateItemInfo);
                             }
@@ -1702,7 +1702,7 @@ namespace LanriNor
                     case 0://call to Query
                         {
                             UI_Ini_Device_Args_Class DevInfo = new UI_Ini_Device_Args_Class();
-                            DevInfo.FunctionPage = Capability_Keys.Update;
+                            DevInfo.FunctionPage = Capability_Keys.Cap_Update;
                             DevInfo.Ext_Desp = new Dictionary<string, string>();
                             DevInfo.Ext_Desp.Add("Cap_Update", "Query");
                             SyncUI(DevInfo);

@@ -111,7 +111,13 @@ namespace MB_Update_Lib
         ExDrv_AMD_X3D = 4719,
         ExDrv_MONITOR_AI = 4721,
         ExDrv_RyzenMaster_AM4 = 4722,
-        ExDrv_Google_Chrome = 5733
+        ExDrv_Google_Chrome = 5733,
+        // Named by LanriNorControl; the comment there gives 673 for ME. The table numbers of EC,
+        // the GiMATE ME WebUI package and CrossFire are not known, so they sit outside the table range.
+        ME = 673,
+        EC = -2,
+        GimateMeWUI = -3,
+        CrossFires = -4
     }
 
     /// <summary>

@@ -2928,6 +2928,7 @@ namespace Norrano.ULightingEffects.Devices
             {
                 if (info.Manufacture != null)
                 {
+                    ramInfo = new UleRamModuleInformation(string.Empty, string.Empty);
                     ramInfo.Manufacture = info.Manufacture.ToUpper().Trim();
                     ramInfo.PartNumber = info.PartNumber.ToUpper().Trim();
                     // Only the first entry with a manufacturer sets the DRAM type.

@@ -1,0 +1,2 @@
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Host")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
