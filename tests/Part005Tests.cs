@@ -27,7 +27,10 @@ namespace Tests
             var events = new BlockingCollection<string>();
             server.Recv_Event += (id, m) => events.Add(id + ":" + m);
             string port = FreePort();
-            System.Threading.Tasks.Task.Run(() => server.Start_Http_Server(port)).Wait(); // listener started, loop off xunit's sync context
+            var xunitContext = SynchronizationContext.Current; // xunit waits for async void methods started under its context; the listener loop never ends
+            SynchronizationContext.SetSynchronizationContext(null);
+            server.Start_Http_Server(port);
+            SynchronizationContext.SetSynchronizationContext(xunitContext);
             url = "http://localhost:" + port + "/";
             return events;
         }
