@@ -6,7 +6,6 @@ using System.IO.Ports;
 
 using RgbCommon;
 using RgbMotherboard.IT8297_5702;
-using RGBprogram;
 using System.Drawing;
 
 namespace RgbMotherboard

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 
-using DRAM_IT87;
 using RGBFI;
 using RgbCommon;
 

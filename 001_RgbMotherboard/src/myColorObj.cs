@@ -1,4 +1,3 @@
-using RGBprogram;
 using RgbCommon;
 
 namespace RgbMotherboard

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using myClass;
 using RgbCommon;
 
 namespace RgbMotherboard.IT8297_5702

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Diagnostics;
 using RgbCommon;
 using Microsoft.Win32;
-using RGBFanInverter;
 
 namespace RgbMotherboard.IT8297_5702
 {

@@ -4,7 +4,6 @@ using System.Net.NetworkInformation;
 using System.Xml;
 using RgbCommon;
 using static RgbMotherboard.MemInstanceNum;
-using f_8297_status;
 
 namespace RgbMotherboard.IT8297_5702
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using RgbCommon;
-using Unity.RGB_Factory;
 
 #pragma warning disable CA1416
 namespace RgbMotherboard.IT8297_5702

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using RgbPlugin;
 
 namespace RgbMotherboard.IT8297_5702
 {

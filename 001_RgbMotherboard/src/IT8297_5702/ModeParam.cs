@@ -1,4 +1,3 @@
-using RgbPlugin;
 
 namespace RgbMotherboard.IT8297_5702
 {
