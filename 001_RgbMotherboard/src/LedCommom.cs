@@ -16,6 +16,9 @@ namespace RgbMotherboard
 		/// </summary>
 		MixType1     = 4, 
 
+        /// <summary>Upper bound of the board-side types; USB lighting chips are above it.</summary>
+        MazteConv    = 1000,
+
         IT8295       = 1001,
         IT8297       = 1002,
         IT8297BX      = 1003,

@@ -145,7 +145,7 @@ namespace RgbMotherboard
             ClearRunScnZoneList();
         }
 
-        public void ClearParameter(int ifrom)
+        public void ClearParameter(int ifrom = 0)
         {
             if (!bInitOK) return;
             MCU.ClearIT8297Parameter(ifrom);
@@ -199,7 +199,7 @@ namespace RgbMotherboard
         /// without touching the hardware. Unknown pattern types return an error before any device
         /// is written.
         /// </summary>
-        public uint SetLedEffect3(PatternType _pType, int iColor, int speedLv, int BrightnessLv, int iZone = -1, bool bApplyNow = true)
+        public uint SetLedEffect3(PatternType _pType, int iColor, int speedLv = -1, int BrightnessLv = 9, int iZone = -1, bool bApplyNow = true)
         {
             uint result = 0;
             LMode_8297 _effMode = LMode_8297.Static;
@@ -420,7 +420,7 @@ namespace RgbMotherboard
             return result;
         }
 
-        public uint Apply(int _ApplyBit)
+        public uint Apply(int _ApplyBit = -1)
         {
             if (!bInitOK) return ERROR_INVALID_OPERATION;
 

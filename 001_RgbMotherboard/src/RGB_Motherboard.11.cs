@@ -15,7 +15,7 @@ namespace RgbMotherboard
         internal const int S_OK = 0x0;
         internal const int E_FAIL = unchecked((int)0x80004005);
         // properties.
-        public int DevId { get; private set; }
+        public uint DevId { get; private set; }
         public string DeviceName { get; private set; }
         public string sInfo { get; set; }
         public RGBFI.IRGBValCollection RGBs { get; set; }
@@ -116,7 +116,7 @@ namespace RgbMotherboard
         private string IOLightDll = "IOLight.dll";
         private string SysTmpPath = Path.GetTempPath();
         private RgbMotherboard.IT8295.MCU_8295 mcu8295 = null;
-        private object assLedIoControl = null;
+        private dynamic assLedIoControl = null;
         private Collection_8297 coll97 = new Collection_8297();
         private MixControl mixCtrlObj = null;
         private SceneObject IocScenObj = null;

@@ -666,9 +666,9 @@ namespace RgbMotherboard
                 }
                 if (mcu8295 != null)
                 {
-                    // All LEDs are set first, then the divisor is chosen and the pin definition is
+                    // All LEDs are blanked first, then the divisor is chosen and the pin definition is
                     // reset to 0. res reflects only the pin-define call.
-                    SetAllLedColor();
+                    SetAllLedColor(0x000000);
                     mcu8295.SetCalibrationDivis(newVal);
                     stat = mcu8295.Set_RGBStripLight_PinDefine(0);
                     res = SUCCEEDED(stat);

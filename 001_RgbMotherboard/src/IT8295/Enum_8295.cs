@@ -47,6 +47,8 @@ namespace RgbMotherboard.IT8295
         ColorStack = 17,
         ColorRain = 18,
         AllWave = 19,
+        /// Single static colour, used to patch flash modes that run on the beat engine
+        SingleStatic = 20,
 
         //Using for Color In Color Out
         DFlash = 100,

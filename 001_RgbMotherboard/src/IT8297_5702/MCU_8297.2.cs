@@ -204,7 +204,7 @@ namespace RgbMotherboard.IT8297_5702
                             {
                                 Brightness_Lv = 8;
                             }
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         break;
                     case LMode_8297.Breath:
@@ -228,7 +228,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.CtrlVal0 = 0;
                         this.setting_data.CtrlVal1 = 1;
@@ -244,7 +244,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.CtrlVal0 = 0;
                         this.setting_data.CtrlVal1 = 1;
@@ -259,7 +259,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.Beat_Enable(true);
                         this.FlashThd = new Thread(new ParameterizedThreadStart(this.FlashThread));
@@ -274,7 +274,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.CtrlVal0 = 7;
                         break;
@@ -289,7 +289,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.CtrlVal0 = 7;
                         this.setting_data.CtrlVal1 = 1;
@@ -308,7 +308,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         break;
                     // ALedStack and the numbered preset cases below clear Zone_Sel0 and Zone_Sel1
@@ -320,7 +320,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -339,7 +339,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -357,7 +357,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -376,7 +376,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -392,7 +392,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -408,7 +408,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -426,7 +426,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -444,7 +444,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -462,7 +462,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         // Wave10 is the only preset here with two fixed non-zero colours. A caller
@@ -483,7 +483,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -501,7 +501,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -519,7 +519,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = (this.setting_data.dwColor1 = 0U);
@@ -537,7 +537,7 @@ namespace RgbMotherboard.IT8297_5702
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
-                            this.setting_data.MaxBrightness = this.LedBrightness[Brightness_Lv];
+                            this.setting_data.MaxBrightness = LedBrightness[Brightness_Lv];
                         }
                         this.setting_data.MinBrightness = 0;
                         this.setting_data.dwColor0 = 0U;
@@ -581,7 +581,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.CtrlOem0 = (this.setting_data.CtrlOem1 = 0);
                         break;
                     case LMode_8297.Wave17:
-                        MCU_8297.LogFile.wrLog("[msg_7152]: SetLedEffect(), Set to LMode_8297.Wave17", false);
+                        LogFile.wrLog("[msg_7152]: SetLedEffect(), Set to LMode_8297.Wave17", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 9;
                         this.setting_data.MaxBrightness = 100;
@@ -597,7 +597,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.CtrlOem0 = (this.setting_data.CtrlOem1 = 0);
                         break;
                     case LMode_8297.Wave18:
-                        MCU_8297.LogFile.wrLog("[msg_7153]: SetLedEffect(), Set to LMode_8297.Wave18", false);
+                        LogFile.wrLog("[msg_7153]: SetLedEffect(), Set to LMode_8297.Wave18", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 10;
                         this.setting_data.MaxBrightness = 100;
@@ -888,7 +888,7 @@ namespace RgbMotherboard.IT8297_5702
                     // set a floor of 30 and three time bases. Their division is forced further
                     // down.
                     case LMode_8297.SystemPatter1:
-                        MCU_8297.LogFile.wrLog("[msg_0114]: Set mode to SysPattern1", false);
+                        LogFile.wrLog("[msg_0114]: Set mode to SysPattern1", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 9;
                         this.setting_data.MaxBrightness = 100;
@@ -903,7 +903,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.CtrlOem0 = (this.setting_data.CtrlOem1 = 0);
                         break;
                     case LMode_8297.SystemPatter2:
-                        MCU_8297.LogFile.wrLog("[msg_0115]: Set mode to SysPattern2", false);
+                        LogFile.wrLog("[msg_0115]: Set mode to SysPattern2", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 10;
                         this.setting_data.MaxBrightness = 100;
@@ -919,7 +919,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.CtrlOem0 = (this.setting_data.CtrlOem1 = 0);
                         break;
                     case LMode_8297.SystemPatter1_MCU1:
-                        MCU_8297.LogFile.wrLog("[msg_0116]: Set mode to SysPattern1_MCU1", false);
+                        LogFile.wrLog("[msg_0116]: Set mode to SysPattern1_MCU1", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 9;
                         this.setting_data.MaxBrightness = 100;
@@ -934,7 +934,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.CtrlOem0 = (this.setting_data.CtrlOem1 = 0);
                         break;
                     case LMode_8297.SystemPatter2_MCU1:
-                        MCU_8297.LogFile.wrLog("[msg_0117]: Set mode to SysPattern2_MCU1", false);
+                        LogFile.wrLog("[msg_0117]: Set mode to SysPattern2_MCU1", false);
                         this.setting_data.Zone_Sel0 = (this.setting_data.Zone_Sel1 = 0U);
                         this.setting_data.Mode_Sel = 10;
                         this.setting_data.MaxBrightness = 100;
