@@ -41,9 +41,15 @@ namespace RgbMotherboard
             get { string p = Str("platform", "").ToLower(); return p == "amd" || p == "1" ? PLATFORM.AMD : PLATFORM.INTEL; }
         }
 
+        static string loadedPath;
+
+        /// <summary>Reads the BIOS file; a board switched by SMBCTRL_BIOS_FILE is read anew, with an empty register memory.</summary>
         static uint Load()
         {
             string path = Environment.GetEnvironmentVariable("SMBCTRL_BIOS_FILE");
+            loadedPath = path;
+            bios.Clear();
+            regs.Clear();
             if (string.IsNullOrEmpty(path))
                 return ERROR_SUCCESS;
             try
@@ -73,14 +79,22 @@ namespace RgbMotherboard
                     .Select(b => byte.Parse(b, NumberStyles.HexNumber)).ToArray();
         }
 
+        static void Reload()
+        {
+            if (Environment.GetEnvironmentVariable("SMBCTRL_BIOS_FILE") != loadedPath)
+                Load();
+        }
+
         static string Str(string key, string def)
         {
+            Reload();
             string v;
             return bios.TryGetValue(key, out v) ? v : def;
         }
 
         static ulong Num(string key, ulong def)
         {
+            Reload();
             string v;
             if (!bios.TryGetValue(key, out v))
                 return def;
@@ -98,12 +112,14 @@ namespace RgbMotherboard
 
         static void Write(byte slvAddr, byte reg, byte[] data)
         {
+            Reload();
             regs[reg] = data;
             Log(string.Format("{0:X2} {1:X2} {2}", slvAddr, reg, BitConverter.ToString(data).Replace('-', ' ')).TrimEnd());
         }
 
         static byte[] Read(byte reg)
         {
+            Reload();
             byte[] data;
             return regs.TryGetValue(reg, out data) ? data : new byte[0];
         }

@@ -1,0 +1,94 @@
+// Part 001: the motherboard RGB device as the host drives it. The board is the one that the SMBus/BIOS
+// stand-in describes (env SMBCTRL_BIOS_FILE, e.g. bin/boards/it8297.bios); its USB controller is the
+// HID stand-in behind GHidApi.dll.
+using System;
+using System.Linq;
+using RgbMotherboard;
+
+namespace Host
+{
+    static partial class Program
+    {
+        static uint Hex(string s) { return Convert.ToUInt32(s.StartsWith("0x") ? s.Substring(2) : s, 16); }
+
+        static partial void Register001()
+        {
+            // rgb-info: detects the controller and reports it.
+            Commands["rgb-info"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                rgb.QueryInfo(1);
+                rgb.GetPinConfiguration(out int pin);
+                Console.WriteLine("DevId={0} Name={1} MbId={2} McuType={3} LedId=0x{4:X8} LedId64=0x{5:X16} Pin={6} Zones={7}",
+                    rgb.DevId, rgb.DeviceName, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId(), rgb.GetLedId64(), pin, rgb.sInfo);
+                Console.WriteLine("Layout={0}", rgb.GetLedLayoutInfo());
+                rgb.Free();
+                return rgb.DevId == 0 && rgb.GetMcuType() == 0 ? 1 : 0;
+            };
+            // rgb-color <rrggbb>: all LEDs one colour.
+            Commands["rgb-color"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                int r = rgb.SetAllLedColor(Hex(args[0]));
+                Console.WriteLine("SetAllLedColor={0}", r);
+                return r;
+            };
+            // rgb-zone <zone> <pattern> <rrggbb> <brightness 1-10> <speed 1-10>: one zone's effect, then Apply(12).
+            Commands["rgb-zone"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                int r = rgb.SetZoneEffect(int.Parse(args[0]), int.Parse(args[1]), (int)Hex(args[2]), int.Parse(args[3]), int.Parse(args[4]));
+                int a = rgb.Apply(12);
+                Console.WriteLine("SetZoneEffect={0} Apply={1} Setting={2}", r, a, rgb.GetLedSetting());
+                return r | a;
+            };
+            // rgb-easy <json LEDParam>: one effect on every zone.
+            Commands["rgb-easy"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                uint r = rgb.EasySetRGB(args[0]);
+                Console.WriteLine("EasySetRGB={0}", r);
+                return (int)r;
+            };
+            // rgb-correct <strip 0-7> <seen colour step1> <step2> <step3>: colour correction of one strip.
+            Commands["rgb-correct"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                int p = rgb.PrepareCorrection((RGBFI.StripLight)int.Parse(args[0]));
+                rgb.CorrectionStep1(); int s1 = rgb.WhatColorSee(1, int.Parse(args[1]));
+                rgb.CorrectionStep2(); int s2 = rgb.WhatColorSee(2, int.Parse(args[2]));
+                rgb.CorrectionStep3(); int s3 = rgb.WhatColorSee(3, int.Parse(args[3]));
+                int d = rgb.CorrectionDone();
+                int[] seq = new int[3];
+                int g = rgb.GetRGBSequence(ref seq);
+                int w = rgb.WhiteLightSwitch(false);
+                Console.WriteLine("Prepare={0} See={1},{2},{3} Done={4} Sequence={5} ({6}) White={7}", p, s1, s2, s3, d, string.Join(",", seq), g, w);
+                return p | d;
+            };
+            // rgb-strip <strip> <leds> <rrggbb>: digital strip under direct control, and the Gen2 state.
+            Commands["rgb-strip"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                int strip = int.Parse(args[0]), leds = int.Parse(args[1]);
+                uint c = Hex(args[2]);
+                int i = rgb.InitStrip(strip, leds);
+                int d = rgb.DirectControlStart(strip);
+                rgb.UpdatePattern(strip, Enumerable.Range(0, leds * 3).Select(k => (byte)(c >> (16 - 8 * (k % 3)))).ToArray());
+                Console.WriteLine("InitStrip={0} DirectControlStart={1} Gen2Strip={2} Gen2ARGB={3} ScanComplete={4} ScanState={5}",
+                    i, d, rgb.Gen2StripSupported(), rgb.SupportGen2ARGB(), rgb.Gen2ARGBScanComplete(), rgb.GetGen2ScanState());
+                Console.WriteLine("DStripCfg={0} PhInfo={1}", rgb.GetDStripCfg(), rgb.GetDStripPhInfo(0));
+                return i;
+            };
+            // rgb-save <power-state option>: saves the settings and reports the power-state options.
+            Commands["rgb-save"] = args =>
+            {
+                var rgb = new RGB_Motherboard();
+                rgb.save_led_parameters(1);
+                rgb.SaveSetting(int.Parse(args[0]));
+                Console.WriteLine("PwrState={0} SuspOpt={1} Setting={2}", rgb.GetPwrStateSettingVal(), rgb.GetLedSuspOptItem(), rgb.GetLedSetting());
+                rgb.Free();
+                return 0;
+            };
+        }
+    }
+}
