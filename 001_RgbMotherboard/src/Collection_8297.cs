@@ -57,7 +57,8 @@ namespace RgbMotherboard
 
         internal void StopScnTasks() => lstM97.ForEach(m => { m.stop_scene_tasks(); m.ClearRunSceneZoneList(); });
         internal void StopDigitalLedEffect() => lstM97.ForEach(m => m.StopEffectThread());
-        internal void StopARGB20Tasks() => lstM97.ForEach(m => m.StopArgb20LedEffTasks(31));
+        // Only controllers after IT5701 are built with ARGB 2.0 objects (see ConnectMCU).
+        internal void StopARGB20Tasks() => lstM97.FindAll(m => m.LedCtrlBy > LED_CTRL_BY.IT5701).ForEach(m => m.StopArgb20LedEffTasks(31));
         internal void ClearParameter(int ifrom = 0) => lstM97.ForEach(m => m.ClearIT8297Parameter(ifrom));
         internal void disable_DLED_direct_control(SEL_DSTRIP iStrip)
         {

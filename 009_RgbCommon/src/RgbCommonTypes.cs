@@ -201,6 +201,8 @@ namespace RgbCommon
         R_ASUS_VIVOBOOK_X15_K3500VA340X = MB111
     }
 
+    /// <summary>IT8297 effect modes. MCU_8297 sends a mode as its Mode_Sel byte: Static (also Full, On) is 1,
+    /// Breathing (Breath) 2, Flash 3, ColorCycle 4, as MCU_8297 writes them.</summary>
     public enum LMode_8297
     {
         None = 0,
@@ -237,7 +239,7 @@ namespace RgbCommon
         Biostar_Ti25 = 31,
         Biostar_Ti25_Wave2 = 32,
         Blink = 33,
-        Breath = 34,
+        Breath = Breathing,
         BreathLightTrace = 35,
         Breathing_1 = 36,
         Breathing_2 = 37,
@@ -273,7 +275,7 @@ namespace RgbCommon
         FlashLightTrace = 67,
         Flood_IT8296 = 68,
         ForcedDirectMode = 69,
-        Full = 70,
+        Full = Static,
         GAMINGBOXMode = 71,
         GAMINGBOXMode_2 = 72,
         Gaming = 73,
@@ -321,7 +323,7 @@ namespace RgbCommon
         Norrano_z390_aorus_xtreme_waterforce = 115,
         Norrano_z390_aorus_xtreme_waterforce_Wave2 = 116,
         Off = 117,
-        On = 118,
+        On = Static,
         PanelChange = 119,
         PanelChange_Alt = 120,
         Plasma_Ball = 121,

@@ -926,7 +926,7 @@ namespace RgbMotherboard.IT8297_5702
                 Cal_For_DStrip0.R = (byte)((it8297_info.CalStrip0 >> 16) & 0xFF);
                 Cal_For_DStrip0.G = (byte)((it8297_info.CalStrip0 >> 8) & 0xFF);
                 Cal_For_DStrip0.B = (byte)(it8297_info.CalStrip0 & 0xFF);
-                argb20Obj0.SetCalibrationValue(Cal_For_DStrip0);
+                argb20Obj0?.SetCalibrationValue(Cal_For_DStrip0);
 
                 // AX and CX chips use strip 0's calibration for strip 1 as well, and argb20Obj1 is
                 // only given a calibration value on the other branch.
@@ -942,7 +942,7 @@ namespace RgbMotherboard.IT8297_5702
                     Cal_For_DStrip1.R = (byte)((it8297_info.CalStrip1 >> 16) & 0xFF);
                     Cal_For_DStrip1.G = (byte)((it8297_info.CalStrip1 >> 8) & 0xFF);
                     Cal_For_DStrip1.B = (byte)(it8297_info.CalStrip1 & 0xFF);
-                    argb20Obj1.SetCalibrationValue(Cal_For_DStrip1);
+                    argb20Obj1?.SetCalibrationValue(Cal_For_DStrip1);
                 }
             }
             catch (Exception e)
