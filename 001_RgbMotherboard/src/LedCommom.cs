@@ -16,8 +16,8 @@ namespace RgbMotherboard
 		/// </summary>
 		MixType1     = 4, 
 
-        /// <summary>Upper bound of the board-side types; USB lighting chips are above it.</summary>
-        MazteConv    = 1000,
+        /// <summary>Upper bound of the board-side types, the SMBus IT8295 included; USB lighting chips are above it.</summary>
+        MazteConv    = 1001,
 
         IT8295       = 1001,
         IT8297       = 1002,

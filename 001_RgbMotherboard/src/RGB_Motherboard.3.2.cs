@@ -639,6 +639,8 @@ namespace RgbMotherboard
                     }
                     else if(LedCtrlBy == LED_CTRL_BY.IT8295)
                     {
+                        // The controller's divisions: as many as the layout's zones map to.
+                        it8295_max_divs = lstLayout.Count > 0 ? lstLayout.Max(l => l.mapTo) + 1 : ledZone;
                         mcu8295 = new IT8295.MCU_8295(LedIdv4, it8295_max_divs, MB_Id, CurrentPath1);
                         mcu8295.CopyLayoutInfo(lstLayout);
                         //

@@ -525,7 +525,7 @@ namespace RgbCommon
         PattST = 71,
         Permanent = 72,
         Power_IT8297 = 73,
-        Pulse = 74,
+        Pulse = Breathing, // the IT8295 code names breathing Pulse
         Pulsing = 75,
         Rainbow = 76,
         RainbowWave = 77,

@@ -33,12 +33,13 @@ namespace Host
                 Console.WriteLine("SetAllLedColor={0}", r);
                 return r;
             };
-            // rgb-zone <zone> <pattern> <rrggbb> <brightness 1-10> <speed 1-10>: one zone's effect, then Apply(12).
+            // rgb-zone <zone> <pattern> <rrggbb> <brightness 1-10> <speed 1-10>: one zone's effect, then the settings are applied (Apply(3)).
             Commands["rgb-zone"] = args =>
             {
                 var rgb = new RGB_Motherboard();
                 int r = rgb.SetZoneEffect(int.Parse(args[0]), int.Parse(args[1]), (int)Hex(args[2]), int.Parse(args[3]), int.Parse(args[4]));
-                int a = rgb.Apply(12);
+                rgb.sInfo = rgb.GetLedSetting();
+                int a = rgb.Apply(3);
                 Console.WriteLine("SetZoneEffect={0} Apply={1} Setting={2}", r, a, rgb.GetLedSetting());
                 return r | a;
             };
@@ -59,13 +60,13 @@ namespace Host
                 rgb.CorrectionStep2(); int s2 = rgb.WhatColorSee(2, int.Parse(args[2]));
                 rgb.CorrectionStep3(); int s3 = rgb.WhatColorSee(3, int.Parse(args[3]));
                 int d = rgb.CorrectionDone();
-                int[] seq = new int[3];
+                int[] seq = new int[6];
                 int g = rgb.GetRGBSequence(ref seq);
                 int w = rgb.WhiteLightSwitch(false);
                 Console.WriteLine("Prepare={0} See={1},{2},{3} Done={4} Sequence={5} ({6}) White={7}", p, s1, s2, s3, d, string.Join(",", seq), g, w);
                 return p | d;
             };
-            // rgb-strip <strip> <leds> <rrggbb>: digital strip under direct control, and the Gen2 state.
+            // rgb-strip <strip mask: 1 strip 0, 2 strip 1> <leds> <rrggbb>: digital strip under direct control, and the Gen2 state.
             Commands["rgb-strip"] = args =>
             {
                 var rgb = new RGB_Motherboard();
@@ -74,18 +75,23 @@ namespace Host
                 int i = rgb.InitStrip(strip, leds);
                 int d = rgb.DirectControlStart(strip);
                 rgb.UpdatePattern(strip, Enumerable.Range(0, leds * 3).Select(k => (byte)(c >> (16 - 8 * (k % 3)))).ToArray());
-                Console.WriteLine("InitStrip={0} DirectControlStart={1} Gen2Strip={2} Gen2ARGB={3} ScanComplete={4} ScanState={5}",
-                    i, d, rgb.Gen2StripSupported(), rgb.SupportGen2ARGB(), rgb.Gen2ARGBScanComplete(), rgb.GetGen2ScanState());
+                System.Threading.Thread.Sleep(200); // the strip's sender writes a frame every 60 ms
+                int g = rgb.SupportGen2ARGB(), scan = g == 1 ? rgb.Apply(21) : -1; // Apply(21) scans the Gen2 strips on header 0
+                Console.WriteLine("InitStrip={0} DirectControlStart={1} Gen2Strip={2} Gen2ARGB={3} Scan={4} ScanComplete={5} ScanState={6}",
+                    i, d, rgb.Gen2StripSupported(), g, scan, rgb.Gen2ARGBScanComplete(), rgb.GetGen2ScanState());
                 Console.WriteLine("DStripCfg={0} PhInfo={1}", rgb.GetDStripCfg(), rgb.GetDStripPhInfo(0));
                 return i;
             };
-            // rgb-save <power-state option>: saves the settings and reports the power-state options.
+            // rgb-save <power state 0|1>: the LED power state to the BIOS (Apply(101)), then the settings saved in the
+            // controller and in usdata2.xml (SaveSetting(3)); reports the power-state options.
             Commands["rgb-save"] = args =>
             {
                 var rgb = new RGB_Motherboard();
                 rgb.save_led_parameters(1);
-                rgb.SaveSetting(int.Parse(args[0]));
-                Console.WriteLine("PwrState={0} SuspOpt={1} Setting={2}", rgb.GetPwrStateSettingVal(), rgb.GetLedSuspOptItem(), rgb.GetLedSetting());
+                rgb.sInfo = args[0];
+                int a = rgb.Apply(101);
+                rgb.SaveSetting(3);
+                Console.WriteLine("Apply={0} PwrState={1} SuspOpt={2} Setting={3}", a, rgb.GetPwrStateSettingVal(), rgb.GetLedSuspOptItem(), rgb.GetLedSetting());
                 rgb.Free();
                 return 0;
             };

@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using RGBFI;
+using RgbMotherboard;
+using Xunit;
+
+namespace Tests
+{
+    // The board is a copy of one of examples/Host/boards; the stand-ins log what the controllers receive.
+    [Collection("EnvironmentVariables")]
+    public class Part001Tests : IDisposable
+    {
+        readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+        RGB_Motherboard _rgb;
+
+        public void Dispose()
+        {
+            _rgb?.Free();
+            foreach (var v in new[] { "SMBCTRL_BIOS_FILE", "SMBCTRL_LOG", "GHIDAPI_LOG" }) Environment.SetEnvironmentVariable(v, null);
+            Directory.Delete(_dir, true);
+        }
+
+        string Bios => Path.Combine(_dir, "board.bios");
+
+        RGB_Motherboard Board(string name, Func<string, string> edit = null)
+        {
+            string text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "boards", name + ".bios"));
+            File.WriteAllText(Bios, edit == null ? text : edit(text));
+            Environment.SetEnvironmentVariable("SMBCTRL_BIOS_FILE", Bios);
+            Environment.SetEnvironmentVariable("SMBCTRL_LOG", Path.Combine(_dir, "smb.log"));
+            Environment.SetEnvironmentVariable("GHIDAPI_LOG", Path.Combine(_dir, "hid.log"));
+            return _rgb = new RGB_Motherboard();
+        }
+
+        // Each write the stand-in saw, as its report bytes ("8297 0: CC 20 ..." for USB, "D0 20 ..." for SMBus).
+        string[] Log(string name)
+        {
+            string f = Path.Combine(_dir, name);
+            return File.Exists(f) ? File.ReadAllLines(f).Select(l => l.Contains(": ") ? l.Substring(l.IndexOf(": ") + 2) : l).ToArray() : new string[0];
+        }
+
+        static uint Color(string report)
+        {
+            byte[] b = report.Split(' ').Select(x => Convert.ToByte(x, 16)).ToArray();
+            Array.Resize(ref b, 64); // the log leaves out trailing zeros
+            return BitConverter.ToUInt32(b, 14) & 0xFFFFFF; // DataFormat_8297.dwColor0
+        }
+
+        [Fact]
+        public void Detect_UsbControllerFromBiosIdsAndInfoReport()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(new object[] { 1u, 57, 1002, 0x0A300000u }, new object[] { rgb.DevId, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId() });
+            Assert.Contains("\"mapTo\":5", rgb.GetLedLayoutInfo());
+            rgb.QueryInfo(1);
+            Assert.Equal("None", rgb.sInfo); // IT8297 has no pin configuration in rgbcfg.xml
+        }
+
+        [Fact]
+        public void Detect_NoControllerAnswers_InitFailsAndCallsRefused()
+        {
+            var rgb = Board("it8297", t => t.Replace("hid.pid=0x8297", "hid.pid=0x5702"));
+            Assert.Equal(0u, rgb.DevId);
+            Assert.NotEqual(0, rgb.SetAllLedColor(0xFF));
+            Assert.Empty(Log("hid.log"));
+        }
+
+        [Fact]
+        public void SetAllLedColor_WritesStaticColourToAllZonesAndApplies()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(0, rgb.SetAllLedColor(0xFF00FF00));
+            string[] log = Log("hid.log");
+            string all = log.Last(l => l.StartsWith("CC 20 FF"));
+            Assert.Equal(new[] { "01", "FF" }, all.Split(' ').Skip(11).Take(2)); // Mode_Sel static, full brightness
+            Assert.Equal(0x00FF00u, Color(all));
+            Assert.Equal("CC 28 FF 07", log[Array.IndexOf(log, all) - 1]);
+        }
+
+        [Fact]
+        public void EasySetRGB_OneEffectOnEveryLayoutZone()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(0u, rgb.EasySetRGB("{\"ledMode\":1,\"ledColor0\":255,\"spLv\":5,\"briLv\":9}"));
+            var zones = Log("hid.log").Where(l => Color(l) == 0xFF).Select(l => l.Substring(3, 2));
+            Assert.Equal(new[] { "20", "21", "25", "26" }, zones); // zones mapped to divisions 0, 1, 5, 6
+        }
+
+        [Fact]
+        public void ZoneEffect_IT8295_AppliedThroughSettingsToMappedDivision()
+        {
+            var rgb = Board("it8295");
+            Assert.Equal(0, rgb.SetZoneEffect(1, 2, 0x0000FF, 9, 5));
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3));
+            string[] smb = Log("smb.log");
+            // Division 1, second of the pair at register 0x20: pulse (1), brightness 90, colour, breathing timings.
+            Assert.Contains("01 5A 00 FF 00 00 00 84 03 84 03", smb.First(l => l.StartsWith("D0 20 ")));
+            Assert.Equal("D0 17 FF 01", smb.Last());
+            Assert.NotEqual(0, rgb.SetZoneEffect(5, 1, 0, 9, 5));
+        }
+
+        [Fact]
+        public void Correction_ShowsColoursOnDivisionThenSavesPinDefinition()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(0, rgb.PrepareCorrection(StripLight.Strip2));
+            rgb.CorrectionStep1();
+            Assert.Equal(0xFF0000u, Color(Log("hid.log").Last(l => l.StartsWith("CC 25"))));
+            rgb.CorrectionStep2();
+            rgb.CorrectionStep3();
+            Assert.Equal(0x0000FFu, Color(Log("hid.log").Last(l => l.StartsWith("CC 25"))));
+            rgb.CorrectionDone();
+            var log = Log("hid.log");
+            Assert.Equal("CC 5E", log.Last());
+            Assert.Contains(log, l => l.StartsWith("CC 33 "));
+            Assert.NotEqual(0, rgb.PrepareCorrection(StripLight.Strip7)); // no such strip on correction type 3
+        }
+
+        [Fact]
+        public void Gen2Strips_ScanReadsLedCountsAndDirectControlSendsFrames()
+        {
+            var rgb = Board("it5711");
+            Assert.Equal(1, rgb.SupportGen2ARGB());
+            Assert.Equal(0, rgb.Apply(21));
+            Assert.Contains("\"LedsOfStrip\":[30,15,", rgb.GetDStripPhInfo(0));
+            Assert.Contains("\"SupportFlag\":1", rgb.GetDStripCfg());
+            Assert.Equal(0, rgb.InitStrip(1, 2));
+            rgb.DirectControlStart(1);
+            rgb.UpdatePattern(1, new byte[] { 1, 2, 3, 4, 5, 6 });
+            Thread.Sleep(200);
+            Assert.Contains("CC 58 00 00 06 01 02 03 04 05 06", Log("hid.log"));
+        }
+
+        [Fact]
+        public void Settings_PowerStateToBiosAndSaveToController()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(new object[] { 1, "0:Off;1:On;2:Breathing" }, new object[] { rgb.GetPwrStateSettingVal(), rgb.GetLedSuspOptItem() });
+            rgb.sInfo = "0";
+            Assert.Equal(0, rgb.Apply(101));
+            Assert.Contains("led_pwr_state_value=0", File.ReadAllLines(Bios));
+            rgb.SaveSetting(2);
+            Assert.Equal("CC 5E", Log("hid.log").Last());
+        }
+    }
+}
