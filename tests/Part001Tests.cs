@@ -18,7 +18,7 @@ namespace Tests
         public void Dispose()
         {
             _rgb?.Free();
-            foreach (var v in new[] { "SMBCTRL_BIOS_FILE", "SMBCTRL_LOG", "GHIDAPI_LOG" }) Environment.SetEnvironmentVariable(v, null);
+            foreach (var v in new[] { "SMBCTRL_BIOS_FILE", "SMBCTRL_LOG", "GHIDAPI_LOG", "LEDIOCONTROL_LOG" }) Environment.SetEnvironmentVariable(v, null);
             Directory.Delete(_dir, true);
         }
 
@@ -31,6 +31,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("SMBCTRL_BIOS_FILE", Bios);
             Environment.SetEnvironmentVariable("SMBCTRL_LOG", Path.Combine(_dir, "smb.log"));
             Environment.SetEnvironmentVariable("GHIDAPI_LOG", Path.Combine(_dir, "hid.log"));
+            Environment.SetEnvironmentVariable("LEDIOCONTROL_LOG", Path.Combine(_dir, "io.log"));
             return _rgb = new RGB_Motherboard();
         }
 
@@ -99,6 +100,19 @@ namespace Tests
             var colours = Log("hid.log").Where(l => l.StartsWith("CC 20 ")).Select(Color).ToArray();
             Assert.Contains(0xFF0000u, colours); // the two scene steps of zone 0 in usdata2.xml
             Assert.Contains(0x0000FFu, colours);
+        }
+
+        [Fact]
+        public void MixControl_OnboardZonesToSuperIoDigitalZonesToUsb()
+        {
+            var rgb = Board("mix");
+            Assert.Equal(0, rgb.SetAllLedColor(0x00FF00));
+            Assert.Equal(new[] { "Set_IT86xx_LedMode 0 1 65280", "Set_IT86xx_LedMode 1 1 65280" }, Log("io.log").Skip(1));
+            Assert.Equal(0x00FF00u, Color(Log("hid.log").Last(l => l.StartsWith("CC 20 FF"))));
+            rgb.SetZoneEffect(3, 1, 0x0000FF, 9, 5);
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3));
+            Assert.Equal(0x0000FFu, Color(Log("hid.log").Last(l => l.StartsWith("CC 23"))));
         }
 
         [Fact]

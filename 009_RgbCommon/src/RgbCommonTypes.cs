@@ -522,7 +522,7 @@ namespace RgbCommon
         PATTERN_SURROUNDING = 68,
         PATTERN_WAVE = 69,
         Pat_Scenes = 70,
-        PattST = 71,
+        PattST = Static,
         Permanent = 72,
         Power_IT8297 = 73,
         Pulse = Breathing, // the IT8295 code names breathing Pulse
