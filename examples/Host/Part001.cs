@@ -22,6 +22,13 @@ namespace Host
                 Console.WriteLine("DevId={0} Name={1} MbId={2} McuType={3} LedId=0x{4:X8} LedId64=0x{5:X16} Pin={6} Zones={7}",
                     rgb.DevId, rgb.DeviceName, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId(), rgb.GetLedId64(), pin, rgb.sInfo);
                 Console.WriteLine("Layout={0}", rgb.GetLedLayoutInfo());
+                // As the host does when an IT8297 arrives on the USB bus: its device list is handed in.
+                var lens = new RgbCommon.HID_ReportByteLengt[8];
+                int n = RgbCommon.InvkGHidApi.ConnectDevice(0x048D, 0x8297, 0xFF89, 0xCC, lens);
+                var devs = new RgbCommon.Connected_Devices[Math.Max(n, 0)];
+                if (n > 0) RgbCommon.InvkGHidApi.GetConnectedList(0x048D, 0x8297, devs);
+                rgb.CheckMcuOnLine(0x8297, devs, lens);
+                Console.WriteLine("IT8297 on USB: {0}, DevId={1}", n, rgb.DevId);
                 rgb.Free();
                 return rgb.DevId == 0 && rgb.GetMcuType() == 0 ? 1 : 0;
             };
