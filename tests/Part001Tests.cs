@@ -96,7 +96,7 @@ namespace Tests
             Assert.Equal(0, rgb.SetZoneEffect(0, (int)RgbCommon.PatternType.Args2_PMode, 0, 9, 5));
             rgb.sInfo = rgb.GetLedSetting();
             Assert.Equal(0, rgb.Apply(3));
-            Thread.Sleep(1500);
+            Thread.Sleep(2500); // each step lasts 1 s
             var colours = Log("hid.log").Where(l => l.StartsWith("CC 20 ")).Select(Color).ToArray();
             Assert.Contains(0xFF0000u, colours); // the two scene steps of zone 0 in usdata2.xml
             Assert.Contains(0x0000FFu, colours);
