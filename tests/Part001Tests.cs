@@ -56,7 +56,7 @@ namespace Tests
             Assert.Equal(new object[] { 1u, 57, 1002, 0x0A300000u }, new object[] { rgb.DevId, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId() });
             Assert.Contains("\"mapTo\":5", rgb.GetLedLayoutInfo());
             rgb.QueryInfo(1);
-            Assert.Equal("None", rgb.sInfo); // IT8297 has no pin configuration in rgbcfg.xml
+            Assert.Equal("None", rgb.sInfo); // rgbcfg.xml zone descriptions are read only for controllers after IT5701
         }
 
         [Fact]
