@@ -53,10 +53,18 @@ namespace Tests
         public void Detect_UsbControllerFromBiosIdsAndInfoReport()
         {
             var rgb = Board("it8297");
-            Assert.Equal(new object[] { 1u, 57, 1002, 0x0A300000u }, new object[] { rgb.DevId, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId() });
+            Assert.Equal(new object[] { 0x01000001u, 9, 1002, 0x0A300000u }, new object[] { rgb.DevId, rgb.GetMbId(), rgb.GetMcuType(), rgb.GetLedId() });
             Assert.Contains("\"mapTo\":5", rgb.GetLedLayoutInfo());
             rgb.QueryInfo(1);
             Assert.Equal("None", rgb.sInfo); // rgbcfg.xml zone descriptions are read only for controllers after IT5701
+        }
+
+        [Fact]
+        public void Detect_64BitIdBoard_ControllerFromTheIdParser()
+        {
+            // board 205, controller code 6 (IT5711), layout 1
+            var rgb = Board("it5711", t => t.Replace("mb_id=31", "mb_id=205").Replace("led_id64=0x00100000", "led_id64=0x000000CD00060800"));
+            Assert.Equal(new object[] { 0x01000001u, 205, 1007 /* LED_CTRL_BY.IT5711 */ }, new object[] { rgb.DevId, rgb.GetMbId(), rgb.GetMcuType() });
         }
 
         [Fact]

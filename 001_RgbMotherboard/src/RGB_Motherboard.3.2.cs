@@ -771,8 +771,11 @@ namespace RgbMotherboard
                 case 0x77:
                 case 0x78:
                 case 0x79:
+                case 0x7B:
                 //
                 case 0xC9:
+                case 0xCD:
+                case 0xCF:
                     return true;
                 #endregion
                 default:                    
@@ -809,8 +812,11 @@ namespace RgbMotherboard
                 case 0x77:
                 case 0x78:
                 case 0x79:
+                case 0x7B:
                 //
                 case 0xC9:
+                case 0xCD:
+                case 0xCF:
                     return true;
                 #endregion
                 default:

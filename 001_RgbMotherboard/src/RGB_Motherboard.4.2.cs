@@ -99,6 +99,8 @@ namespace RgbMotherboard
                 case MBIdentify.Z790M_SELTEVIA_ELITE_AX:
                 case MBIdentify.B760_GAMING_X_AX:
                 case MBIdentify.Z790_GAMING_X:
+                case (MBIdentify)124:
+                case (MBIdentify)125:
                     {
                         if (LedFuncType >= 1)
                             LedCtrlBy = LED_CTRL_BY.IT5711;
@@ -306,8 +308,11 @@ namespace RgbMotherboard
                     }
                 //Mix type1
                 case MBIdentify.AMD_BASIC:
+                case (MBIdentify)203:
+                case (MBIdentify)205:
+                case (MBIdentify)207:
                     {
-                        // For this board the controller comes straight from the 64-bit ID parser
+                        // For these boards the controller comes straight from the 64-bit ID parser
                         // and not from this table.
                         if (LedFuncType > 0)
                             LedCtrlBy = ledId64Parser.cTRL_BY;

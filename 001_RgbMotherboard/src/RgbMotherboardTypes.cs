@@ -15,14 +15,14 @@ namespace RgbMotherboard
         internal const uint ERROR_INVALID_OPERATION = 0x10DD;
     }
 
-    /// <summary>Device index that RGB_Motherboard reports as DevId.</summary>
-    enum DeviceIndex
+    /// <summary>Device index that RGB_Motherboard reports as DevId, as RGB_Motherboard.Corr.cs and .4.cs number it.</summary>
+    enum DeviceIndex : uint
     {
-        MB_5666 = 0,
-        MB_8297 = 1,
-        MB_MIX_IT8297IT5666 = 2,
-        MB_IT86xx_RGBHeader = 3,
-        MB_IT86xx_ARGBHeader = 4,
+        MB_8297 = 0x01000001,
+        MB_5666 = 0x01000002,
+        MB_IT86xx_RGBHeader = 0x01000003,
+        MB_MIX_IT8297IT5666 = 0x01000004,
+        MB_IT86xx_ARGBHeader = 0x01000005,
     }
 
     /// <summary>Mode bits of the LED id (LedIdv4) that ModeSupport tests.</summary>
@@ -36,10 +36,10 @@ namespace RgbMotherboard
     enum DivType { motherboard = 0, led_header1 = 1, led_header2 = 2 }
 
     /// <summary>Light modes kept in the user data xml.</summary>
-    enum LIGHT_MODE { LED_DFLASH = 11, LED_MARQUEE = 12 }
+    enum LIGHT_MODE { LED_DFLASH = 50, LED_MARQUEE = 71 }
 
     /// <summary>Connector type of a layout zone (led_type attribute).</summary>
-    enum LED_TYPE { TYPE_1_3P = 0, TYPE_4P = 1 }
+    enum LED_TYPE { TYPE_1_3P = 1, TYPE_4P = 4 }
 
     static class APP_DEF
     {

@@ -38,7 +38,7 @@ namespace RgbMotherboard
 
         public static PLATFORM sPlatform
         {
-            get { string p = Str("platform", "").ToLower(); return p == "amd" || p == "1" ? PLATFORM.AMD : PLATFORM.INTEL; }
+            get { string p = Str("platform", "").ToLower(); return p == "amd" || p == "2" ? PLATFORM.AMD : PLATFORM.INTEL; }
         }
 
         static string loadedPath;
