@@ -1,5 +1,6 @@
 // Part 005: LorroRen HTTP server, named-pipe RPC, WebSocket client and Json_Fun, all on loopback.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -67,6 +68,7 @@ namespace Host
         static partial void Register005()
         {
             // lorro-http [port] [body]: starts RESTful_Framework on localhost:port, sends a GET and a POST, prints what its Recv_Event got.
+            // A port it can't listen on (invalid, in use) ends in the server's own Error event, raised from Start_Http_Server.
             Commands["lorro-http"] = args =>
             {
                 string port = args.Length > 0 ? args[0] : "18780", body = args.Length > 1 ? args[1] : "hello";
@@ -74,10 +76,11 @@ namespace Host
                 var events = new System.Collections.Concurrent.BlockingCollection<string>();
                 server.Recv_Event += (id, msg) => events.Add(id + ": " + msg);
                 server.Start_Http_Server(port);
+                if (events.TryTake(out string error)) { Console.WriteLine("event " + error); return 1; }
                 using (var web = new WebClient())
                 {
                     try { web.DownloadString("http://localhost:" + port + "/"); }
-                    catch (WebException ex) { Console.WriteLine("GET -> " + (int)((HttpWebResponse)ex.Response).StatusCode); }
+                    catch (WebException ex) { Console.WriteLine("GET -> " + (ex.Response == null ? ex.Message : ((int)((HttpWebResponse)ex.Response).StatusCode).ToString())); }
                     Console.WriteLine("event " + events.Take());
                     Console.WriteLine("POST -> " + web.UploadString("http://localhost:" + port + "/", body));
                     Console.WriteLine("event " + events.Take());
@@ -93,11 +96,13 @@ namespace Host
                 server.Recv_Event += (id, m) => events.Add(id + ": " + m);
                 var thread = new Thread(() => server.Satrt_RPC_Server(pipe)) { IsBackground = true };
                 thread.Start();
-                Console.WriteLine("answer: " + RPC_Fun_Class.Send_To_Pipe_Server(pipe, msg, 5000));
-                Console.WriteLine("event " + events.Take());
+                string answer = RPC_Fun_Class.Send_To_Pipe_Server(pipe, msg, 5000);
+                Console.WriteLine("answer: " + answer);
+                // A message the client refuses to send (ERR,...) never reaches the server, so no event comes.
+                Console.WriteLine(events.TryTake(out string ev, 5000) ? "event " + ev : "no event within 5 s");
                 server.Stop_RPC_Server();
                 Console.WriteLine("stopped: " + thread.Join(3000));
-                return 0;
+                return answer.StartsWith("ERR,") ? 1 : 0;
             };
             // lorro-ws [message]: starts a loopback WebSocket echo server; the LorroRen WebSocket client connects, sends, receives, closes.
             Commands["lorro-ws"] = args =>
@@ -112,19 +117,18 @@ namespace Host
                 Console.WriteLine("connected after close: " + ws.Is_ConnectED);
                 return 0;
             };
-            // lorro-json: Json_Fun round trip of an UpdateItemInfo.
+            // lorro-json [json]: Json_Fun reads a List<UpdateItemInfo> (the form LanriNorControl reads; enums as numbers) and writes it back.
+            // A string it can't read gives Json_Fun's own answer, null.
             Commands["lorro-json"] = args =>
             {
-                var item = new UpdateItemInfo
-                {
-                    isSelected = true, Name = "Monitor FW", ItemType = UpdateType.Firmware, Product = Category_ID_Enum.Monitor, Version = "1.0", NewVersion = "1.1",
-                    ItemDescription = new DetailInformation { Version = "1.1", Category = UpdateType.Firmware, ProductType = Category_ID_Enum.Monitor, ReleasedDate = "2024-01-01", FileSize = "2MB", Descriptions = "fix" },
-                    FileSize = "2MB", RequireRestart = true, Status = new StatusInfo { StatusMsg = SetupStatus.Downloading, ProgressValue = 40 }, GroupName = UpdateGroup.Norrano, Link = "fw.bin",
-                };
-                string json = Json_Fun.Get_Json_String(item, typeof(UpdateItemInfo));
-                Console.WriteLine(json);
-                var back = (UpdateItemInfo)Json_Fun.From_Json_String(json, typeof(UpdateItemInfo));
-                Console.WriteLine("back: {0} {1} {2} {3}->{4} {5} {6}% restart={7}", back.Name, back.ItemType, back.Product, back.Version, back.NewVersion, back.Status.StatusMsg, back.Status.ProgressValue, back.RequireRestart);
+                string json = args.Length > 0 ? args[0] : "[{\"FileSize\":\"2MB\",\"GroupName\":0,\"ItemType\":2,\"Link\":\"fw.bin\",\"Name\":\"Monitor FW\",\"NewVersion\":\"1.1\",\"Product\":11,"
+                    + "\"RequireRestart\":true,\"Status\":{\"ProgressValue\":40,\"StatusMsg\":1},\"Version\":\"1.0\",\"isSelected\":true}]";
+                var items = (List<UpdateItemInfo>)Json_Fun.From_Json_String(json, typeof(List<UpdateItemInfo>));
+                if (items == null) { Console.WriteLine("From_Json_String -> null"); return 1; }
+                Console.WriteLine("From_Json_String -> {0} item(s)", items.Count);
+                foreach (var it in items)
+                    Console.WriteLine("item: {0} {1} {2} {3}->{4} {5} {6}% restart={7}", it.Name, it.ItemType, it.Product, it.Version, it.NewVersion, it.Status?.StatusMsg, it.Status?.ProgressValue, it.RequireRestart);
+                Console.WriteLine("Get_Json_String -> " + Json_Fun.Get_Json_String(items, typeof(List<UpdateItemInfo>)));
                 return 0;
             };
         }
