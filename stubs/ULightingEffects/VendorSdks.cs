@@ -1,7 +1,8 @@
 // Stand-ins for outside code the 007 part calls: the Corsair DCS SDK and the Corsair iCUE V4 SDK
-// (Native namespaces), the ENE PCIe SSD LED library, the Apacer DRAM library, the OsdEnLedUtil result
-// codes, and ServiceLibrary names. Each emulates its devices in memory: written colours are kept and
-// read back by the calls that report state. Compiled into Norrano.ULightingEffects.dll.
+// (Native namespaces), the ENE PCIe SSD LED library, the Apacer DRAM library, the Nuvoton DRAM LED
+// library, the Win32_DiskDrive list, the OsdEnLedUtil result codes, and ServiceLibrary names. Each
+// emulates its devices in memory: written colours are kept and read back by the calls that report
+// state. Compiled into Norrano.ULightingEffects.dll.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -103,7 +104,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4.Native
             new NmCorsairDeviceInfo { type = CorsairDeviceType.Keyboard, id = "{kbd-1}", model = "K70 RGB", ledCount = 12 },
             new NmCorsairDeviceInfo { type = CorsairDeviceType.MemoryModule, id = "{dram-1}", model = "VENGEANCE RGB", ledCount = 10 },
         };
-        public static readonly Dictionary<string, int[]> LedColors = new Dictionary<string, int[]>();
+        public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, int[]> LedColors = new System.Collections.Concurrent.ConcurrentDictionary<string, int[]>();
         public static int CorsairConnect() { Connected = true; return 0; }
         public static void CorsairDisconnect() { Connected = false; }
         public static List<NmCorsairDeviceInfo> CorsairGetDevices(CorsairDeviceType filter)
@@ -166,12 +167,38 @@ namespace Norrano.ULightingEffects.Devices.Apacer
 
 namespace Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule
 {
-    /// <summary>Nuvoton DRAM LED library with no Nuvoton module present: Init reports failure.</summary>
+    /// <summary>Nuvoton DRAM LED library: its modules answer when ULE_SMB_MODULES=nuvoton, keeping the last
+    /// effect (driver mode, colour, speed) and the per-LED colours (0x00BBGGRR) of a block write.</summary>
     public static class NuvotonNativeMethods
     {
-        public static int Init() => 1;
-        public static int SetOff() => 1;
-        public static int SetEffect_block_offset(int mode, IntPtr colors, int count) => 1;
-        public static int SetEffect_RGB_SP(int mode, int r, int g, int b, int speed) => 1;
+        public static int Mode = -1, Red, Green, Blue, Speed;
+        public static int[] Leds = new int[0];
+        public static string State => $"mode={Mode} rgb={Red:X2}{Green:X2}{Blue:X2} speed={Speed} leds={string.Join(",", Array.ConvertAll(Leds, c => c.ToString("X6")))}";
+        public static int Init() => Environment.GetEnvironmentVariable("ULE_SMB_MODULES") == "nuvoton" ? 0 : 1;
+        public static int SetOff() { Mode = 0xFE; Red = Green = Blue = 0; Leds = new int[Leds.Length]; return Init(); }
+        public static int SetEffect_block_offset(int mode, IntPtr colors, int count)
+        {
+            Mode = mode; Leds = new int[count];
+            Marshal.Copy(colors, Leds, 0, count);
+            return Init();
+        }
+        public static int SetEffect_RGB_SP(int mode, int r, int g, int b, int speed) { Mode = mode; Red = r; Green = g; Blue = b; Speed = speed; return Init(); }
+    }
+}
+
+namespace Norrano.ULightingEffects.Metadata.Disk
+{
+    /// <summary>Stands in for the Win32_DiskDrive list off Windows: one drive for each of ene-disk and
+    /// phison-disk named in ULE_MISC_DEVICES (their LED controllers sit on the emulated SMBus).</summary>
+    public static class DiskDriveStandIn
+    {
+        public static List<string> Models()
+        {
+            string m = Environment.GetEnvironmentVariable("ULE_MISC_DEVICES") ?? "";
+            var list = new List<string>();
+            if (m.Contains("ene-disk")) list.Add("ENE NVMe SSD 512GB");
+            if (m.Contains("phison-disk")) list.Add("PHISON NVMe SSD 1TB");
+            return list;
+        }
     }
 }

@@ -161,22 +161,21 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
     }
 }
 
-// Disk and AverMedia LEDs are reached through vendor disk commands and the AverMedia SDK, which are not
-// here: these objects find no controller and stay unsupported.
+// The LED controllers of ENE/Phison disks and of the AverMedia devices, each at one SMBus address.
 namespace Norrano.ULightingEffects.Devices.ENE.DiskModule
 {
-    public class EneDiskDevice : SmbLedDevice { public EneDiskDevice() : base(UleMemDeviceVendor.ENE, "ENE", UleDeviceTypes.SSDModuleM2, 0) { Vendor4Disk = UleDiskDeviceVendor.ENE; } }
+    public class EneDiskDevice : SmbLedDevice { public EneDiskDevice() : base(UleMemDeviceVendor.ENE, "ENE", UleDeviceTypes.SSDModuleM2, 0x44, 0xCC) { Vendor4Disk = UleDiskDeviceVendor.ENE; } }
 }
 
 namespace Norrano.ULightingEffects.Devices.Phison.DiskModule
 {
-    public class PhisonDiskDevice : SmbLedDevice { public PhisonDiskDevice() : base(UleMemDeviceVendor.Unknown, "Phison", UleDeviceTypes.SSDModuleM2, 0) { Vendor4Disk = UleDiskDeviceVendor.Phison; } }
+    public class PhisonDiskDevice : SmbLedDevice { public PhisonDiskDevice() : base(UleMemDeviceVendor.Unknown, "Phison", UleDeviceTypes.SSDModuleM2, 0x48, 0xCE) { Vendor4Disk = UleDiskDeviceVendor.Phison; } }
 }
 
 namespace Norrano.ULightingEffects.Devices.AverMedia
 {
-    public class AddonCard : SmbLedDevice { public AddonCard() : base(UleMemDeviceVendor.Unknown, "AverMedia", UleDeviceTypes.AverMedia, 0) { AvDeviceType = UleAverMediaDevice.Addon_Card; } }
-    public class VideoCaptureBox : SmbLedDevice { public VideoCaptureBox() : base(UleMemDeviceVendor.Unknown, "AverMedia", UleDeviceTypes.AverMedia, 0) { AvDeviceType = UleAverMediaDevice.Video_Capture_Box; } }
+    public class AddonCard : SmbLedDevice { public AddonCard() : base(UleMemDeviceVendor.Unknown, "AverMedia", UleDeviceTypes.AverMedia, 0x41, 0x90) { AvDeviceType = UleAverMediaDevice.Addon_Card; } }
+    public class VideoCaptureBox : SmbLedDevice { public VideoCaptureBox() : base(UleMemDeviceVendor.Unknown, "AverMedia", UleDeviceTypes.AverMedia, 0x42, 0x92) { AvDeviceType = UleAverMediaDevice.Video_Capture_Box; } }
 }
 
 namespace OsdEnLedUtil { }

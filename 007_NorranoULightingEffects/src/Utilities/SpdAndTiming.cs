@@ -25,7 +25,7 @@ namespace Norrano.ULightingEffects.Metadata.SPD
     {
         static MemorySPDDumpFile instance;
         static readonly Dictionary<int, string> Jedec = new Dictionary<int, string>
-        { { 0x0198, "Kingston" }, { 0x029E, "Corsair" }, { 0x04CD, "G.Skill" } };
+        { { 0x0198, "Kingston" }, { 0x029E, "Corsair" }, { 0x04CD, "G.Skill" }, { 0x0502, "Patriot Memory (PDP Systems)" }, { 0x0892, "Galaxy Microsystems" } };
 
         public List<MemorySPDInfo> SPDInfos { get; } = new List<MemorySPDInfo>();
         public SMBIOSMemoryTypes MemoryType { get; private set; }
@@ -99,24 +99,31 @@ namespace Norrano.ULightingEffects.Metadata.Disk
         public McuVendors MCUVendor { get; set; }
     }
 
-    /// <summary>Lists disk drives (Win32_DiskDrive) whose model names an LED controller vendor; none where WMI is absent.</summary>
+    /// <summary>Lists disk drives (Win32_DiskDrive; DiskDriveStandIn where WMI is absent) whose model names an LED controller vendor.</summary>
     public class DiskDriveFinder
     {
         public static DiskDriveFinder Instance { get; } = new DiskDriveFinder();
         public void Find(McuVendors vendors, ref List<DiskDriveBriefInfo> drives)
         {
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return;
+            foreach (string m in Models())
+            {
+                string model = m.ToUpper();
+                McuVendors v = model.Contains("PATRIOT") ? McuVendors.Patriot : model.Contains("PHISON") ? McuVendors.Phison : model.Contains("ENE") ? McuVendors.ENE : McuVendors.None;
+                if ((v & vendors) != 0) drives.Add(new DiskDriveBriefInfo { Model = model, MCUVendor = v });
+            }
+        }
+
+        static List<string> Models()
+        {
+            var models = new List<string>();
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return DiskDriveStandIn.Models();
             try
             {
                 using (var s = new System.Management.ManagementObjectSearcher("SELECT Model FROM Win32_DiskDrive"))
-                    foreach (var o in s.Get())
-                    {
-                        string model = Convert.ToString(o["Model"]).ToUpper();
-                        McuVendors v = model.Contains("PATRIOT") ? McuVendors.Patriot : model.Contains("PHISON") ? McuVendors.Phison : model.Contains("ENE") ? McuVendors.ENE : McuVendors.None;
-                        if ((v & vendors) != 0) drives.Add(new DiskDriveBriefInfo { Model = model, MCUVendor = v });
-                    }
+                    foreach (var o in s.Get()) models.Add(Convert.ToString(o["Model"]));
             }
             catch (Exception ex) { LogFile.wrLog("DiskDriveFinder: " + ex.Message); }
+            return models;
         }
     }
 }
