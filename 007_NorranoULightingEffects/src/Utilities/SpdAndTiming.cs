@@ -163,12 +163,31 @@ namespace Norrano.ULightingEffects.Utilities
 
 namespace Norrano.ULightingEffects.Drawing
 {
-    public class LedColor
+    /// <summary>Converts (Convert.ToUInt32) to its packed 0xFFRRGGBB value, as the effect threads read it.</summary>
+    public class LedColor : IConvertible
     {
         public byte Red { get; set; }
         public byte Green { get; set; }
         public byte Blue { get; set; }
         public LedColor(Color c) { Red = c.R; Green = c.G; Blue = c.B; }
+
+        public uint ToUInt32(IFormatProvider provider) => 0xFF000000u | (uint)(Red << 16 | Green << 8 | Blue);
+        public TypeCode GetTypeCode() => TypeCode.Object;
+        bool IConvertible.ToBoolean(IFormatProvider provider) => throw new InvalidCastException();
+        byte IConvertible.ToByte(IFormatProvider provider) => throw new InvalidCastException();
+        char IConvertible.ToChar(IFormatProvider provider) => throw new InvalidCastException();
+        DateTime IConvertible.ToDateTime(IFormatProvider provider) => throw new InvalidCastException();
+        decimal IConvertible.ToDecimal(IFormatProvider provider) => throw new InvalidCastException();
+        double IConvertible.ToDouble(IFormatProvider provider) => throw new InvalidCastException();
+        short IConvertible.ToInt16(IFormatProvider provider) => throw new InvalidCastException();
+        int IConvertible.ToInt32(IFormatProvider provider) => throw new InvalidCastException();
+        long IConvertible.ToInt64(IFormatProvider provider) => throw new InvalidCastException();
+        sbyte IConvertible.ToSByte(IFormatProvider provider) => throw new InvalidCastException();
+        float IConvertible.ToSingle(IFormatProvider provider) => throw new InvalidCastException();
+        string IConvertible.ToString(IFormatProvider provider) => throw new InvalidCastException();
+        object IConvertible.ToType(Type conversionType, IFormatProvider provider) => throw new InvalidCastException();
+        ushort IConvertible.ToUInt16(IFormatProvider provider) => throw new InvalidCastException();
+        ulong IConvertible.ToUInt64(IFormatProvider provider) => throw new InvalidCastException();
     }
 
     public static class ColorUtil
