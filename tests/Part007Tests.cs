@@ -7,6 +7,7 @@ using Norrano.ULightingEffects;
 using Norrano.ULightingEffects.Devices;
 using Norrano.ULightingEffects.Devices.CorsairV4.Native;
 using Norrano.ULightingEffects.Devices.ENE;
+using Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule;
 using Xunit;
 using M = Norrano.ULightingEffects.UleLightingEffectModes;
 
@@ -21,7 +22,12 @@ namespace Tests
         // LED controller addresses of the two emulated modules of each kit.
         const int K0 = 0xC0, K1 = 0xC2, E0 = 0xE0, E1 = 0xE2;
 
-        public void Dispose() { PeripheralDeviceManagement.ReleaseInstance(); Environment.SetEnvironmentVariable("ULE_SMB_MODULES", null); }
+        public void Dispose()
+        {
+            PeripheralDeviceManagement.ReleaseInstance();
+            Environment.SetEnvironmentVariable("ULE_SMB_MODULES", null);
+            Environment.SetEnvironmentVariable("ULE_MISC_DEVICES", null);
+        }
 
         // Switches the emulated kit (passing through "none" resets its registers), then probes.
         static PeripheralDeviceManagement Detect(string kit, UleMemDeviceVendor vendor = UleMemDeviceVendor.Unknown)
@@ -64,6 +70,60 @@ namespace Tests
             var m = Detect("kingston");
             Assert.Equal(0u, m.SetLEDEffect(255, 128, 0, 2, (int)M.Still));
             Assert.Equal(new byte[] { 0xFF, 0x80, 0x00, 0x44 }, Peek(K1, 0x31, 0x32, 0x33, 0x08));
+        }
+
+        [Fact]
+        public void SetLEDEffect2_KingstonWritesModeAndColour_TurnOffEndsDarkWithDone()
+        {
+            var m = Detect("kingston");
+            Assert.Equal(0u, m.SetLEDEffect2((int)M.Breath, 0x12AB34, 2, 5, false));
+            Assert.Equal(new byte[] { 3, 0x12, 0xAB, 0x34, 80, 0x44 }, Peek(K0, 0x09, 0x31, 0x32, 0x33, 0x20, 0x08));
+            m.TurnOffRamLed();
+            Assert.Equal(new byte[] { 0, 0x44, 0, 0x44 }, new[] { ule_stub_peek(K0, 0x20), ule_stub_peek(K0, 0x08), ule_stub_peek(K1, 0x20), ule_stub_peek(K1, 0x08) });
+        }
+
+        // Kit, vendor and the first LED controller: the SPD probe runs first, as the host does at start.
+        [Theory]
+        [InlineData("galax", UleMemDeviceVendor.Galax, 0xE0)]
+        [InlineData("patriot", UleMemDeviceVendor.Patriot, 0x70)]
+        [InlineData("patriot_uh", UleMemDeviceVendor.Patriot_UH, 0x78)]
+        [InlineData("corsair", UleMemDeviceVendor.Corsair, 0xB0)]
+        [InlineData("it8295", UleMemDeviceVendor.Use_IT8295, 0xD0)]
+        [InlineData("it8232", UleMemDeviceVendor.Use_IT8232, 0xD2)]
+        [InlineData("sonix", UleMemDeviceVendor.Sonix, 0x80)]
+        public void VendorProbe_FindsItsModuleAndEffectReachesIt(string kit, UleMemDeviceVendor vendor, int controller)
+        {
+            Detect(kit);
+            var m = PeripheralDeviceManagement.CreateInstance(vendor, ".");
+            Assert.Equal(new object[] { true, vendor }, new object[] { m.IsSupported, m.Manufacturer });
+            Assert.Equal(0u, m.SetLEDEffect2((int)M.Still, 0x12AB34, 2, 5, false));
+            Assert.Equal(new byte[] { 0x12, 0xAB, 0x34 }, Peek(controller, 0x21, 0x22, 0x23));
+        }
+
+        [Fact]
+        public void NuvotonProbe_FindsModule_StillSendsEachLedColour()
+        {
+            var m = Detect("nuvoton", UleMemDeviceVendor.NuvoTon);
+            Assert.Equal(UleMemDeviceVendor.NuvoTon, m.Manufacturer);
+            m.SetLEDEffect2((int)M.Still, 0x112233, 2, 5, false);
+            Assert.Equal(Enumerable.Repeat(0x332211, 8), NuvotonNativeMethods.Leds);
+        }
+
+        [Fact]
+        public void DiskAndAverMedia_FoundUnderSetting_EffectAndTurnOffReachThem()
+        {
+            Environment.SetEnvironmentVariable("ULE_MISC_DEVICES", "ene-disk,avermedia-card");
+            var m = Detect("none");
+            m.Disk_LED_Object(UleMcuTypes.Mcu_IT7236, 0, UleMBIdentifyNumber.A_X399);
+            Assert.Equal(new object[] { true, UleDiskDeviceVendor.ENE }, new object[] { m.IsSupported, m.Manufacturer4Disk });
+            m.SetLEDEffect2((int)M.Breath, 0x12AB34, 2, 5, false);
+            Assert.Equal(new byte[] { 2, 0x12, 0xAB, 0x34 }, Peek(0xCC, 0x20, 0x21, 0x22, 0x23));
+            m.TurnOffRamLed();
+            Assert.Equal(new byte[] { 0, 0, 0 }, Peek(0xCC, 0x20, 0x21, 0x24));
+            m.AverMedia_AddonCardObject();
+            Assert.True(m.IsSupported);
+            m.SetLEDEffect(0x12, 0xAB, 0x34, 2, (int)M.Still);
+            Assert.Equal(new byte[] { 1, 0x12, 0xAB, 0x34 }, Peek(0x90, 0x20, 0x21, 0x22, 0x23));
         }
 
         [Fact]
@@ -129,6 +189,10 @@ namespace Tests
             m.GenericDevs_LED_CorsairObject();
             Assert.Equal(0u, m.SetLEDEffect(0, 0, 255, 2, (int)M.Still));
             Assert.All(CorsairV4Sdk.LedColors["{kbd-1}"], c => Assert.Equal(unchecked((int)0xFF0000FF), c));
+            // The breath thread reads the effect colour back as a packed value before it sends any.
+            Assert.Equal(0u, m.SetLEDEffect(0x12, 0xAB, 0x34, 2, (int)M.Breath));
+            for (int i = 0; i < 100 && CorsairV4Sdk.LedColors["{kbd-1}"][0] == unchecked((int)0xFF0000FF); i++) System.Threading.Thread.Sleep(10);
+            Assert.NotEqual(unchecked((int)0xFF0000FF), CorsairV4Sdk.LedColors["{kbd-1}"][0]);
             m.Dispose();
             Assert.False(CorsairV4Sdk.Connected);
             Assert.True(m.IsDisposed);
