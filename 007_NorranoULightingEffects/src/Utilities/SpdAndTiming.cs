@@ -25,7 +25,7 @@ namespace Norrano.ULightingEffects.Metadata.SPD
     {
         static MemorySPDDumpFile instance;
         static readonly Dictionary<int, string> Jedec = new Dictionary<int, string>
-        { { 0x0198, "Kingston" }, { 0x029E, "Corsair" }, { 0x04CD, "G.Skill" } };
+        { { 0x0198, "Kingston" }, { 0x029E, "Corsair" }, { 0x04CD, "G.Skill" }, { 0x0502, "Patriot Memory (PDP Systems)" }, { 0x0892, "Galaxy Microsystems" } };
 
         public List<MemorySPDInfo> SPDInfos { get; } = new List<MemorySPDInfo>();
         public SMBIOSMemoryTypes MemoryType { get; private set; }
@@ -99,24 +99,31 @@ namespace Norrano.ULightingEffects.Metadata.Disk
         public McuVendors MCUVendor { get; set; }
     }
 
-    /// <summary>Lists disk drives (Win32_DiskDrive) whose model names an LED controller vendor; none where WMI is absent.</summary>
+    /// <summary>Lists disk drives (Win32_DiskDrive; DiskDriveStandIn where WMI is absent) whose model names an LED controller vendor.</summary>
     public class DiskDriveFinder
     {
         public static DiskDriveFinder Instance { get; } = new DiskDriveFinder();
         public void Find(McuVendors vendors, ref List<DiskDriveBriefInfo> drives)
         {
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return;
+            foreach (string m in Models())
+            {
+                string model = m.ToUpper();
+                McuVendors v = model.Contains("PATRIOT") ? McuVendors.Patriot : model.Contains("PHISON") ? McuVendors.Phison : model.Contains("ENE") ? McuVendors.ENE : McuVendors.None;
+                if ((v & vendors) != 0) drives.Add(new DiskDriveBriefInfo { Model = model, MCUVendor = v });
+            }
+        }
+
+        static List<string> Models()
+        {
+            var models = new List<string>();
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return DiskDriveStandIn.Models();
             try
             {
                 using (var s = new System.Management.ManagementObjectSearcher("SELECT Model FROM Win32_DiskDrive"))
-                    foreach (var o in s.Get())
-                    {
-                        string model = Convert.ToString(o["Model"]).ToUpper();
-                        McuVendors v = model.Contains("PATRIOT") ? McuVendors.Patriot : model.Contains("PHISON") ? McuVendors.Phison : model.Contains("ENE") ? McuVendors.ENE : McuVendors.None;
-                        if ((v & vendors) != 0) drives.Add(new DiskDriveBriefInfo { Model = model, MCUVendor = v });
-                    }
+                    foreach (var o in s.Get()) models.Add(Convert.ToString(o["Model"]));
             }
             catch (Exception ex) { LogFile.wrLog("DiskDriveFinder: " + ex.Message); }
+            return models;
         }
     }
 }
@@ -156,12 +163,31 @@ namespace Norrano.ULightingEffects.Utilities
 
 namespace Norrano.ULightingEffects.Drawing
 {
-    public class LedColor
+    /// <summary>Converts (Convert.ToUInt32) to its packed 0xFFRRGGBB value, as the effect threads read it.</summary>
+    public class LedColor : IConvertible
     {
         public byte Red { get; set; }
         public byte Green { get; set; }
         public byte Blue { get; set; }
         public LedColor(Color c) { Red = c.R; Green = c.G; Blue = c.B; }
+
+        public uint ToUInt32(IFormatProvider provider) => 0xFF000000u | (uint)(Red << 16 | Green << 8 | Blue);
+        public TypeCode GetTypeCode() => TypeCode.Object;
+        bool IConvertible.ToBoolean(IFormatProvider provider) => throw new InvalidCastException();
+        byte IConvertible.ToByte(IFormatProvider provider) => throw new InvalidCastException();
+        char IConvertible.ToChar(IFormatProvider provider) => throw new InvalidCastException();
+        DateTime IConvertible.ToDateTime(IFormatProvider provider) => throw new InvalidCastException();
+        decimal IConvertible.ToDecimal(IFormatProvider provider) => throw new InvalidCastException();
+        double IConvertible.ToDouble(IFormatProvider provider) => throw new InvalidCastException();
+        short IConvertible.ToInt16(IFormatProvider provider) => throw new InvalidCastException();
+        int IConvertible.ToInt32(IFormatProvider provider) => throw new InvalidCastException();
+        long IConvertible.ToInt64(IFormatProvider provider) => throw new InvalidCastException();
+        sbyte IConvertible.ToSByte(IFormatProvider provider) => throw new InvalidCastException();
+        float IConvertible.ToSingle(IFormatProvider provider) => throw new InvalidCastException();
+        string IConvertible.ToString(IFormatProvider provider) => throw new InvalidCastException();
+        object IConvertible.ToType(Type conversionType, IFormatProvider provider) => throw new InvalidCastException();
+        ushort IConvertible.ToUInt16(IFormatProvider provider) => throw new InvalidCastException();
+        ulong IConvertible.ToUInt64(IFormatProvider provider) => throw new InvalidCastException();
     }
 
     public static class ColorUtil
