@@ -6,6 +6,8 @@ using Norrano.Engine.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.AutoFanStopMode;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
+using Norrano.EnvironmentControl.Common.Mainboard;
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary;
 using Xunit;
@@ -47,6 +49,25 @@ namespace Tests
             Assert.False(AutoFanStopService.Fans[1].IsEnabled);
             Assert.Equal(30, AutoFanStopService.Fans[1].TemperatureInputConfig.MinimumValue);
             Assert.False(w.Write(new List<AutoFanStopConfig> { user[0] }));
+        }
+
+        [Fact]
+        public void ImportTakesCurveOfSameTitleKeepingShownInput()
+        {
+            var shown = new List<SmartFanDataPointConfig> { Curve("CPU_FAN", 40), Curve("SYS_FAN1", 40) }; shown[0].TemperatureInputSelection = 2;
+            var merged = new List<SmartFanDataPointConfig>();
+            FanDataConverter.CopyTo4ImportFromFile(shown, new List<SmartFanDataPointConfig> { Curve("SYS_FAN2", 60), Curve("CPU_FAN", 50) }, ref merged);
+            Assert.Equal(new[] { 50.0, 40.0 }, new[] { merged[0].ModeSettings[0].DataPoints[0].X, merged[1].ModeSettings[0].DataPoints[0].X });
+            Assert.Equal(2, merged[0].TemperatureInputSelection);
+        }
+
+        [Fact]
+        public void IntelHealthNumberGivesPanelGroupForUnlistedBoards()
+        {
+            Assert.True(MotherboardFormFactorConverter.To(0x2_20050809UL, out MotherboardGroupIdentificationDescription d, out var f));
+            Assert.Equal(new ulong[] { 0x20050809, 8 }, new ulong[] { d.GroupNumber, (ulong)d.TemperatureInputCount });
+            Assert.Equal(MotherboardFormFactors.MicroATX, f);
+            Assert.Equal(0x7106090BU, (uint)MotherboardGroupParser.To(0x7106090B));
         }
 
         [Fact]

@@ -13,16 +13,16 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
     public enum MotherboardFormFactors { Unknown, ATX, MicroATX, MiniITX }
 
 
-    /// <summary>Decodes a health number: bits 16..47 hold the group number, bits 0..1 the form factor
-    /// (1 ATX, 2 Micro-ATX, 3 Mini-ITX); the group number's second byte is the temperature input count.</summary>
+    /// <summary>Decodes a health number: bits 0..31 hold the group number, as the panels read it, bits 32..33 the
+    /// form factor (1 ATX, 2 Micro-ATX, 3 Mini-ITX); the group number's second byte is the temperature input count.</summary>
     public static class MotherboardFormFactorConverter
     {
         static bool Decode<T>(ulong health, bool check, out T description, out MotherboardFormFactors formFactor) where T : MotherboardGroupIdentificationBasicDescription, new()
         {
             description = null;
-            formFactor = (MotherboardFormFactors)(health & 0x3);
+            formFactor = (MotherboardFormFactors)((health >> 32) & 0x3);
             if (formFactor == MotherboardFormFactors.Unknown) formFactor = MotherboardFormFactors.ATX;
-            ulong group = (health >> 16) & 0xFFFFFFFF;
+            ulong group = health & 0xFFFFFFFF;
             if (check && (health <= 0xFFFF || group == 0)) return false;
             description = new T { GroupNumber = group, TemperatureInputCount = (int)((group >> 8) & 0xFF) };
             return true;
@@ -67,11 +67,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 
     public static class MotherboardGroupParser
     {
-        public static MotherboardGroupIdentification To(ulong groupNumber)
-        {
-            if (!Enum.IsDefined(typeof(MotherboardGroupIdentification), (uint)groupNumber)) throw new ArgumentException("unknown group " + groupNumber.ToString("X"));
-            return (MotherboardGroupIdentification)(uint)groupNumber;
-        }
+        public static MotherboardGroupIdentification To(ulong groupNumber) => (MotherboardGroupIdentification)(uint)groupNumber;
         public static void Copy(MotherboardGroupIdentificationBasicDescription source, ref MotherboardGroupIdentificationBasicDescription destination)
         {
             if (source == null) return;
