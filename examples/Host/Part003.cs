@@ -36,7 +36,7 @@ namespace Host
                 Print003(result);
                 return 0;
             };
-            // fan-autostop [title-to-enable min]: the emulated service holds CPU_FAN and SYS_FAN1; writes a change, prints before/after.
+            // fan-autostop [title on|off min]: the emulated service holds CPU_FAN and SYS_FAN1; writes a change, prints before/after.
             Commands["fan-autostop"] = args =>
             {
                 var fans = new List<AutoFanStopConfig>();
@@ -45,10 +45,23 @@ namespace Host
                 var wrapper = new FanAutoStopWrapper();
                 Console.WriteLine("supported={0}", wrapper.IsSupported); Print003(wrapper.Configures);
                 var changed = wrapper.Configures.ConvertAll(c => (AutoFanStopConfig)c.Clone());
-                var target = changed.Find(c => c.Title == (args.Length > 0 ? args[0] : "CPU_FAN"));
-                target.IsEnabled = true; target.TemperatureInputConfig.MinimumValue = args.Length > 1 ? int.Parse(args[1]) : 35;
+                var title = args.Length > 0 ? args[0] : "CPU_FAN";
+                var target = changed.Find(c => c.Title == title);
+                if (target == null) { Console.WriteLine("unknown fan title {0}", title); return 1; }
+                target.IsEnabled = args.Length < 2 || args[1] == "on"; target.TemperatureInputConfig.MinimumValue = args.Length > 2 ? int.Parse(args[2]) : 35;
                 Console.WriteLine("write={0} service writes={1}", wrapper.Write(changed), AutoFanStopService.Writes.Count);
                 wrapper.Refresh(); Print003(wrapper.Configures);
+                return 0;
+            };
+            // fan-import [shown titles] [imported titles] (comma-separated): merges imported curves (first point 50, input 0)
+            // into the shown ones (first point 40, inputs 1, 2, ...) by title; prints the result.
+            Commands["fan-import"] = args =>
+            {
+                var shown = new List<SmartFanDataPointConfig>(); var imported = new List<SmartFanDataPointConfig>(); var merged = new List<SmartFanDataPointConfig>();
+                foreach (var t in (args.Length > 0 ? args[0] : "CPU_FAN,SYS_FAN1").Split(',')) { var c = Curve003(t, 40, 2); c.TemperatureInputSelection = shown.Count + 1; shown.Add(c); }
+                foreach (var t in (args.Length > 1 ? args[1] : "CPU_FAN").Split(',')) { var c = Curve003(t, 50, 4); c.TemperatureInputSelection = 0; imported.Add(c); }
+                FanDataConverter.CopyTo4ImportFromFile(shown, imported, ref merged);
+                foreach (var c in merged) Console.WriteLine("{0} imported-at={1} input={2} first={3}", c.Title, FanDataConverter.IndexOf(c.Title, imported), c.TemperatureInputSelection, c.ModeSettings[0].DataPoints[0].X);
                 return 0;
             };
             // fan-default-mode: default smart-fan levels for this processor (or EZTUNE_CPU=vendor:signature).
