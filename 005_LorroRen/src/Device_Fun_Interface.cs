@@ -188,7 +188,8 @@ namespace LorroRen
         Dynamic_MB,
         Dynamic_Other,
         CorsairDevice,
-        Monitor_2
+        Monitor_2,
+        UwpApp
     };
 
     // support the capability keys, it can support some function, the tool will do the checking 

@@ -24,7 +24,8 @@ namespace LorroRen
         Driver = 0,
         Software = 1,
         Firmware = 2,
-        Bios = 3
+        Bios = 3,
+        GameWin
     }
 
     public class StatusInfo

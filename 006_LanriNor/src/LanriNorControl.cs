@@ -1235,11 +1235,11 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, false);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.Software;
+                            updateItemInfo.ItemType = UpdateType.GameWin;
                             //Google Need to install 1st.
                             if(item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome)
                             {
-                                updateItemInfo.Product = Category_ID_Enum.Unknown;
+                                updateItemInfo.Product = Category_ID_Enum.UwpApp;
                                 // The Chrome entry reports "Latest" instead of a numeric new
                                 // version.
                                 updateItemInfo.NewVersion = "Latest";
@@ -1264,11 +1264,11 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, true);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.Software;
+                            updateItemInfo.ItemType = UpdateType.GameWin;
                             //Google Need to install 1st.
                             if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome)
                             {
-                                updateItemInfo.Product = Category_ID_Enum.Unknown;
+                                updateItemInfo.Product = Category_ID_Enum.UwpApp;
                                 noUpdateItems.Insert(0, updateItemInfo);
                             }
                             //Norton need to install 1st.
@@ -1649,7 +1649,7 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, false);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.Software;
+                            updateItemInfo.ItemType = UpdateType.GameWin;
 
                             //Norton need install 1st.
                             if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
@@ -1666,7 +1666,7 @@ namespace LanriNor
                         updateItemInfo = RAW_Table_Info.Get_Update_Special_List_By_Registry(item.DriverID, item, true);
                         if (updateItemInfo != null)
                         {
-                            updateItemInfo.ItemType = UpdateType.Software;
+                            updateItemInfo.ItemType = UpdateType.GameWin;
 
                             if (item.DriverID == (int)MB_Update_Lib.ExceptionDriverID.ExDrv_Norton)
                             {
