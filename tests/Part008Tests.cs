@@ -114,15 +114,32 @@ namespace Tests
             }
         }
 
+        // IteDevFw enumerates the bus once per process, so both controllers are plugged before the first one is made.
+        static readonly Lazy<IteDevFw> m_Ite = new Lazy<IteDevFw>(() =>
+        {
+            McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = 0x5701, FwCode = "0x0E000301", BspVersion = "1.2" });
+            McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = 0x5702, FwCode = "0x0D000201", BspVersion = "2.1" });
+            return new IteDevFw(true);
+        });
+
         [Fact]
         public void IteFw_OnlyMatchingCodeCounts()
         {
-            McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = 0x5701, FwCode = "0x0E000301", BspVersion = "1.2" });
-            IteDevFw fw = new IteDevFw(true);
+            IteDevFw fw = m_Ite.Value;
             string ver = "";
             Assert.False(fw.GetDevIte5701FwUpdateInfo(fw.GetFwCodebyDriverId(ExceptionDriverID.ExDrv_FW_Update_5701_1), ref ver));
             Assert.True(fw.GetDevIte5701FwUpdateInfo(fw.GetFwCodebyDriverId(ExceptionDriverID.ExDrv_FW_Update_5701_3), ref ver));
             Assert.Equal("1.2", ver);
+        }
+
+        [Fact]
+        public void IteFw_5702_ReadThroughItsOwnPath()
+        {
+            IteDevFw fw = m_Ite.Value;
+            string code = fw.GetFwCodebyDriverId(ExceptionDriverID.ExDrv_FW_Update_5702_4), ver = "";
+            Assert.False(fw.GetDevIte5701FwUpdateInfo(code, ref ver));
+            Assert.True(fw.GetDevIte5702FwUpdateInfo(code, ref ver));
+            Assert.Equal("2.1", ver);
         }
 
         [Fact]

@@ -120,10 +120,11 @@ namespace Host
             };
             // mb-fwtable: MSDM check over the ACPI firmware tables.
             Commands["mb-fwtable"] = a => { Console.WriteLine("MSDM: " + new SystemFwTable_Lib().CheckMSDMbySysFwTable()); return 0; };
-            // mb-itefw [5701 fw code] [version]: plugs an emulated ITE 5701 and reads the firmware info for every 5701/5702 driver ID.
+            // mb-itefw [5701|5702] [fw code] [version]: plugs an emulated ITE 5701 or 5702 and reads the firmware info for every 5701/5702 driver ID.
             Commands["mb-itefw"] = a =>
             {
-                McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = 0x5701, FwCode = a.Length > 0 ? a[0] : "0x0E000301", BspVersion = a.Length > 1 ? a[1] : "1.0.2.3" });
+                bool b5702 = a.Length > 0 && a[0] == "5702";
+                McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = (ushort)(b5702 ? 0x5702 : 0x5701), FwCode = a.Length > 1 ? a[1] : b5702 ? "0x0D000201" : "0x0E000301", BspVersion = a.Length > 2 ? a[2] : "1.0.2.3" });
                 IteDevFw fw = new IteDevFw(true);
                 foreach (ExceptionDriverID id in Enum.GetValues(typeof(ExceptionDriverID)))
                 {
