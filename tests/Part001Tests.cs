@@ -85,7 +85,7 @@ namespace Tests
             string all = log.Last(l => l.StartsWith("CC 20 FF"));
             Assert.Equal(new[] { "01", "FF" }, all.Split(' ').Skip(11).Take(2)); // Mode_Sel static, full brightness
             Assert.Equal(0x00FF00u, Color(all));
-            Assert.Equal("CC 28 FF 07", log[Array.IndexOf(log, all) - 1]);
+            Assert.Equal("CC 28 FF 07", log.Last()); // applied at once
         }
 
         [Fact]
@@ -95,6 +95,21 @@ namespace Tests
             Assert.Equal(0u, rgb.EasySetRGB("{\"ledMode\":1,\"ledColor0\":255,\"spLv\":5,\"briLv\":9}"));
             var zones = Log("hid.log").Where(l => Color(l) == 0xFF).Select(l => l.Substring(3, 2));
             Assert.Equal(new[] { "20", "21", "25", "26" }, zones); // zones mapped to divisions 0, 1, 5, 6
+            Assert.Equal("CC 28 FF 07", Log("hid.log").Last());
+        }
+
+        [Fact]
+        public void ZoneEffect_PatternReachesControllerAsItsMode_UnmappedPatternFails()
+        {
+            var rgb = Board("it8297");
+            rgb.SetZoneEffect(3, (int)RgbCommon.PatternType.Breathing, 0x00FF80, 10, 8);
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3));
+            Assert.Equal("02", Log("hid.log").Last(l => l.StartsWith("CC 26 ")).Split(' ')[11]); // Mode_Sel breathing
+            rgb.SetZoneEffect(3, (int)RgbCommon.PatternType.Music_ColorMode, 0x00FF80, 10, 8);
+            rgb.sInfo = rgb.GetLedSetting();
+            rgb.Apply(3);
+            Assert.Equal("CC 26", Log("hid.log").Last(l => l.StartsWith("CC 26"))); // cleared, and no mode written
         }
 
         [Fact]
@@ -117,6 +132,7 @@ namespace Tests
             Assert.Equal(0, rgb.SetAllLedColor(0x00FF00));
             Assert.Equal(new[] { "Set_IT86xx_LedMode 0 1 65280", "Set_IT86xx_LedMode 1 1 65280" }, Log("io.log").Skip(1));
             Assert.Equal(0x00FF00u, Color(Log("hid.log").Last(l => l.StartsWith("CC 20 FF"))));
+            Assert.Equal("CC 28 FF", Log("hid.log").Last());
             rgb.SetZoneEffect(3, 1, 0x0000FF, 9, 5);
             rgb.sInfo = rgb.GetLedSetting();
             Assert.Equal(0, rgb.Apply(3));
@@ -135,6 +151,39 @@ namespace Tests
             Assert.Contains("01 5A 00 FF 00 00 00 84 03 84 03", smb.First(l => l.StartsWith("D0 20 ")));
             Assert.Equal("D0 17 FF 01", smb.Last());
             Assert.NotEqual(0, rgb.SetZoneEffect(5, 1, 0, 9, 5));
+        }
+
+        [Fact]
+        public void IT86xx_ColourSyncedHeaderEffectAndScenes()
+        {
+            var rgb = Board("it86xx");
+            Assert.Equal(0, rgb.SetAllLedColor(0x12ABEF));
+            Assert.Contains(Log("io.log"), l => l.StartsWith("Set_IT86xx_LedMode_ARGB_PWM_SYNC ") && l.EndsWith(" 1223663"));
+            rgb.SetZoneEffect(2, (int)RgbCommon.PatternType.Breathing, 0x00FF80, 9, 5);
+            rgb.SetZoneEffect(1, (int)RgbCommon.PatternType.Pat_Scenes, 0, 9, 5);
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3));
+            Thread.Sleep(1500); // each step lasts 1 s
+            Assert.Contains("Set_IT86xx_LedMode_ARGB 1 2 65408", Log("io.log")); // zone 2: header 2, channel 1
+            Assert.Contains("Set_IT86xx_LedMode_ARGB 0 0 16711680", Log("io.log")); // header 1 runs zone 5 of usdata2.xml
+        }
+
+        [Fact]
+        public void IT86xx_CorrectionAdjustsHeaderAndKeepsIt()
+        {
+            string usdata = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "usdata2.xml"), kept = File.ReadAllText(usdata);
+            try
+            {
+                var rgb = Board("it86xx");
+                Assert.Equal(0, rgb.PrepareCorrection(StripLight.Strip2));
+                rgb.CorrectionStep1(); rgb.WhatColorSee(1, 2);
+                rgb.CorrectionStep2(); rgb.WhatColorSee(2, 3);
+                rgb.CorrectionStep3(); rgb.WhatColorSee(3, 1);
+                Assert.Equal(1, rgb.CorrectionDone());
+                Assert.Equal("Adjust_IT86xx_RGB_ARGB 0 5", Log("io.log").Last()); // answers 1,2,3 (step 3 first): adjust code 5
+                Assert.Contains("argb1=\"5\"", File.ReadAllText(usdata));
+            }
+            finally { File.WriteAllText(usdata, kept); }
         }
 
         [Fact]
@@ -170,6 +219,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Argb20Effect_HeaderSettingPlaysOnScannedStrips()
+        {
+            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header0Setting.json");
+            var rgb = Board("it5711");
+            Assert.Equal(0, rgb.Apply(21));
+            File.WriteAllText(setting, "{\"totalLEDs\":45,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":16711680,\"iSpLv\":2,\"iBriLv\":4," +
+                "\"lstSectionInfo\":[{\"start_sn\":0,\"length\":45}],\"lstExpColor\":[]}]}");
+            try
+            {
+                Assert.Equal(0, rgb.Apply(8));
+                Thread.Sleep(300);
+                Assert.Contains(Log("hid.log"), l => l.StartsWith("CC 58 00 00 39 00 00 FF 00 00 FF")); // red, in the strip's calibrated order
+            }
+            finally { rgb.Apply(7); File.Delete(setting); }
+        }
+
+        [Fact]
         public void Settings_PowerStateToBiosAndSaveToController()
         {
             var rgb = Board("it8297");
@@ -179,6 +245,15 @@ namespace Tests
             Assert.Contains("led_pwr_state_value=0", File.ReadAllLines(Bios));
             rgb.SaveSetting(2);
             Assert.Equal("CC 5E", Log("hid.log").Last());
+        }
+
+        [Fact]
+        public void Settings_IT8295PowerStateLeavesEffects()
+        {
+            var rgb = Board("it8295");
+            rgb.sInfo = "1";
+            Assert.Equal(0, rgb.Apply(101));
+            Assert.Equal(new[] { "BIOS led_pwr_state_value=1" }, Log("smb.log"));
         }
     }
 }

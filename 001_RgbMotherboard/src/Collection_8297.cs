@@ -77,11 +77,12 @@ namespace RgbMotherboard
                 if (iMcu == -1 || iMcu == i) lstM97[i].Start_SWaveMode1(Direction, Speed_Lv, Brightness_Lv);
         }
 
-        internal uint SetLedEffect(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int Divisions = -1, bool bApplyNow = false)
+        // Applied at once unless told not to, as RGB_Motherboard.3.cs and .4.cs call it.
+        internal uint SetLedEffect(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int Divisions = -1, bool bApplyNow = true)
             => ForAll(m => m.SetLedEffect(mode, iColor, speed_Lv, Brightness_Lv, Divisions, bApplyNow));
 
-        internal uint SetLedEffectEx(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int action_zone)
-            => ForAll(m => m.SetLedEffectEx(mode, iColor, speed_Lv, Brightness_Lv, (uint)action_zone));
+        internal uint SetLedEffectEx(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int action_zone, bool bApplyNow = true)
+            => ForAll(m => m.SetLedEffectEx(mode, iColor, speed_Lv, Brightness_Lv, (uint)action_zone, bApplyNow));
 
         internal uint AdvancedSetMode(int iZone, LMode_8297 mode, uint uColor, int spLv, int briLv)
         {
@@ -154,7 +155,12 @@ namespace RgbMotherboard
                         else if (divis == 3) iArgb20Flag2 |= APP_DEF.ARGB_V2_2;
                         break;
                     default:
-                        if (!Enum.TryParse(((PatternType)p.ledMode).ToString(), out LMode_8297 mode)) mode = LMode_8297.Static;
+                        if (!ToMode((PatternType)p.ledMode, out LMode_8297 mode, ref iSpecialCase))
+                        {
+                            LogFile.wrLog(string.Format("[err_560]: Collection_8297.AdvnacedSetMode4(), zone {0}: pattern {1} has no controller mode.", i, p.ledMode), false);
+                            result = ERROR_INVALID_OPERATION;
+                            break;
+                        }
                         result = m.AdvancedSetMode(divis, mode, re_color, p.spLv, p.briLv, iSpecialCase);
                         break;
                 }
@@ -162,14 +168,59 @@ namespace RgbMotherboard
             return result;
         }
 
-        /// <summary>jStr holds one LEDParam that all zones take.</summary>
+        /// <summary>
+        /// The controller mode of a pattern, as MixControl.AdvnacedSetMode maps them (only Static, Spectrum_Cycle,
+        /// Breathing and ColorChange_IT8297 keep the special case). As MCU_8297.TransferToLMode8297 maps them, flashing
+        /// takes Flash and the colour cycles ColorCycle. Any other pattern has no mode.
+        /// </summary>
+        private static bool ToMode(PatternType p, out LMode_8297 mode, ref int iSpecialCase)
+        {
+            switch (p)
+            {
+                case PatternType.Static: mode = LMode_8297.Static; return true;
+                case PatternType.Spectrum_Cycle: mode = LMode_8297.Spectrum_Cycle; return true;
+                case PatternType.Breathing: mode = LMode_8297.Breathing; return true;
+                case PatternType.ColorChange_IT8297: mode = LMode_8297.ColorChange_IT8297; return true;
+            }
+            iSpecialCase = 0;
+            switch (p)
+            {
+                case PatternType.Comet: mode = LMode_8297.Comet; return true;
+                case PatternType.Wave: mode = LMode_8297.Wave_IT8296; return true;
+                case PatternType.DropDrop_IT8296: mode = LMode_8297.DropDrop_IT8296; return true;
+                case PatternType.Rainbow_IT8296: mode = LMode_8297.Rainbow_IT8296; return true;
+                case PatternType.Flood_IT8296: mode = LMode_8297.Flood_IT8296; return true;
+                case PatternType.Thunder_IT8297: mode = LMode_8297.Thunder_IT8297; return true;
+                case PatternType.Meteor_IT8297: mode = LMode_8297.Meteor_IT8297; return true;
+                case PatternType.River_IT8297: mode = LMode_8297.River_IT8297; return true;
+                case PatternType.Firework_IT8297: mode = LMode_8297.Firework_IT8297; return true;
+                case PatternType.Power_IT8297: mode = LMode_8297.Power_IT8297; return true;
+                case PatternType.Scan_IT8297: mode = LMode_8297.Scan_IT8297; return true;
+                case PatternType.StarSky_IT8297: mode = LMode_8297.StarSky_IT8297; return true;
+                case PatternType.Twinkling: mode = LMode_8297.Twinkling; return true;
+                case PatternType.Music: mode = LMode_8297.Music; return true;
+                case PatternType.I2C_SCENE: mode = LMode_8297.I2C_SCENE; return true;
+                case PatternType.Flash:
+                case PatternType.Flashing: mode = LMode_8297.Flash; return true;
+                case PatternType.ColorCycle:
+                case PatternType.PATTERN_COLORCYCLE:
+                case PatternType.PATTERN_COLORCYCLE_CYCLING: mode = LMode_8297.ColorCycle; return true;
+            }
+            mode = LMode_8297.None;
+            return false;
+        }
+
+        /// <summary>jStr holds one LEDParam that all zones take; the zones are applied at once.</summary>
         internal uint EasySetMode(string jStr, int iSpecial)
         {
             try
             {
                 LEDParam p = (LEDParam)Json_Fun.From_Json_String(jStr, typeof(LEDParam));
                 int zones = Math.Max(lstMapp.Count, 1);
-                return AdvnacedSetMode4(Enumerable.Repeat(p, zones).ToList(), iSpecial);
+                uint result = AdvnacedSetMode4(Enumerable.Repeat(p, zones).ToList(), iSpecial);
+                Apply();
+                ApplyArgb20Eff();
+                return result;
             }
             catch (Exception ex)
             {
@@ -178,7 +229,7 @@ namespace RgbMotherboard
             }
         }
 
-        internal void StartARGB20AdvEffect(LED_Strip strip) => lstM97.ForEach(m => m.SetArgb20AdvEff(strip));
+        internal void StartARGB20AdvEffect(LED_Strip strip) => lstM97.FindAll(m => m.LedCtrlBy > LED_CTRL_BY.IT5701).ForEach(m => m.SetArgb20AdvEff(strip));
 
         internal void ApplyArgb20Eff()
         {

@@ -271,7 +271,7 @@ namespace RgbMotherboard
                     assLedIoControl.GetType().InvokeMember("Set_IT86xx_LedMode", System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, assLedIoControl, new object[] { (int)1, (int)_pType, iColor });                
                 
 
-                result = MCU.SetLedEffect(_effMode, iColor, speedLv, BrightnessLv);
+                result = MCU.SetLedEffect(_effMode, iColor, speedLv, BrightnessLv, -1, bApplyNow);
             }
 
             return result;

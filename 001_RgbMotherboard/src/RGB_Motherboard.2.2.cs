@@ -236,6 +236,7 @@ namespace RgbMotherboard
                 case 101: // To set LED power state to BIOS.
                     // Int32.Parse throws on a null or non-numeric sInfo. Only 0 and 1 are written,
                     // and after SetLedPwrStateToBios the settings are committed with SaveToBios.
+                    // Only the BIOS is written: no controller flush follows, so the effects stay.
                     int newVal2 = Int32.Parse(this.sInfo);
                     if (newVal2 == 0 || newVal2 == 1)
                     {
@@ -243,7 +244,7 @@ namespace RgbMotherboard
                         stat = InvkSMBCtrl.SaveToBios();
                     }
 
-                    break;
+                    return SUCCEEDED(stat);
                 #region 501~510: For Wave1 Furiosa TI LED
                 case 501: // To set Round Flash for wave1
                     // An empty or blank sInfo keeps the current lstParam. Otherwise sInfo must be

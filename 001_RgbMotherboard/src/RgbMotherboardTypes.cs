@@ -32,8 +32,8 @@ namespace RgbMotherboard
         Wave = 0x020, DFlash = 0x040, Wave2 = 0x080, Wave3 = 0x100,
     }
 
-    /// <summary>Zone kinds of the IT86xx LED I/O control.</summary>
-    enum DivType { motherboard = 0, led_header1 = 1, led_header2 = 2 }
+    /// <summary>Zone kinds of the IT86xx LED I/O control: the headers are divisions 2 and 3, channels 0 and 1 (IocScenesTask).</summary>
+    enum DivType { motherboard = 0, led_header1 = 2, led_header2 = 3 }
 
     /// <summary>Light modes kept in the user data xml.</summary>
     enum LIGHT_MODE { LED_DFLASH = 50, LED_MARQUEE = 71 }

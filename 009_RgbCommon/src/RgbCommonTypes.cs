@@ -207,7 +207,7 @@ namespace RgbCommon
     }
 
     /// <summary>IT8297 effect modes. MCU_8297 sends a mode as its Mode_Sel byte: Static (also Full, On) is 1,
-    /// Breathing (Breath) 2, Flash 3, ColorCycle 4, as MCU_8297 writes them.</summary>
+    /// Breathing (Breath) 2, Flash 3, ColorCycle (Pluse) 4, as MCU_8297 writes them.</summary>
     public enum LMode_8297
     {
         None = 0,
@@ -332,7 +332,7 @@ namespace RgbCommon
         PanelChange = 119,
         PanelChange_Alt = 120,
         Plasma_Ball = 121,
-        Pluse = 122,
+        Pluse = ColorCycle, // MCU_8297.SetLedEffect's name for it, sent with CycleTiming
         Power_IT8297 = 123,
         RAINBOW_DIGITAL_LED_CTRL = 124,
         RGB20_AW_For_WRX80 = 125,

@@ -6,7 +6,8 @@
  * LED counts found on Gen2 header 0..4, and any other command the report last written under it.
  * The board file named by SMBCTRL_BIOS_FILE (the one the SMBus/BIOS stand-in reads) describes it:
  *   hid.pid=0x8297 (no key: no USB controller), hid.devices=1, hid.fw=0x01000203, hid.chip_id=0x82970100,
- *   hid.product=IT8297-GB, hid.supp=3 (SuppCmdFlag), hid.msdl=0, hid.strip_detect=1 (Gen2 scan supported), hid.gen2.N=<count>,<leds>,<leds>...
+ *   hid.product=IT8297-GB, hid.supp=3 (SuppCmdFlag), hid.msdl=0, hid.strip_detect=1 (Gen2 scan supported), hid.gen2.N=<count>,<leds>,<leds>...,
+ *   hid.cal=0x00020100 (the strips' calibration word in the info report, R, G, B byte order; the default MCU_8297 uses)
  * GHIDAPI_LOG=<file> appends one line per write: the product id, device number and the report bytes in
  * hex, trailing zeros left out. */
 #include <stdio.h>
@@ -16,7 +17,7 @@
 typedef struct { unsigned short feature, input, output; } report_len;
 typedef struct { int device; int devNum; } connected_device;
 
-static unsigned pid, devices, fw, chip_id, supp, msdl, strip_detect;
+static unsigned pid, devices, fw, chip_id, supp, msdl, strip_detect, cal;
 static char product[29];
 static unsigned short gen2[5][16];
 static unsigned char reports[8][256][64];
@@ -28,7 +29,7 @@ static void load(void)
     const char *path = getenv("SMBCTRL_BIOS_FILE");
     char line[512];
     FILE *f;
-    pid = 0; devices = 1; fw = 0x01000001; chip_id = 0x82970100; supp = 3; msdl = 0; strip_detect = 0;
+    pid = 0; devices = 1; fw = 0x01000001; chip_id = 0x82970100; supp = 3; msdl = 0; strip_detect = 0; cal = 0x00020100;
     strcpy(product, "IT8297-GB");
     memset(gen2, 0, sizeof gen2);
     memset(reports, 0, sizeof reports);
@@ -47,6 +48,7 @@ static void load(void)
         else if (!strcmp(line, "hid.supp")) supp = num(v);
         else if (!strcmp(line, "hid.msdl")) msdl = num(v);
         else if (!strcmp(line, "hid.strip_detect")) strip_detect = num(v);
+        else if (!strcmp(line, "hid.cal")) cal = num(v);
         else if (!strcmp(line, "hid.product")) snprintf(product, sizeof product, "%s", v);
         else if (!strncmp(line, "hid.gen2.", 9) && num(line + 9) < 5) {
             unsigned short *g = gen2[num(line + 9)];
@@ -127,6 +129,8 @@ int dllexp_ReadDataFromDevice(unsigned short vid, unsigned short product_id, uns
         memset(r + 1, 0, 63);
         r[1] = 1; r[2] = dev; r[3] = (unsigned char)strip_detect; put32(r + 4, fw); r[11] = (unsigned char)supp;
         memcpy(r + 12, product, strlen(product));
+        for (int o = 40; o <= 60; o += o == 52 ? 8 : 4) /* CalStrip3, 0, 1, 2, then 4 after the chip id */
+            put32(r + o, cal);
         put32(r + 56, chip_id);
     } else if (cmd == 0x48) {
         r[1] = (unsigned char)msdl;
