@@ -155,13 +155,13 @@ namespace RgbMotherboard
                         else if (divis == 3) iArgb20Flag2 |= APP_DEF.ARGB_V2_2;
                         break;
                     default:
-                        if (!ToMode((PatternType)p.ledMode, out LMode_8297 mode, ref iSpecialCase))
+                        if (!ToMode((PatternType)p.ledMode, out LMode_8297 mode, out bool bSpecial))
                         {
                             LogFile.wrLog(string.Format("[err_560]: Collection_8297.AdvnacedSetMode4(), zone {0}: pattern {1} has no controller mode.", i, p.ledMode), false);
                             result = ERROR_INVALID_OPERATION;
                             break;
                         }
-                        result = m.AdvancedSetMode(divis, mode, re_color, p.spLv, p.briLv, iSpecialCase);
+                        result = m.AdvancedSetMode(divis, mode, re_color, p.spLv, p.briLv, bSpecial ? iSpecialCase : 0);
                         break;
                 }
             }
@@ -173,8 +173,9 @@ namespace RgbMotherboard
         /// Breathing and ColorChange_IT8297 keep the special case). As MCU_8297.TransferToLMode8297 maps them, flashing
         /// takes Flash and the colour cycles ColorCycle. Any other pattern has no mode.
         /// </summary>
-        private static bool ToMode(PatternType p, out LMode_8297 mode, ref int iSpecialCase)
+        private static bool ToMode(PatternType p, out LMode_8297 mode, out bool bSpecial)
         {
+            bSpecial = true;
             switch (p)
             {
                 case PatternType.Static: mode = LMode_8297.Static; return true;
@@ -182,7 +183,7 @@ namespace RgbMotherboard
                 case PatternType.Breathing: mode = LMode_8297.Breathing; return true;
                 case PatternType.ColorChange_IT8297: mode = LMode_8297.ColorChange_IT8297; return true;
             }
-            iSpecialCase = 0;
+            bSpecial = false;
             switch (p)
             {
                 case PatternType.Comet: mode = LMode_8297.Comet; return true;
