@@ -113,6 +113,57 @@ namespace Tests
         }
 
         [Fact]
+        public void Apply1_EachZoneTakesItsColourFromRGBs()
+        {
+            var rgb = Board("it8297");
+            rgb.RGBs[1].R = 0x12; rgb.RGBs[1].G = 0xAB; rgb.RGBs[1].B = 0x34;
+            Assert.Equal(0, rgb.Apply(1));
+            Assert.Equal(0x12AB34u, Color(Log("hid.log").Last(l => l.StartsWith("CC 21 "))));
+            Assert.Equal("CC 28 FF 07", Log("hid.log").Last());
+        }
+
+        [Fact]
+        public void Apply6StopsScenes_Apply4ClearsEverySlot()
+        {
+            var rgb = Board("it8297");
+            rgb.SetZoneEffect(0, (int)RgbCommon.PatternType.Args2_PMode, 0, 9, 5);
+            rgb.sInfo = rgb.GetLedSetting();
+            rgb.Apply(3);
+            Assert.Equal(0, rgb.Apply(6));
+            int n = Log("hid.log").Length;
+            Thread.Sleep(1500); // a running scene would have taken its next step
+            Assert.Equal(n, Log("hid.log").Length);
+            Assert.Equal(0, rgb.Apply(4));
+            Assert.Equal(new[] { "CC 20", "CC 21", "CC 22", "CC 23", "CC 24", "CC 25", "CC 26", "CC 27" }, Log("hid.log").Skip(n).Take(8));
+        }
+
+        [Fact]
+        public void Apply10ReadsMsdlSwitch_Apply11WritesOnly0Or1()
+        {
+            var rgb = Board("it8297", t => t + "\nhid.msdl=1\n");
+            Assert.Equal(0, rgb.Apply(10));
+            Assert.Equal("1", rgb.sInfo);
+            rgb.sInfo = "0";
+            Assert.Equal(0, rgb.Apply(11));
+            Assert.Equal("CC 48", Log("hid.log").Last()); // state 0, trailing zeros left out
+            rgb.sInfo = "5";
+            rgb.Apply(11);
+            Assert.Single(Log("hid.log"), l => l.StartsWith("CC 48"));
+        }
+
+        [Fact]
+        public void Apply12_ResendsTheZonesThatApply3Set()
+        {
+            var rgb = Board("it8297");
+            rgb.SetZoneEffect(3, (int)RgbCommon.PatternType.Static, 0x00FF80, 10, 8);
+            rgb.sInfo = rgb.GetLedSetting();
+            rgb.Apply(3);
+            int n = Log("hid.log").Length;
+            Assert.Equal(0, rgb.Apply(12));
+            Assert.Equal(0x00FF80u, Color(Log("hid.log").Skip(n).Last(l => l.StartsWith("CC 26 "))));
+        }
+
+        [Fact]
         public void Scene_ZoneRunsItsSceneColours()
         {
             var rgb = Board("it8297");
@@ -233,6 +284,73 @@ namespace Tests
                 Assert.Contains(Log("hid.log"), l => l.StartsWith("CC 58 00 00 39 00 00 FF 00 00 FF")); // red, in the strip's calibrated order
             }
             finally { rgb.Apply(7); File.Delete(setting); }
+        }
+
+        [Fact]
+        public void Argb20Effect_Header1PlaysAfterApply22Scan()
+        {
+            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header1Setting.json");
+            var rgb = Board("it5711");
+            Assert.Equal(0, rgb.Apply(22));
+            File.WriteAllText(setting, "{\"totalLEDs\":20,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":65280,\"iSpLv\":2,\"iBriLv\":4," +
+                "\"lstSectionInfo\":[{\"start_sn\":0,\"length\":20}],\"lstExpColor\":[]}]}");
+            try
+            {
+                Assert.Equal(0, rgb.Apply(9));
+                Thread.Sleep(300);
+                Assert.Contains(Log("hid.log"), l => l.StartsWith("CC 59 00 00 39 00 FF 00 00 FF")); // green on header 1
+            }
+            finally { rgb.Apply(7); File.Delete(setting); }
+        }
+
+        [Fact]
+        public void Gen2Scans_Apply22To25ReadHeaders1To4()
+        {
+            var rgb = Board("it5711", t => t + "\nhid.gen2.3=1,8\n");
+            foreach (int option in new[] { 22, 23, 24, 25 }) Assert.Equal(0, rgb.Apply(option));
+            Assert.Contains("\"LedsOfStrip\":[20,", rgb.GetDStripPhInfo(1));
+            Assert.Contains("\"SupportFlag\":10", rgb.GetDStripCfg()); // headers 1 and 3 hold strips
+        }
+
+        [Fact]
+        public void Free_DefaultEffectsOnlyOnLayoutZones()
+        {
+            var rgb = Board("it5711");
+            rgb.Free();
+            var written = Log("hid.log").Where(l => l.Length > 5 && l.StartsWith("CC 2") && !l.StartsWith("CC 28")).Select(l => l.Substring(3, 2));
+            Assert.Equal(new[] { "20", "22", "25" }, written); // the layout maps its zones to divisions 0, 2 and 5
+        }
+
+        [Fact]
+        public void QueryInfo_ZoneDescriptionsOnlyForOption1()
+        {
+            var rgb = Board("it5711");
+            rgb.QueryInfo(1);
+            Assert.Equal("LED_C1#LED_C2#D_LED1#D_LED2#", rgb.sInfo);
+            rgb.QueryInfo(2);
+            Assert.Equal("Not supported", rgb.sInfo);
+        }
+
+        [Fact]
+        public void Apply503_SoftwareWaveStepsDivision3()
+        {
+            var rgb = Board("it8297");
+            Assert.Equal(0, rgb.Apply(503));
+            Thread.Sleep(500);
+            Assert.True(Log("hid.log").Where(l => l.StartsWith("CC 23 08 ")).Select(Color).Distinct().Count() > 2);
+            rgb.Apply(7);
+        }
+
+        [Fact]
+        public void Apply504_IT8295WaveOnTheControlDivision()
+        {
+            var rgb = Board("it8295");
+            rgb.sInfo = "3,12";
+            Assert.Equal(0, rgb.Apply(504));
+            string[] smb = Log("smb.log");
+            Assert.Equal("0A", smb.Last(l => l.StartsWith("D0 24 ")).Split(' ')[19]); // division 5 waves
+            Assert.Equal("04", smb.Last(l => l.StartsWith("D0 20 ")).Split(' ')[3]); // the others are static
+            Assert.Equal("D0 17 FF 01", smb.Last());
         }
 
         [Fact]

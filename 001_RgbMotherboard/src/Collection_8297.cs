@@ -38,13 +38,12 @@ namespace RgbMotherboard
 
         internal void CopyLayoutInfo(List<LED_LAYOUT> _list) => lstMapp = _list.ToList();
 
-        /// <summary>Zone to (division, controller); a zone with no layout entry maps to itself on controller 0.</summary>
+        /// <summary>Zone to (division, controller); as in MixControl, a zone with no layout entry has none (null).</summary>
         private MCU_8297 GetDivisionMapping(int _zone, out int real_divis)
         {
             LED_LAYOUT l = lstMapp.FirstOrDefault(x => x.zIdx == _zone);
-            real_divis = l == null ? _zone : l.mapTo;
-            int idx = l == null ? 0 : l.mcu_idx;
-            return (idx >= 0 && idx < lstM97.Count) ? lstM97[idx] : null;
+            real_divis = l == null ? -1 : l.mapTo;
+            return (l != null && l.mcu_idx >= 0 && l.mcu_idx < lstM97.Count) ? lstM97[l.mcu_idx] : null;
         }
 
         private uint ForAll(Func<MCU_8297, uint> f)

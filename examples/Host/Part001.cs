@@ -95,14 +95,20 @@ namespace Host
                     Console.WriteLine("Prepare={0}: this board can't correct strip {1}", p, args[0]);
                     return 1;
                 }
-                rgb.CorrectionStep1(); int s1 = rgb.WhatColorSee(1, int.Parse(args[1]));
-                rgb.CorrectionStep2(); int s2 = rgb.WhatColorSee(2, int.Parse(args[2]));
-                rgb.CorrectionStep3(); int s3 = rgb.WhatColorSee(3, int.Parse(args[3]));
+                Action[] steps = { rgb.CorrectionStep1, rgb.CorrectionStep2, rgb.CorrectionStep3 };
+                int[] see = new int[3];
+                for (int k = 0; k < 3; k++)
+                {
+                    steps[k]();
+                    if ((see[k] = rgb.WhatColorSee(k + 1, int.Parse(args[k + 1]))) == 0) continue;
+                    Console.WriteLine("WhatColorSee({0}, {1})={2}: answer refused, the correction is not saved", k + 1, args[k + 1], see[k]);
+                    return 1;
+                }
                 int d = rgb.CorrectionDone();
                 int[] seq = new int[6];
                 int g = rgb.GetRGBSequence(ref seq);
                 int w = rgb.WhiteLightSwitch(false);
-                Console.WriteLine("Prepare={0} See={1},{2},{3} Done={4} Sequence={5} ({6}) White={7}", p, s1, s2, s3, d, string.Join(",", seq), g, w);
+                Console.WriteLine("Prepare={0} See={1} Done={2} Sequence={3} ({4}) White={5}", p, string.Join(",", see), d, string.Join(",", seq), g, w);
                 return d == 1 ? 0 : 1; // CorrectionDone answers 1 when a controller took the correction
             };
             // rgb-strip <strip mask: 1 strip 0, 2 strip 1> <leds> <rrggbb>: digital strip under direct control, and the Gen2 state

@@ -44,6 +44,7 @@ namespace Host
                 AutoFanStopService.Fans = fans;
                 var wrapper = new FanAutoStopWrapper();
                 Console.WriteLine("supported={0}", wrapper.IsSupported); Print003(wrapper.Configures);
+                if (args.Length > 1 && args[1] != "on" && args[1] != "off") { Console.WriteLine("usage: fan-autostop [title on|off min]"); return 1; }
                 var changed = wrapper.Configures.ConvertAll(c => (AutoFanStopConfig)c.Clone());
                 var title = args.Length > 0 ? args[0] : "CPU_FAN";
                 var target = changed.Find(c => c.Title == title);

@@ -123,6 +123,7 @@ namespace Host
             // mb-itefw [5701|5702] [fw code] [version]: plugs an emulated ITE 5701 or 5702 and reads the firmware info for every 5701/5702 driver ID.
             Commands["mb-itefw"] = a =>
             {
+                if (a.Length > 0 && a[0] != "5701" && a[0] != "5702") { Console.WriteLine("usage: mb-itefw [5701|5702] [fw code] [version]"); return 1; }
                 bool b5702 = a.Length > 0 && a[0] == "5702";
                 McuFwUpdate.IteUsbBus.Plug(new McuFwUpdate.IteUsbDevice { Pid = (ushort)(b5702 ? 0x5702 : 0x5701), FwCode = a.Length > 1 ? a[1] : b5702 ? "0x0D000201" : "0x0E000301", BspVersion = a.Length > 2 ? a[2] : "1.0.2.3" });
                 IteDevFw fw = new IteDevFw(true);
