@@ -80,24 +80,28 @@ namespace Tests
             Assert.Equal(new byte[] { 3, 0x12, 0xAB, 0x34, 80, 0x44 }, Peek(K0, 0x09, 0x31, 0x32, 0x33, 0x20, 0x08));
             m.TurnOffRamLed();
             Assert.Equal(new byte[] { 0, 0x44, 0, 0x44 }, new[] { ule_stub_peek(K0, 0x20), ule_stub_peek(K0, 0x08), ule_stub_peek(K1, 0x20), ule_stub_peek(K1, 0x08) });
+            Assert.Equal(4317u, m.SetBrightness(5));
+            Assert.Equal(0, ule_stub_peek(K0, 0x20));
         }
 
-        // Kit, vendor and the first LED controller: the SPD probe runs first, as the host does at start.
+        // Kit, vendor, the first LED controller and its codes for Still and off: the SPD probe runs first, as the host does at start.
         [Theory]
-        [InlineData("galax", UleMemDeviceVendor.Galax, 0xE0)]
-        [InlineData("patriot", UleMemDeviceVendor.Patriot, 0x70)]
-        [InlineData("patriot_uh", UleMemDeviceVendor.Patriot_UH, 0x78)]
-        [InlineData("corsair", UleMemDeviceVendor.Corsair, 0xB0)]
-        [InlineData("it8295", UleMemDeviceVendor.Use_IT8295, 0xD0)]
-        [InlineData("it8232", UleMemDeviceVendor.Use_IT8232, 0xD2)]
-        [InlineData("sonix", UleMemDeviceVendor.Sonix, 0x80)]
-        public void VendorProbe_FindsItsModuleAndEffectReachesIt(string kit, UleMemDeviceVendor vendor, int controller)
+        [InlineData("galax", UleMemDeviceVendor.Galax, 0xE0, 1, 0)]
+        [InlineData("patriot", UleMemDeviceVendor.Patriot, 0x70, 7, 100)]
+        [InlineData("patriot_uh", UleMemDeviceVendor.Patriot_UH, 0x78, 4, 0)]
+        [InlineData("corsair", UleMemDeviceVendor.Corsair, 0xB0, 1, 0)]
+        [InlineData("it8295", UleMemDeviceVendor.Use_IT8295, 0xD0, 1, 0)]
+        [InlineData("it8232", UleMemDeviceVendor.Use_IT8232, 0xD2, 1, 0)]
+        [InlineData("sonix", UleMemDeviceVendor.Sonix, 0x80, 1, 0)]
+        public void VendorProbe_FindsItsModuleAndEffectReachesIt(string kit, UleMemDeviceVendor vendor, int controller, byte still, byte off)
         {
             Detect(kit);
             var m = PeripheralDeviceManagement.CreateInstance(vendor, ".");
             Assert.Equal(new object[] { true, vendor }, new object[] { m.IsSupported, m.Manufacturer });
             Assert.Equal(0u, m.SetLEDEffect2((int)M.Still, 0x12AB34, 2, 5, false));
-            Assert.Equal(new byte[] { 0x12, 0xAB, 0x34 }, Peek(controller, 0x21, 0x22, 0x23));
+            Assert.Equal(new byte[] { still, 0x12, 0xAB, 0x34 }, Peek(controller, 0x20, 0x21, 0x22, 0x23));
+            m.TurnOffRamLed();
+            Assert.Equal(off, ule_stub_peek(controller, 0x20));
         }
 
         [Fact]
@@ -124,6 +128,16 @@ namespace Tests
             Assert.True(m.IsSupported);
             m.SetLEDEffect(0x12, 0xAB, 0x34, 2, (int)M.Still);
             Assert.Equal(new byte[] { 1, 0x12, 0xAB, 0x34 }, Peek(0x90, 0x20, 0x21, 0x22, 0x23));
+        }
+
+        [Fact]
+        public void PhisonDisk_SendsItsOwnModeCode()
+        {
+            Environment.SetEnvironmentVariable("ULE_MISC_DEVICES", "phison-disk");
+            var m = Detect("none");
+            m.Disk_LED_Object(UleMcuTypes.Mcu_IT7236, 0, UleMBIdentifyNumber.A_X399);
+            m.SetLEDEffect2((int)M.DFlash, 0x12AB34, 2, 5, false);
+            Assert.Equal(6, ule_stub_peek(0xCE, 0x20));
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // The program's own device objects that PeripheralDeviceManagement names but the first commit does not
-// hold. Each one drives RGB LED controllers over SMBus: a controller answers with its id byte in
+// hold. Each SmbLedDevice drives RGB LED controllers over SMBus: a controller answers with its id byte in
 // register 0xFF (LED count in 0xFE); 0x20 mode, 0x21-0x23 RGB, 0x24 brightness, 0x25 speed,
-// 0x40 + 3n per-LED colour, 0x2F apply.
+// 0x40 + 3n per-LED colour, 0x2F apply. The Patriot modules go through their own drivers instead.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -53,7 +53,7 @@ namespace Norrano.ULightingEffects.Devices
         {
             if (!IsSupported) return Ule_Status.Status_SDK_UNSUPPORT_DEVICE;
             Color c = Color.FromArgb(newColor);
-            uint rc = mode == UleLightingEffectModes.Unknown ? 0 : Write(RegMode, (byte)mode);
+            uint rc = mode == UleLightingEffectModes.Unknown ? 0 : Write(RegMode, Code(mode));
             if (rc == 0 && newColor != -1) rc = Write(RegRed, c.R) | Write(RegRed + 1, c.G) | Write(RegRed + 2, c.B);
             if (rc == 0 && newBrightness != -1) rc = Write(RegBright, (byte)newBrightness);
             if (rc == 0 && newSpeed != -1) rc = Write(RegSpeed, (byte)newSpeed);
@@ -79,7 +79,7 @@ namespace Norrano.ULightingEffects.Devices
         public uint SetSingleLedEffect(UleLightingEffectModes mode, int dimmIdx, List<Color> colors, int newBrightness, int newSpeed)
         {
             if (dimmIdx < 0 || dimmIdx >= Controllers.Count) return Ule_Status.Status_SDK_UNSUPPORT_DEVICE;
-            uint rc = Write(RegMode, (byte)mode, dimmIdx);
+            uint rc = Write(RegMode, Code(mode), dimmIdx);
             for (int i = 0; rc == 0 && colors != null && i < colors.Count; i++)
                 rc = Write((byte)(RegLeds + 3 * i), colors[i].R, dimmIdx) | Write((byte)(RegLeds + 3 * i + 1), colors[i].G, dimmIdx) | Write((byte)(RegLeds + 3 * i + 2), colors[i].B, dimmIdx);
             if (rc == 0 && newBrightness != -1) rc = Write(RegBright, (byte)newBrightness, dimmIdx);
@@ -88,6 +88,9 @@ namespace Norrano.ULightingEffects.Devices
         }
 
         public uint SetSynchronize() => Apply();
+
+        /// <summary>The mode register's value: the effect mode's own number unless the device has its codes.</summary>
+        protected virtual byte Code(UleLightingEffectModes mode) => (byte)mode;
 
         protected static byte[] Range(byte first, int count) { var a = new byte[count]; for (int i = 0; i < count; i++) a[i] = (byte)(first + 2 * i); return a; }
     }
@@ -113,17 +116,88 @@ namespace Norrano.ULightingEffects.Devices.Galax.MemoryModule
 
 namespace Norrano.ULightingEffects.Devices.Patriot.MemoryModule
 {
-    public class PatriotMemoryDevice : SmbLedDevice
+    /// <summary>Patriot modules through MSIO64_Patriot.dll: a PatriotLedMode pattern with the speed as its
+    /// interval, and the colour for the modules the SPD lists.</summary>
+    public class PatriotMemoryDevice : IUleDevice
     {
-        public PatriotMemoryDevice(MemorySPDDumpFile spd) : base(UleMemDeviceVendor.Patriot, "Patriot", UleDeviceTypes.MemoryModule, 0x50, Range(0x70, 4)) { }
+        readonly byte channels;
+        public bool IsSupported { get; }
+        public UleMemDeviceVendor Vendor { get; }
+        public UleDeviceTypes Type { get; }
+        public string Manufacturer { get; } = string.Empty;
+
+        public PatriotMemoryDevice(MemorySPDDumpFile spd)
+        {
+            try { IsSupported = PatriotNativeMethods.InitializeSMB(IntPtr.Zero); }
+            catch (Exception ex) { LogFile.wrLog("Patriot.InitializeSMB get exception:" + ex.Message, true); }
+            if (IsSupported) { Vendor = UleMemDeviceVendor.Patriot; Manufacturer = "Patriot"; Type = UleDeviceTypes.MemoryModule; channels = (byte)spd.SPDInfos.Count; }
+        }
+
+        public uint SetLedEffect(UleLightingEffectModes effectMode, int newColor, int newBrightness, int newSpeed)
+        {
+            if (!IsSupported) return Ule_Status.Status_SDK_UNSUPPORT_DEVICE;
+            Color c = Color.FromArgb(newColor);
+            if (newColor != Ule_Const.UNDEFINED_VALUE) PatriotNativeMethods.SetRGB(channels, c.R, c.G, c.B);
+            PatriotNativeMethods.SetPattern((byte)ToPatriot(effectMode), (byte)newSpeed);
+            return Ule_Status.Ule_SUCCESS;
+        }
+
+        public uint DarkOff() => SetLedEffect(UleLightingEffectModes.Off, 0, 0, 0);
+
+        static PatriotLedMode ToPatriot(UleLightingEffectModes mode)
+        {
+            switch (mode)
+            {
+                case UleLightingEffectModes.Off: return PatriotLedMode.DarkOff;
+                case UleLightingEffectModes.Breath: return PatriotLedMode.Breath;
+                case UleLightingEffectModes.Cycle: return PatriotLedMode.ColorCycle;
+                case UleLightingEffectModes.Flash: return PatriotLedMode.Flash;
+                case UleLightingEffectModes.DFlash: return PatriotLedMode.DFlash;
+                default: return PatriotLedMode.Static;
+            }
+        }
     }
 }
 
 namespace Norrano.ULightingEffects.Devices.Patriot.MemoryUHModule
 {
-    public class PatriotMemoryDeviceUH : SmbLedDevice
+    /// <summary>Patriot UH modules through MSIO64_UH.dll: one SetGAEffect call with the PatriotLedModeUH
+    /// code, the brightness as its maximum and the speed as its first time.</summary>
+    public class PatriotMemoryDeviceUH : IUleDevice
     {
-        public PatriotMemoryDeviceUH(List<UleRamModuleInformation> ramInfos) : base(UleMemDeviceVendor.Patriot_UH, "Patriot", UleDeviceTypes.MemoryModule, 0x55, Range(0x78, 4)) { }
+        public bool IsSupported { get; }
+        public UleMemDeviceVendor Vendor { get; }
+        public UleDeviceTypes Type { get; }
+        public string Manufacturer { get; } = string.Empty;
+
+        public PatriotMemoryDeviceUH(List<UleRamModuleInformation> ramInfos)
+        {
+            try { IsSupported = PatriotNativeMethodsUH.InitializeSMB(IntPtr.Zero) && PatriotNativeMethodsUH.CheckSPD() != 0; }
+            catch (Exception ex) { LogFile.wrLog("PatriotUH.InitializeSMB get exception:" + ex.Message, true); }
+            if (IsSupported) { Vendor = UleMemDeviceVendor.Patriot_UH; Manufacturer = "Patriot"; Type = UleDeviceTypes.MemoryModule; }
+        }
+
+        public uint SetLedEffect(UleLightingEffectModes effectMode, int newColor, int newBrightness, int newSpeed)
+        {
+            if (!IsSupported) return Ule_Status.Status_SDK_UNSUPPORT_DEVICE;
+            PatriotNativeMethodsUH.SetGAEffect(0, (byte)ToPatriotUH(effectMode), (byte)newBrightness, 0, (uint)newColor, (ushort)newSpeed, 0, 0, 0, 0);
+            return Ule_Status.Ule_SUCCESS;
+        }
+
+        public uint DarkOff() => SetLedEffect(UleLightingEffectModes.Off, 0, 0, 0);
+
+        static PatriotLedModeUH ToPatriotUH(UleLightingEffectModes mode)
+        {
+            switch (mode)
+            {
+                case UleLightingEffectModes.Off: return PatriotLedModeUH.OFF;
+                case UleLightingEffectModes.Breath: return PatriotLedModeUH.Pulse;
+                case UleLightingEffectModes.Cycle: return PatriotLedModeUH.ColorCycle;
+                case UleLightingEffectModes.Flash: return PatriotLedModeUH.Flash;
+                case UleLightingEffectModes.DFlash: return PatriotLedModeUH.DFlash;
+                default: return PatriotLedModeUH.Static;
+            }
+        }
     }
 }
 
@@ -169,7 +243,25 @@ namespace Norrano.ULightingEffects.Devices.ENE.DiskModule
 
 namespace Norrano.ULightingEffects.Devices.Phison.DiskModule
 {
-    public class PhisonDiskDevice : SmbLedDevice { public PhisonDiskDevice() : base(UleMemDeviceVendor.Unknown, "Phison", UleDeviceTypes.SSDModuleM2, 0x48, 0xCE) { Vendor4Disk = UleDiskDeviceVendor.Phison; } }
+    public class PhisonDiskDevice : SmbLedDevice
+    {
+        public PhisonDiskDevice() : base(UleMemDeviceVendor.Unknown, "Phison", UleDeviceTypes.SSDModuleM2, 0x48, 0xCE) { Vendor4Disk = UleDiskDeviceVendor.Phison; }
+
+        /// <summary>PhisonLedMode codes, mapped as the ENE misc devices map their modes of the same names.</summary>
+        protected override byte Code(UleLightingEffectModes mode)
+        {
+            switch (mode)
+            {
+                case UleLightingEffectModes.Off: return (byte)PhisonLedMode.OFF;
+                case UleLightingEffectModes.Breath: return (byte)PhisonLedMode.Breath;
+                case UleLightingEffectModes.Flash: return (byte)PhisonLedMode.Flash;
+                case UleLightingEffectModes.DFlash: return (byte)PhisonLedMode.DoubleFlash;
+                case UleLightingEffectModes.Cycle: return (byte)PhisonLedMode.Auto;
+                case UleLightingEffectModes.Rainbow: return (byte)PhisonLedMode.Wave;
+                default: return (byte)PhisonLedMode.Still;
+            }
+        }
+    }
 }
 
 namespace Norrano.ULightingEffects.Devices.AverMedia

@@ -126,9 +126,10 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
             {
                 case KingstonLedModeV5.Off:
                     set_mode(KingstonLedModeV5.Off);
-                    // A brightness of 0 writes register value 0, which darkens the LEDs before the
-                    // done command below.
-                    uStatus = set_bright(0);
+                    // set_bright refuses Off, so brightness register 0x20 gets 0 here, which darkens
+                    // the LEDs before the done command below.
+                    uStatus = SMbusCommand(0x20, 0);
+                    bCurrBright = 0;
                     break;
                 case KingstonLedModeV5.Static:
                     if (newColor != Ule_Const.UNDEFINED_VALUE)
@@ -979,7 +980,6 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 case KingstonLedModeV5.Breath:
                 case KingstonLedModeV5.Flash:
                 case KingstonLedModeV5.RacingCar:
-                case KingstonLedModeV5.Off:
                     uStatus = SMbusCommand((Byte)bMcuRegOffset, tempBright);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -987,8 +987,8 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     }
                     break;
                 default:
-                    // In Dynamic or an unlisted mode the brightness is not written, and the
-                    // unsupported status is returned without changing the cache.
+                    // In Dynamic or Off mode the brightness is not written, and the unsupported
+                    // status is returned without changing the cache.
                     uStatus = Ule_Status.Status_SDK_UNSUPPORT_DEVICE;
                     return uStatus;
             }
