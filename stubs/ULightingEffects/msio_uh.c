@@ -3,14 +3,9 @@
  * SMBus of ycc_smbus.c (ULE_SMB_MODULES=patriot_uh), and SetGAEffect keeps its mode (0x20), colour
  * (0x21-0x23), maximum brightness (0x24) and first time (0x25) in each of them. */
 #include <stdint.h>
-extern uint8_t ule_regs[128][256], ule_kind[128];
+uint8_t *ule_led(uint8_t id, uint32_t i);
 void ule_setup(void);
-static uint8_t *dev(int i) {
-    ule_setup();
-    for (int a = 0; a < 128; a++)
-        if (ule_kind[a] == 2 && ule_regs[a][0xFF] == 'U' && i-- == 0) return ule_regs[a];
-    return 0;
-}
+static uint8_t *dev(uint32_t i) { return ule_led('U', i); }
 int InitializeSMB(void *hwnd) { ule_setup(); return 1; }
 uint8_t CheckSPD(void) { uint8_t n = 0; while (dev(n)) n++; return n; }
 void SetGAEffect(uint8_t reserve0, uint8_t mode, uint8_t maxBright, uint8_t minBright, uint32_t color,

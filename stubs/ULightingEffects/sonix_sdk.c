@@ -3,14 +3,9 @@
  * SMBus of ycc_smbus.c (ULE_SMB_MODULES=sonix) and keeps each setting in the controller's registers:
  * 0x20 mode, 0x21-0x23 RGB, 0x24 brightness, 0x25 speed, 0x26 direction, 0x2F applied. */
 #include <stdint.h>
-extern uint8_t ule_regs[128][256], ule_kind[128];
+uint8_t *ule_led(uint8_t id, uint32_t i);
 void ule_setup(void);
-static uint8_t *dev(uint32_t i) {
-    ule_setup();
-    for (int a = 0; a < 128; a++)
-        if (ule_kind[a] == 2 && ule_regs[a][0xFF] == 'S' && i-- == 0) return ule_regs[a];
-    return 0;
-}
+static uint8_t *dev(uint32_t i) { return ule_led('S', i); }
 uint32_t Initialize(void) { ule_setup(); return 0; }
 uint32_t SearchDevice(void) { uint32_t n = 0; while (dev(n)) n++; return n; }
 int SetEffectMode(uint32_t i, uint8_t m) { uint8_t *r = dev(i); if (r) r[0x20] = m; return r != 0; }

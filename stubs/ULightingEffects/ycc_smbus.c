@@ -63,6 +63,13 @@ void gb_outp(uint32_t port, uint8_t v) {
 }
 uint8_t gb_inp(uint32_t port) { return (port >= 0xF000 && port < 0xF040) ? io[port & 0x1F] : 0xFF; }
 uint8_t ule_stub_peek(int addr8, int reg) { ule_setup(); return ule_regs[(addr8 >> 1) & 0x7F][reg & 0xFF]; }
+/* The i-th LED controller whose id byte (0xFF) is id, or 0: the drivers' stand-ins find their modules with it. */
+uint8_t *ule_led(uint8_t id, uint32_t i) {
+    ule_setup();
+    for (int a = 0; a < 128; a++)
+        if (ule_kind[a] == 2 && ule_regs[a][0xFF] == id && i-- == 0) return ule_regs[a];
+    return 0;
+}
 /* Writes "C0[08=44 09=03 ...] C2[...]": each LED controller that was written to (8-bit address),
  * with its non-zero registers. */
 int ule_stub_dump(char *buf, int len) {
