@@ -269,36 +269,21 @@ namespace Tests
             Assert.Contains("CC 58 00 00 06 01 02 03 04 05 06", Log("hid.log"));
         }
 
-        [Fact]
-        public void Argb20Effect_HeaderSettingPlaysOnScannedStrips()
+        [Theory]
+        [InlineData(0, 45, 16711680, "CC 58 00 00 39 00 00 FF 00 00 FF")] // red, in the strip's calibrated order
+        [InlineData(1, 20, 65280, "CC 59 00 00 39 00 FF 00 00 FF")] // green on header 1
+        public void Argb20Effect_HeaderSettingPlaysOnScannedStrips(int header, int leds, int colour, string frame)
         {
-            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header0Setting.json");
+            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header" + header + "Setting.json");
             var rgb = Board("it5711");
-            Assert.Equal(0, rgb.Apply(21));
-            File.WriteAllText(setting, "{\"totalLEDs\":45,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":16711680,\"iSpLv\":2,\"iBriLv\":4," +
-                "\"lstSectionInfo\":[{\"start_sn\":0,\"length\":45}],\"lstExpColor\":[]}]}");
+            Assert.Equal(0, rgb.Apply(21 + header)); // Apply(21)/(22) scans header 0/1
+            File.WriteAllText(setting, "{\"totalLEDs\":" + leds + ",\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":" + colour + ",\"iSpLv\":2,\"iBriLv\":4," +
+                "\"lstSectionInfo\":[{\"start_sn\":0,\"length\":" + leds + "}],\"lstExpColor\":[]}]}");
             try
             {
-                Assert.Equal(0, rgb.Apply(8));
+                Assert.Equal(0, rgb.Apply(8 + header)); // Apply(8)/(9) plays header 0/1
                 Thread.Sleep(300);
-                Assert.Contains(Log("hid.log"), l => l.StartsWith("CC 58 00 00 39 00 00 FF 00 00 FF")); // red, in the strip's calibrated order
-            }
-            finally { rgb.Apply(7); File.Delete(setting); }
-        }
-
-        [Fact]
-        public void Argb20Effect_Header1PlaysAfterApply22Scan()
-        {
-            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header1Setting.json");
-            var rgb = Board("it5711");
-            Assert.Equal(0, rgb.Apply(22));
-            File.WriteAllText(setting, "{\"totalLEDs\":20,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":65280,\"iSpLv\":2,\"iBriLv\":4," +
-                "\"lstSectionInfo\":[{\"start_sn\":0,\"length\":20}],\"lstExpColor\":[]}]}");
-            try
-            {
-                Assert.Equal(0, rgb.Apply(9));
-                Thread.Sleep(300);
-                Assert.Contains(Log("hid.log"), l => l.StartsWith("CC 59 00 00 39 00 FF 00 00 FF")); // green on header 1
+                Assert.Contains(Log("hid.log"), l => l.StartsWith(frame));
             }
             finally { rgb.Apply(7); File.Delete(setting); }
         }
