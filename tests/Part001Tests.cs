@@ -301,6 +301,7 @@ namespace Tests
         public void Free_DefaultEffectsOnlyOnLayoutZones()
         {
             var rgb = Board("it5711");
+            Thread.Sleep(200); // the default effects are built by a task that start-up leaves running
             rgb.Free();
             var written = Log("hid.log").Where(l => l.Length > 5 && l.StartsWith("CC 2") && !l.StartsWith("CC 28")).Select(l => l.Substring(3, 2));
             Assert.Equal(new[] { "20", "22", "25" }, written); // the layout maps its zones to divisions 0, 2 and 5
