@@ -94,9 +94,9 @@ namespace RgbMotherboard
         public Color GetColor(bool bPatchBlue = false)
         {
             double l_value =0.0;
-            // Between hues 220 and 240 lightness rises, and between 241 and 260 it falls. light2
+            // Between hues 220 and 239 lightness rises, and between 241 and 260 it falls. light2
             // carries over between calls and is not reset from Lightness.
-            if (bPatchBlue && Hue > 219 && Hue < 241)
+            if (bPatchBlue && Hue > 219 && Hue < 240)
             {
                 l_value = light2 += step2;
             }
