@@ -142,7 +142,7 @@ namespace RgbMotherboard.IT8295
 
         /// <summary>
         /// After Apply starts a software flash, this timer repeats the on/off burst once per flash
-        /// cycle. Apply and Disabled_Flash_Timer stop it.
+        /// cycle. Apply, ApplySetting and Disabled_Flash_Timer stop it.
         /// </summary>
         private System.Timers.Timer FlashTimer = new System.Timers.Timer();
         private int iFlashCycle;
@@ -233,8 +233,8 @@ namespace RgbMotherboard.IT8295
                 Array.Copy(defValueArry1, defValueArry, 20);
                 Array.Copy(defValueArry1, LedStripSetting, 20);
             }
-            // The handler runs on a thread-pool thread each time the interval elapses, independent
-            // of lockObj.
+            // The handler runs on a thread-pool thread each time the interval elapses, and
+            // takes lockObj.
             FlashTimer.Elapsed += new ElapsedEventHandler(FlasgTimer_Tick);
         }
         #endregion
@@ -1685,7 +1685,7 @@ namespace RgbMotherboard.IT8295
         /// <summary>
         /// Replaces the advanced settings with the parsed JSON list and stages each entry by its
         /// list position. An unknown pattern returns at once and leaves the earlier entries staged.
-        /// A parse failure is only logged, and the method then returns the last status.
+        /// A parse failure is logged, and the method then returns ERROR_INVALID_OPERATION.
         /// </summary>
         public uint jsAdvancedSetMode(string jsStr)
         {
@@ -1786,6 +1786,7 @@ namespace RgbMotherboard.IT8295
             catch (Exception ex)
             {
                 LogFile.wrLog("[ex788]: Apply(3), " + ex.Message, false);
+                ret = ERROR_INVALID_OPERATION;
             }
             return ret;
         }
@@ -1972,6 +1973,7 @@ namespace RgbMotherboard.IT8295
                 return ERROR_INVALID_OPERATION;
             }
 
+            Disabled_Flash_Timer();
             // A running flash-patch task would overwrite these settings with its own images. It is
             // told to stop and waited for in steps of one second.
             if (bFlashPatchTaskRunning)
@@ -2022,9 +2024,13 @@ namespace RgbMotherboard.IT8295
             {
                 if (this.bNew1)
                 {
-                    // Boards with 9 divisions take a word mask covering bits 0..8. The others take
-                    // the byte 0xFF.
+                    // Boards with 9 divisions take a word mask covering bits 0..8, boards with 10
+                    // take bits 0..9. The others take the byte 0xFF.
                     ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x01FF, ref usAck);
+                }
+                else if (this.bNew2)
+                {
+                    ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x03FF, ref usAck);
                 }
                 else
                 {
@@ -2036,7 +2042,7 @@ namespace RgbMotherboard.IT8295
                 // Example: division 3 gives mask 8. On the byte path, divisions above 7 overflow
                 // the byte mask.
                 int applybit = (int)Math.Pow(2, iApplyBit);
-                if (this.bNew1)
+                if (this.bNew1 || this.bNew2)
                 {
                     ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, (ushort)applybit, ref usAck);
                 }
@@ -2257,7 +2263,14 @@ namespace RgbMotherboard.IT8295
                 tasks.Add(t);
             }
             bSceneRunning = true;
-            Task.WaitAll(tasks.ToArray());
+            try
+            {
+                Task.WaitAll(tasks.ToArray());
+            }
+            catch (AggregateException ex)
+            {
+                LogFile.wrLog("[ex791]: SceneTasks(), " + ex.Message, false);
+            }
             bSceneRunning = false;
             lstSCMD.Clear();
             cts.Dispose();
@@ -2650,16 +2663,23 @@ namespace RgbMotherboard.IT8295
 
         /// <summary>
         /// Repeats the on/off burst of Apply every flash cycle. Because the burst runs inside the
-        /// handler, a burst longer than the interval overlaps the next tick.
+        /// handler under lockObj, a burst longer than the interval delays the next tick.
         /// </summary>
         private void FlasgTimer_Tick(object sender, EventArgs e)
         {
-            for (int i = 0; i < iFlashCount; i++)
+            lock (lockObj)
             {
-                FlashAction(1);
-                Thread.Sleep(iFlashOnTime);
-                FlashAction(0);
-                Thread.Sleep(iFlashOffTime);
+                if (!FlashTimer.Enabled)
+                {
+                    return;
+                }
+                for (int i = 0; i < iFlashCount; i++)
+                {
+                    FlashAction(1);
+                    Thread.Sleep(iFlashOnTime);
+                    FlashAction(0);
+                    Thread.Sleep(iFlashOffTime);
+                }
             }
         }
     }
