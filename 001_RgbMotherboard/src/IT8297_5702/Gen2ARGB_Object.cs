@@ -195,8 +195,8 @@ namespace RgbMotherboard.IT8297_5702
         };
 
         /// <summary>
-        /// Kept as a field, so a second Wave group on the same header shares this object and calls
-        /// Init_Data on it again.
+        /// Kept as a field. Each Wave group in effect_task builds its own WaveObject rather than
+        /// sharing this one.
         /// </summary>
         WaveObject waveObj = new WaveObject();
         #endregion
@@ -903,6 +903,7 @@ namespace RgbMotherboard.IT8297_5702
 
                     // The speed level is passed as iSpLv * 2 + 1, so levels 0 to 4 become 1, 3, 5,
                     // 7 and 9.
+                    WaveObject waveObj = new WaveObject();
                     waveObj.Init_Data(ginfo.iBriLv, (ginfo.iSpLv * 2) + 1, 1, rGBCalibration);
                     while (true)
                     {
@@ -1135,8 +1136,8 @@ namespace RgbMotherboard.IT8297_5702
                     }
 
                     break;
-                // This loop has no wait of its own. Its pace comes from Get_Pattern_Byte_Array,
-                // and any exception skips that frame and the loop goes on.
+                // This loop only waits after an exception. Its pace comes from
+                // Get_Pattern_Byte_Array, and any exception skips that frame and the loop goes on.
                 case PatternType.ColorStack:
                     Pattern_Color_Stack _PatternColorStack = new Pattern_Color_Stack(ginfo, bgr_bytes.Length, rGBCalibration);
 
@@ -1156,6 +1157,8 @@ namespace RgbMotherboard.IT8297_5702
                             catch (Exception ee)
                             {
                                 string msg = ee.Message;
+                                LogFile.wrLog($"[err_1158]: ColorStack frame failed: {msg}");
+                                SpinWait.SpinUntil(() => false, ColorStackTiming[ginfo.iSpLv]);
                             }
                         }
                     }
@@ -1284,7 +1287,14 @@ namespace RgbMotherboard.IT8297_5702
             // Set only after all tasks have been queued, so a stop_tasks call before this point
             // returns without cancelling.
             bTasksRunning = true;
-            Task.WaitAll(task_lst.ToArray());
+            try
+            {
+                Task.WaitAll(task_lst.ToArray());
+            }
+            catch (AggregateException ae)
+            {
+                LogFile.wrLog($"[err_1289]: ARGB 2.0 task ended with error: {ae.Message}");
+            }
             bTasksRunning = false;
 
             // Disposed only after every task has ended, since each of them reads cts1.
