@@ -19,14 +19,14 @@ namespace RgbMotherboard.IT8297_5702
             {
                 return ERROR_INVALID_OPERATION;
             }
-            // The record is reset on every call, so any field a case does not set is sent as zero
-            // rather than as the previous effect's value.
-            this.setting_data = default(DataFormat_8297);
             object obj = this.lockObj3;
             // The whole build-and-write sequence holds lockObj3, so concurrent calls cannot
             // interleave their setting_data contents or their writes.
             lock (obj)
             {
+                // The record is reset on every call, so any field a case does not set is sent as zero
+                // rather than as the previous effect's value.
+                this.setting_data = default(DataFormat_8297);
                 // A running SWaveMode1 thread is stopped and released before the new effect is
                 // built, so it cannot write to the controller after this call.
                 if (this.SWaveMode1Thd != null && this.SWaveMode1Thd.IsAlive)
@@ -304,7 +304,7 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.Mode_Sel = (byte)mode;
                         this.setting_data.wTime_base0 = 100;
                         this.setting_data.CtrlVal0 = 1;
-                        this.setting_data.CtrlVal0 = 5;
+                        this.setting_data.CtrlVal1 = 5;
                         if (Brightness_Lv != -1)
                         {
                             Brightness_Lv = this.IsValid_Brightness(Brightness_Lv);
