@@ -251,9 +251,9 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case LED_CTRL_BY.IT5702:
                 case LED_CTRL_BY.IT5701:
-                    // This signature is the decimal literal 5702, unlike the hex literals in the
+                    // This signature is the hex literal 0x5702, like the hex literals in the
                     // other cases.
-                    signature = (UInt16)5702;
+                    signature = (UInt16)0x5702;
                     break;
                 case LED_CTRL_BY.IT8297:
                 case LED_CTRL_BY.IT8297BX:
