@@ -326,11 +326,14 @@ namespace RgbMotherboard.IT8297_5702
                 setting_data.wTime_base1 = 1500;
                 setting_data.CtrlVal0 = 7; // set ext strip color cycle.
                 SpinWait.SpinUntil(() => false, 10);
-                // The result of write_to_mcu is replaced by Apply's, so only an Apply failure
-                // shows up in the returned value.
+                // A write_to_mcu failure is kept; otherwise Apply's result is returned.
                 ret = write_to_mcu(0);
 
-                ret = Apply(1);
+                uint uApply = Apply(1);
+                if (ret == 0)
+                {
+                    ret = uApply;
+                }
                 SpinWait.SpinUntil(() => false, 100);
             }
 
@@ -415,8 +418,7 @@ namespace RgbMotherboard.IT8297_5702
             sw.Stop();
             LogFile.wrLog($"[msg_534]: Scan strip:0x{(byte)strip:X} Gen2 Strip ElapsedTime: {sw.ElapsedMilliseconds} ms ");
 
-            // Only a return of 1 copies the data. On failure the empty buffer is still parsed
-            // below, so the strip is stored as having zero LEDs.
+            // Only a return of 1 copies the data. On failure nothing is parsed or stored.
             if (iLen == 1)
             {
                 Array.Copy(fBuf, 0, strip_led_buf, 0, GROUP_LED_COUT);
@@ -425,6 +427,7 @@ namespace RgbMotherboard.IT8297_5702
             {
                 iLen = -1;
                 LogFile.wrLog("[err_968]: Gen2 strip scan cmd 3E/3F return fail.");
+                return iLen;
             }
 
             GCHandle strip_led_buf_handle = default(GCHandle);
