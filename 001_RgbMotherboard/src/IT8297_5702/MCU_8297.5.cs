@@ -297,6 +297,7 @@ namespace RgbMotherboard.IT8297_5702
                         // This setting matters because every child of the mode element is cast to
                         // XmlElement below. A comment node would make that cast throw.
                         settings.IgnoreComments = true; // 忽略註解
+                        settings.CloseInput = true;
                         using (XmlReader reader = XmlReader.Create(sr, settings))
                         {
                             // The whole file is parsed again on every call. Nothing is cached
@@ -382,7 +383,7 @@ namespace RgbMotherboard.IT8297_5702
                                 if (c2 != '-' && (c2 >= '0' && c2 <= '9'))
                                 {
                                     iPre = (int)char.GetNumericValue(c2);
-                                    myColorObj obj = new myColorObj(fgColor.R, fgColor.G, fgColor.B, iPre, Cal_For_DStrip0);
+                                    myColorObj obj = new myColorObj(fgColor.R, fgColor.G, fgColor.B, iPre, _strip == LED_Strip.Strip_1 ? Cal_For_DStrip1 : _strip == LED_Strip.Strip_2 ? Cal_For_DStrip2 : _strip == LED_Strip.Strip_3 ? Cal_For_DStrip3 : _strip == LED_Strip.Strip_4 ? Cal_For_DStrip4 : Cal_For_DStrip0);
                                     template_scene.Add(obj);
                                 }
                                 else
@@ -395,7 +396,7 @@ namespace RgbMotherboard.IT8297_5702
                                 if (c2 != '-' && (c2 >= '0' && c2 <= '9'))
                                 {
                                     iPre = (int)char.GetNumericValue(c2);
-                                    myColorObj obj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, iPre, Cal_For_DStrip0);
+                                    myColorObj obj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, iPre, _strip == LED_Strip.Strip_1 ? Cal_For_DStrip1 : _strip == LED_Strip.Strip_2 ? Cal_For_DStrip2 : _strip == LED_Strip.Strip_3 ? Cal_For_DStrip3 : _strip == LED_Strip.Strip_4 ? Cal_For_DStrip4 : Cal_For_DStrip0);
                                     template_scene.Add(obj);
                                 }
                                 else
