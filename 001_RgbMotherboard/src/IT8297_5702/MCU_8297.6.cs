@@ -128,8 +128,8 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case SEL_DSTRIP.S3:
                     STRIP2_MAX_LED_COUNT = iLedCnt;
-                    val2 &= 0x0F;
-                    val2 |= (byte)(iVal << 4);
+                    val2 &= 0xF0;
+                    val2 |= (byte)(iVal << 0);
                     break;
                 case SEL_DSTRIP.S4:
                     STRIP3_MAX_LED_COUNT = iLedCnt;
@@ -170,12 +170,12 @@ namespace RgbMotherboard.IT8297_5702
             else
             {
                 iLedCnt = get_max_count(strip0);
-                // A strip whose requested count equals its stored count adds nothing to its
-                // nibble.
+                // A strip's code always goes into its nibble; only a count that differs from the
+                // stored count marks the report as changed.
+                val1 |= (byte)(strip0 << 0);
                 if (iLedCnt != STRIP0_MAX_LED_COUNT)
                 {
                     STRIP0_MAX_LED_COUNT = iLedCnt;
-                    val1 |= (byte)(strip0 << 0);
                     b_changed = true;
                 }
             }
@@ -188,10 +188,10 @@ namespace RgbMotherboard.IT8297_5702
             else
             {
                 iLedCnt = get_max_count(strip1);
+                val1 |= (byte)(strip1 << 4);
                 if (iLedCnt != STRIP1_MAX_LED_COUNT)
                 {
                     STRIP1_MAX_LED_COUNT = iLedCnt;
-                    val1 |= (byte)(strip1 << 4);
                     b_changed = true;
                 }
             }
@@ -204,10 +204,10 @@ namespace RgbMotherboard.IT8297_5702
             else
             {
                 iLedCnt = get_max_count(strip2);
+                val2 |= (byte)(strip2);
                 if (iLedCnt != STRIP2_MAX_LED_COUNT)
                 {
                     STRIP2_MAX_LED_COUNT = iLedCnt;
-                    val2 |= (byte)(strip2);
                     b_changed = true;
                 }
             }
@@ -220,10 +220,10 @@ namespace RgbMotherboard.IT8297_5702
             else
             {
                 iLedCnt = get_max_count(strip3);
+                val2 |= (byte)(strip3 << 4);
                 if (iLedCnt != STRIP3_MAX_LED_COUNT)
                 {
                     STRIP3_MAX_LED_COUNT = iLedCnt;
-                    val2 |= (byte)(strip3 << 4);
                     b_changed = true;
                 }
             }
