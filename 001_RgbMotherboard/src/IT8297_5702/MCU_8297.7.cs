@@ -471,7 +471,14 @@ namespace RgbMotherboard.IT8297_5702
             }
 
             bSceneRunning = true;
-            Task.WaitAll(tasks.ToArray());
+            try
+            {
+                Task.WaitAll(tasks.ToArray());
+            }
+            catch (AggregateException)
+            {
+                LogFile.wrLog("[msg_873]: SceneTasks(), scene tasks ended by cancellation");
+            }
             bSceneRunning = false;
             cts.Dispose();
             cts = null;
