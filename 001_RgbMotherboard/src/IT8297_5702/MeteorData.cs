@@ -367,8 +367,8 @@ namespace RgbMotherboard.IT8297_5702
                 destinationValue.Clear();
             }
 
-            // An outputLedCount of 1 makes desLength 0, which gives negative source indexes.
-            desLength = (outputLedCount - 1) * 3;
+            // An outputLedCount of 1 uses the same 3-byte trail as a count of 2.
+            desLength = (Math.Max(outputLedCount, 2) - 1) * 3;
             switch (outputLedIndex)
             {
                 case 0:
@@ -922,7 +922,7 @@ namespace RgbMotherboard.IT8297_5702
             relativeLedIndex = temp4Index;
             if ((ledOutputAmount - temp4Index) >= iMaxLedCount)
             {
-                forLoopBeginOffset = (forLoopEndOffset - temp4Index) - 1;
+                forLoopBeginOffset = (forLoopEndOffset - temp4LedCount) + temp4Index;
             } else
             {
                 forLoopBeginOffset = forLoopEndOffset - 1;
