@@ -1056,6 +1056,13 @@ namespace RgbMotherboard.IT8297_5702
             }
             this.ToSectionNumberTable(this.m_groupInfo, ref this.m_sectionNumberTable);
 
+            this.m_rgbCalibrateConfig = new RGBCalibration()
+            {
+                R = newRGBCalibration.R,
+                G = newRGBCalibration.G,
+                B = newRGBCalibration.B
+            };
+
             this.InitializeVariables(newRGBCalibration, newOutputBufferLength, newLedGroupInfo, ref this.m_colorConfigs);
             this.OutputConfig.LedCount = this.m_colorConfigs.Buffer.Count; // Specially for 1 on 2.
         }
@@ -1087,6 +1094,10 @@ namespace RgbMotherboard.IT8297_5702
             if (OutputConfig.BufferLength == 0 || OutputConfig.BufferLength != arrayLenght)
             {
                 OutputConfig.BufferLength = arrayLenght;
+                if (OutputConfig.Index >= OutputConfig.Count)
+                {
+                    OutputConfig.Index = 0;
+                }
             }
 
             try
