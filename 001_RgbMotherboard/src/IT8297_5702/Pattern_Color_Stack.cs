@@ -85,7 +85,7 @@ namespace RgbMotherboard.IT8297_5702
                 // Writes three bytes per LED starting at i; Color_Array_Length is Buf_Length / 3,
                 // so with a buffer of that length a trailing remainder of one or two bytes is
                 // never touched.
-                if (i < mtmpBuf.Length + 3)
+                if (i + 2 < mtmpBuf.Length)
                 {
                     mtmpBuf[i] = (byte)R;
                     mtmpBuf[++i] = (byte)G;
