@@ -115,6 +115,7 @@ namespace RgbMotherboard.IT8297_5702
 //;    77    "Cal_strip_6                           cal_adj[6]       ;  4 Byte    Address = 68    "Calibrate factor for strip 6"
 //;    78    "Cal_strip_7                           cal_adj[7]       ;  4 Byte    Address = 72    "Calibrate factor for strip 7"
 //;    79    "Cal_strip_8                           cal_adj[8]       ;  4 Byte    Address = 76    "Calibrate factor for strip 8"
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
     struct CMD0x61_TABLE
     {
         /// <summary>
