@@ -161,8 +161,8 @@ namespace RgbMotherboard
             {
                 // A missing resource makes GetManifestResourceStream return null. The StreamReader
                 // constructor then throws, which lands in the catch below.
-                StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(_xmlLink));
                 settings.IgnoreComments = true;
+                using (StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(_xmlLink)))
                 using (XmlReader reader = XmlReader.Create(sr, settings))
                 {
                     docXml.Load(reader);
