@@ -97,6 +97,7 @@ namespace RgbMotherboard
         {
             int div = 0, mappIdx = 0;
             lstMapp = _list.ToList();
+            analog_led = 0;
             for(int i = 0; i < 2; i++)
             {
                 // A zone that has no layout entry leaves div and mappIdx holding the previous
@@ -112,10 +113,9 @@ namespace RgbMotherboard
                 switch (div)
                 {
                     case 0:
-                        // Zone 0 mapping to 0 sets bit 0; zone 1 mapping to 0 replaces the whole
-                        // value with 2, dropping bit 0. For example, zone 0 to 0 then zone 1 to 0
-                        // leaves analog_led = 2.
-                        analog_led = (i == 0)? 1 : 2;
+                        // Any zone mapping to 0 sets bit 0 and keeps bits already set. For example,
+                        // zone 0 to 0 then zone 1 to 0 leaves analog_led = 1.
+                        analog_led |= 1;
                         break;
                     case 1:
                         // OR keeps bit 0 from zone 0, so zone 0 to 0 and zone 1 to 1 gives
