@@ -281,9 +281,10 @@ namespace RgbMotherboard
             else if (LedCtrlBy == LED_CTRL_BY.IT86xx_ARGB) {
                 rgb_val &= 0x00ffffff;
                 // The controller is called through dynamic binding, so a missing method or an
-                // argument mismatch is only found at run time. Its return value is not folded into
-                // hr, so this branch reports success from the initial hr of 0.
+                // argument mismatch is only found at run time. Its return value is passed on
+                // through hr.
                 int ret = ((dynamic)assLedIoControl).Set_IT86xx_LedMode_ARGB_PWM_SYNC(1, 0, (int)rgb_val);
+                hr = unchecked((uint)ret);
                 
             }
             else if (bUseIT8295 && mcu8295 != null) {
