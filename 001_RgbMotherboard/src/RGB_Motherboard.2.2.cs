@@ -565,9 +565,9 @@ namespace RgbMotherboard
                     pos = this.sInfo.IndexOf(',');
                     if(pos!=-1)
                     {
-                        // Only the first character before the comma is parsed, so "3,12" gives
+                        // The text before the comma is parsed, so "3,12" gives
                         // tempVal 3 and tempVal2 12.
-                        tempVal = Int32.Parse(this.sInfo.Substring(0,1));
+                        tempVal = Int32.Parse(this.sInfo.Substring(0, pos));
                         tempVal2 = Int32.Parse(this.sInfo.Substring(pos + 1));
                     }
                     // bAllWave picks between the all-zone wave and the plain wave. Both get target
