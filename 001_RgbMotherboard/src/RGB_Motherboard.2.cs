@@ -407,6 +407,7 @@ namespace RgbMotherboard
                 // that into a false result.
                 StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(Name));
                 settings.IgnoreComments = true;
+                settings.CloseInput = true;
 
                 using (XmlReader reader = XmlReader.Create(sr, settings))
                 {
