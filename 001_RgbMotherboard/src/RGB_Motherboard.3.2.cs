@@ -579,6 +579,14 @@ namespace RgbMotherboard
                             coll97.CopyLayoutInfo(lstLayout);
                         }
 
+                        #region Merge X-Dock ------
+                        // With more than one MCU, the list is reorganised so that entry 0 is the
+                        // one used for the firmware version and strip calls.
+                        if (coll97.McuCount > 1)
+                        {
+                            coll97.Reorganize();
+                        }
+
                         // When a scan is requested, iGen2ScanDone becomes 1 only after the
                         // background scan and save finish; otherwise it is set right away.
                         if(bSuppGen2Strip && gen2_init_scan_flag > 0)
@@ -598,13 +606,6 @@ namespace RgbMotherboard
                             coll97.SaveLedParameters(0); //Try ot save led parameters when driver loaded.
                         }
                     
-                        #region Merge X-Dock ------
-                        // With more than one MCU, the list is reorganised so that entry 0 is the
-                        // one used for the firmware version and strip calls.
-                        if (coll97.McuCount > 1)
-                        {
-                            coll97.Reorganize();
-                        }
                         // A firmware version of 0 is not written to the registry.
                         if (coll97.lstM97[0].uFwVer != 0)
                         {
@@ -624,7 +625,7 @@ namespace RgbMotherboard
                         }
                         
                         bSuppGen2Strip = (mixCtrlObj.SuppGen2StripDetect() == 1) ? true : false;
-                        // Without a scan request, iGen2ScanDone is not set on this path.
+                        // Without a scan request, iGen2ScanDone is set right away.
                         if (bSuppGen2Strip && gen2_init_scan_flag > 0)
                         {
                             Task.Factory.StartNew(() =>
@@ -633,6 +634,10 @@ namespace RgbMotherboard
                                 mixCtrlObj.UpdateGen2StripCfg(ref gen2_strip_cfg);
                                 iGen2ScanDone = 1;
                             });
+                        }
+                        else
+                        {
+                            iGen2ScanDone = 1;
                         }
 
                         DevId = (uint)DeviceIndex.MB_MIX_IT8297IT5666;
