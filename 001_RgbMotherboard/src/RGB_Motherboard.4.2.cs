@@ -390,6 +390,7 @@ namespace RgbMotherboard
                 StreamReader fs = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(resStr));
 
                 XSettings.IgnoreComments = true;
+                XSettings.CloseInput = true;
                 using (XmlReader reader = XmlReader.Create(fs, XSettings))
                 {
                     xmlDoc.Load(reader);
