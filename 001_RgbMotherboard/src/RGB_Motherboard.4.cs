@@ -899,6 +899,7 @@ namespace RgbMotherboard
                 && coll97.lstM97[0].chip_ver == MCU_8297.ChipVer.BX)
             {
                 coll97.lstM97[0].init_dstrip_direct_control(select_strip, led_count);
+                rv = 0;
             }
 
             return rv;
@@ -2002,7 +2003,7 @@ namespace RgbMotherboard
                         led.ledColor2 = color2;
                         led.spLv = sp;
                         led.briLv = bri;
-                        if (idx <= lstLayout.Count)
+                        if (idx < lstLayout.Count)
                         {
                             led.ledType = lstLayout[idx].led_type;
                         }
@@ -2046,7 +2047,7 @@ namespace RgbMotherboard
             st.IgnoreComments = true;
             using (XmlReader rd = XmlReader.Create(CfgXml, st))
             {
-                doc.Load(CfgXml);
+                doc.Load(rd);
 
                 foreach (XmlNode msNode in doc.SelectSingleNode("html/mono_line").ChildNodes)
                 {
