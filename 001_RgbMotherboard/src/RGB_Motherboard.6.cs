@@ -30,7 +30,7 @@ namespace RgbMotherboard
                 return;
             }
             try {
-                lstParam.Clear();
+                lstParam?.Clear();
                 // The list is indexed by layout position, so entry t belongs to layout entry t.
                 lstParam = (List<LEDParam>)Json_Fun.From_Json_String(jsStr, typeof(List<LEDParam>));
                 // Running scenes are stopped before the empty check, so an empty or null list
