@@ -14,7 +14,7 @@ namespace RgbMotherboard
 		{
 			try
 			{
-				Stream ss = Assembly.GetExecutingAssembly().GetManifestResourceStream("RgbMotherboard.xmlFiles.usdata2.xml");
+				using (Stream ss = Assembly.GetExecutingAssembly().GetManifestResourceStream("RgbMotherboard.xmlFiles.usdata2.xml"))
 				// FileMode.Create truncates an existing file, so the stored copy fully replaces
 				// any damaged content.
 				using (FileStream resUsd2 = new FileStream(usdata2Xml, FileMode.Create))
