@@ -33,6 +33,8 @@ namespace RgbMotherboard
         };
 
 
+        private readonly object iocSceneSync = new object();
+
         private void IocSceneTasks()
         {
 
@@ -46,28 +48,39 @@ namespace RgbMotherboard
                 IocScenObj.LoadScenesData();
             }
 
-            // With no zones the method returns before the flag is set, leaving cts3 undisposed.
-            if (lstIocRunScnZones.Count == 0) return;
-
-            foreach (var item in lstIocRunScnZones)
+            lock (iocSceneSync)
             {
-                // Copies the loop variable so each task captures its own zone number.
-                int _zone = item;
-                Task task = Task.Factory.StartNew(() => IocScenesTask(_zone), cts3.Token);
-                tasks2.Add(task);
+                // With no zones the method returns before the flag is set, leaving cts3 undisposed.
+                if (lstIocRunScnZones.Count == 0) return;
+
+                foreach (var item in lstIocRunScnZones)
+                {
+                    // Copies the loop variable so each task captures its own zone number.
+                    int _zone = item;
+                    Task task = Task.Factory.StartNew(() => IocScenesTask(_zone), cts3.Token);
+                    tasks2.Add(task);
+                }
+
+
+                bIocSceneRunning = true;
             }
-
-
-            bIocSceneRunning = true;
             // Blocks this background thread until every zone task ends; cancellation before a task
-            // starts makes WaitAll throw, so the flag reset and dispose below are then skipped.
-            Task.WaitAll(tasks2.ToArray());
-            bIocSceneRunning = false;    //---- The WaitAll() can't add finally{} otherwise it will terminate 
+            // starts or a failing task makes WaitAll throw, which is caught so the flag reset and
+            // dispose below still run.
+            try
+            {
+                Task.WaitAll(tasks2.ToArray());
+            }
+            catch (AggregateException) { }
+            lock (iocSceneSync)
+            {
+                bIocSceneRunning = false;    //---- The WaitAll() can't add finally{} otherwise it will terminate 
                                //     the cancellation same as Task.WaitAny()
                                // ------------------------------------------------------------
                                // https://stackoverflow.com/questions/4238345/asynchronously-wait-for-taskt-to-complete-with-timeout
 
-            cts3.Dispose(); cts3 = null;
+                cts3.Dispose(); cts3 = null;
+            }
         }
 
         /// <summary>
@@ -84,12 +97,17 @@ namespace RgbMotherboard
         {
             // Clearing the zone list first makes a later IocSceneTasks() call return early without
             // starting tasks.
-            lstIocRunScnZones.Clear();
-            if (bIocSceneRunning)
+            bool _running;
+            lock (iocSceneSync)
             {
+                lstIocRunScnZones.Clear();
+                _running = bIocSceneRunning;
                 // Cancelling only signals the token; each running scene task must observe
                 // cts3.Token itself for IocSceneTasks() to return and clear bIocSceneRunning.
-                cts3.Cancel();   //  let IocSceneTasks() return automatically
+                if (_running) cts3.Cancel();   //  let IocSceneTasks() return automatically
+            }
+            if (_running)
+            {
 
                 LogFile.wrLog("%%%%%%% [msg_207]: cts3.Cancel() is called %%%%%%%");
 
