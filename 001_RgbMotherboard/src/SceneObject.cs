@@ -23,6 +23,10 @@ namespace RgbMotherboard
 
 		private string cfgxml_path = "";
 
+		private readonly object saveLock = new object();
+
+		private int save_zone = -1;
+
 		public void GetCfgXmlPath(string xml_file)
 		{
 			cfgxml_path = xml_file;
@@ -131,11 +135,17 @@ namespace RgbMotherboard
 			if (LstIdx != -1 && LstIdx < lstScnData.Count)
 			{
 				lstScnData[LstIdx].lstSD = _lst.ToList();
-				// The save runs on a worker thread and reads LstIdx when it runs, not when it was
+				// The save runs on a worker thread with the zone and list taken when it was
 				// queued.
+				List<ScenesData_v2> lst = lstScnData[LstIdx].lstSD;
+				int zone = zone_sel;
 				Task.Factory.StartNew(delegate
 				{
-					SaveToCfgXml(lstScnData[LstIdx].lstSD);
+					lock (saveLock)
+					{
+						save_zone = zone;
+						SaveToCfgXml(lst);
+					}
 				});
 			}
 		}
@@ -152,10 +162,10 @@ namespace RgbMotherboard
 			try
 			{
 				xmlDocument.Load(cfgxml_path);
-				// The zone node is found by its "no" attribute matching zone_sel as text.
+				// The zone node is found by its "no" attribute matching save_zone as text.
 				foreach (XmlNode childNode in xmlDocument.SelectSingleNode("html/mb_config/scenes").ChildNodes)
 				{
-					if (((XmlElement)childNode).GetAttribute("no") == zone_sel.ToString())
+					if (((XmlElement)childNode).GetAttribute("no") == save_zone.ToString())
 					{
 						num = 0;
 						flag = true;
