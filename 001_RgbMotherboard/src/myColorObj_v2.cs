@@ -147,6 +147,7 @@ namespace RgbMotherboard
             G_Cal = _Cal.G;
             B_Cal = _Cal.B;
             Set(_color);
+            Array.Copy(RGB_Array, BriLv_RGB_Array, RGB_Array.Length);
         }
 
         public myColorObj_v2(Color _color, int briLv, RGBCalibration _Cal)
