@@ -54,6 +54,11 @@ namespace MB.CPNT.EZTune.Fan
         {
             bool ret = false;
 
+            if (null == other)
+            {
+                return ret;
+            }
+
             if (VgaExist != other.VgaExist)
             {
                 return ret;
