@@ -259,10 +259,12 @@ namespace MB.CPNT.EZTune.Fan
                 }
                 catch (RemotingException)
                 {
+                    try { m_autoFanStopManager?.Dispose(); } catch (Exception) { }
                     m_autoFanStopManager = null;
                 }
                 catch (Exception)
                 {
+                    try { m_autoFanStopManager?.Dispose(); } catch (Exception) { }
                     m_autoFanStopManager = null;
                 }
             }
@@ -301,7 +303,8 @@ namespace MB.CPNT.EZTune.Fan
         /// <param name="originalAutoFanStopConfigs"></param>
         private void BulkEnableAutoFanStop(List<AutoFanStopConfig> newAutoFanStopConfigs, ref List<AutoFanStopConfig> originalAutoFanStopConfigs)
         {
-            // Both lists must be non-empty and of equal length, or ArgumentException is thrown.
+            // Both lists must be non-empty and of equal length, and every user title must be in
+            // the cache, or ArgumentException is thrown.
             // Fans the user is switching from enabled to disabled are handled first: their cached
             // MinimumValue is set to 2, the cache is written, and a fixed 4-second pause follows.
             // Then every field that differs (IsEnabled, input Index, MinimumValue, DebounceValue)
@@ -327,6 +330,14 @@ namespace MB.CPNT.EZTune.Fan
             if (false == FindDisableFanControl(newAutoFanStopConfigs, originalAutoFanStopConfigs, ref userDisableIndexTable))
             {
                 throw new ArgumentException();
+            }
+
+            for (int i = 0; i < newAutoFanStopConfigs.Count; ++i)
+            {
+                if (AutoFanStopConfigFinder.IndexOf(originalAutoFanStopConfigs, newAutoFanStopConfigs[i].Title) < 0)
+                {
+                    throw new ArgumentException();
+                }
             }
 
             // Example: the cache has fan A enabled and the user's list has A disabled. A's cached
