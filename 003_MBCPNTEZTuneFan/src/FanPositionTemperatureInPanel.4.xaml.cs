@@ -329,6 +329,7 @@ namespace MB.CPNT.EZTune.Fan
             system2ToggleButton.TemperatureInputPosition = TemperatureInputPositions.VSOC;
             system2ToggleButton.ECControlStatus = false;
             system2ToggleButton.IsEnabled = true;
+            system2ToggleButton.Visibility = Visibility.Visible;
             system2ToggleButton.ComponentPosition =
                 MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH;
 
