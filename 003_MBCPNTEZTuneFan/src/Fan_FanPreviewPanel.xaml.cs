@@ -509,7 +509,7 @@ namespace MB.CPNT.EZTune.Fan
             double fanSpeedValue = 0;
 
             // Reads Configuration on every call; if it is null this throws, and
-            // OnTemperatureInValueChanged drops the exception after the temperature text has
+            // OnTemperatureInValueChanged logs the exception after the temperature text has
             // already been written, so the duty text keeps its old value.
             switch (Configuration.Mode)
             {
@@ -737,17 +737,18 @@ namespace MB.CPNT.EZTune.Fan
             {
                 return;
             }
-            // Any exception from the display update is caught and dropped, so it never reaches the
-            // code that set TemperatureInValue and may leave the text boxes partly updated.
+            // Any exception from the display update is caught and written to the trace log, so it
+            // never reaches the code that set TemperatureInValue and may leave the text boxes
+            // partly updated.
             try
             {
                 newTemperatureInValue = (float)args.NewValue;
 
                 panel.HandleOnTemperatureInValueChanged(newTemperatureInValue);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Trace.TraceError("FanPreviewPanel temperature update failed: {0}", ex);
             }
         }
         #endregion 
@@ -770,9 +771,9 @@ namespace MB.CPNT.EZTune.Fan
             {
                 return;
             }
-            // Any exception from loading the chart is caught and dropped, so the setter of
-            // Configuration never sees it and the panel may be left with the new visibility but
-            // old points.
+            // Any exception from loading the chart is caught and written to the trace log, so it
+            // never reaches the setter of Configuration and the panel may be left with the new
+            // visibility but old points.
             try
             {
                 configuration = (SmartFanDataPointSet)args.NewValue;
@@ -780,9 +781,9 @@ namespace MB.CPNT.EZTune.Fan
                 panel.HandleOnConfigurationChanged(configuration);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Trace.TraceError("FanPreviewPanel chart setup failed: {0}", ex);
             }
         }
 
