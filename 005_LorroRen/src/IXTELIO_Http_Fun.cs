@@ -21,7 +21,7 @@ namespace LorroRen
             {
                 httpListener.Prefixes.Add("http://localhost:" + Port_number + "/");
                 httpListener.Start();
-                while (true)
+                while (Run_Flag)
                 {
                     var context = await httpListener.GetContextAsync();
                     var process_thread = new Thread(ProcessRequest) { IsBackground = true };
@@ -96,7 +96,7 @@ namespace LorroRen
                 Context.Response.ContentLength64 = Send_Buffer.Length;
                 using (System.IO.Stream output = Context.Response.OutputStream)
                 {
-                    await output.WriteAsync(Send_Buffer, 0, Send_Buffer.Length);
+                    output.Write(Send_Buffer, 0, Send_Buffer.Length);
                 }
             }
             catch (Exception ex)
