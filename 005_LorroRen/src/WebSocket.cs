@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -43,6 +44,7 @@ namespace LorroRen
                 state == WebSocketState.CloseReceived
                 )
             {
+                _clientWebSocket.Dispose();
                 _clientWebSocket = new ClientWebSocket();
                 await _clientWebSocket.ConnectAsync(new System.Uri(uri), new System.Threading.CancellationToken());
             }
@@ -61,9 +63,23 @@ namespace LorroRen
             string recv_str = "";
             try
             {
-                var bytesReceived = new ArraySegment<byte>(new byte[1024]);
-                var result = await _clientWebSocket.ReceiveAsync(bytesReceived, new System.Threading.CancellationToken());
-                recv_str = _encoding.GetString(bytesReceived.Array, 0, result.Count);
+                var buffer = new byte[1024];
+                using (var ms = new MemoryStream())
+                {
+                    WebSocketReceiveResult result;
+                    do
+                    {
+                        var bytesReceived = new ArraySegment<byte>(buffer);
+                        result = await _clientWebSocket.ReceiveAsync(bytesReceived, new System.Threading.CancellationToken());
+                        if (result.MessageType == WebSocketMessageType.Close)
+                        {
+                            await _clientWebSocket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Closing", new System.Threading.CancellationToken());
+                            return "";
+                        }
+                        ms.Write(buffer, 0, result.Count);
+                    } while (!result.EndOfMessage);
+                    recv_str = _encoding.GetString(ms.ToArray());
+                }
             }
             catch(System.Exception)
             {
