@@ -100,7 +100,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
             // index into its timing tables, so the level must be a valid row.
             if (newSpeed != -1)
             {
-                ThreadEffectConfig.spLevel = newSpeed;
+                ThreadEffectConfig.spLevel = Math.Max(0, Math.Min(newSpeed, Math.Min(LEDTiming.DDR_FlashTiming.GetLength(0), LEDTiming.DDR_DFlashTiming.GetLength(0)) - 1));
             }
             // The running effect is stopped before the new one is set up, so two loops never write
             // colours at the same time. IsDoubleFlash is set after the stop because the new flash
@@ -455,6 +455,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
         {
             bool ret = false;
             CDCSLedColor[] tmp = devLedColors.ToArray();
+            GCHandle tmpHandle = GCHandle.Alloc(tmp, GCHandleType.Pinned);
 
             IntPtr colorArrayPnt = Marshal.UnsafeAddrOfPinnedArrayElement(tmp, 0);
 
@@ -469,6 +470,10 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
             catch (Exception e)
             {
                 LogFile.wrLog("CorsairDCSLedObject SetCDCSLedColor Exception : "+e.ToString(), true);
+            }
+            finally
+            {
+                tmpHandle.Free();
             }
             // This line is also reached after a caught exception, so false is returned only when
             // the API reports an error.
@@ -563,9 +568,9 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
             {
                 ret = false;
                 LogFile.wrLog("CDCS. get exception:" + e.Message,true);
+                return ret;
             }
-            // true is returned after a caught exception as well. false is returned only when
-            // CDCSConnect reports an error.
+            // false is returned when CDCSConnect reports an error or throws.
             ret = true;
             return ret;
         }
