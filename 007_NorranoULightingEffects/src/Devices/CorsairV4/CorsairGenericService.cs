@@ -254,6 +254,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             // No IsSupported check; CorsairSetColor returns early when the provider is not
             // initialized.
             int rc = 0;
+            StopLedEffectThread();
             CorsairSetColor(Color.Black);
             return (uint)rc;
         }
@@ -272,6 +273,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
         {
             if (!this.IsDisposed)
             {
+                StopLedEffectThread();
                 CorsairV4DeviceProvider.ReleaseInstance();
                 this.IsDisposed = true;
             }
