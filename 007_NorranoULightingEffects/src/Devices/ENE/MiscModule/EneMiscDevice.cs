@@ -38,7 +38,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
         #endregion
 
         /// <summary>
-        /// Last speed level asked for (a newSpeed of -1 keeps it). The flash loops index their
+        /// Last speed level asked for, limited to 0..9 (a newSpeed of -1 keeps it). The flash loops index their
         /// timing tables with it, and the breath loops use it to pick a hold offset.
         /// </summary>
         private int sp_level { get; set; }
@@ -120,10 +120,10 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                             int iVal_device1 = -1, iVal_device2 = -1, iVal_device3 = -1;
                             bool bIsOk;
                             bIsOk = EneNativeMethods.AAC_PCIeSSD_GetArrayListIndex(ref iVal_device1, ref iVal_device2, ref iVal_device3);
-                            // This break leaves the foreach, not the switch. When the slot query
-                            // fails, no later vendor types are probed.
+                            // When the slot query fails, this vendor adds no entry and probing
+                            // moves on to the next vendor type.
                             if (bIsOk != true)
-                                break;
+                                continue;
 
                             if (iVal_device1 != -1)
                             {
@@ -237,7 +237,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
             // -1 means "keep the previous speed level", so sp_level still holds it for the flash
             // timing lookups.
             if (newSpeed != -1)
-                sp_level = newSpeed;
+                sp_level = Math.Min(Math.Max(newSpeed, 0), 9);
 
             //關閉之前模式的背景執行續
             StopLedEffectThread();
@@ -342,7 +342,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                 return iRet;
             }
 
-            if (activedeviceindex < 0 || activedeviceindex > DeviceList.Count)
+            if (activedeviceindex < 0 || activedeviceindex >= DeviceList.Count)
             {
                 iRet = 4317u;
                 return iRet;
@@ -353,7 +353,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
             ActiveDeviceIndex = activedeviceindex;
 
             if (newSpeed != -1)
-                sp_level = newSpeed;
+                sp_level = Math.Min(Math.Max(newSpeed, 0), 9);
 
             //關閉之前模式的背景執行續
             StopLedEffectThread();
@@ -461,7 +461,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                 return iRet;
             }
 
-            if (activedeviceindex < 0 || activedeviceindex > DeviceList.Count)
+            if (activedeviceindex < 0 || activedeviceindex >= DeviceList.Count)
             {
                 iRet = 4317u;
                 return iRet;
