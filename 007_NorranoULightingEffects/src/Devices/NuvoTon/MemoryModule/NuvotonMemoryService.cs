@@ -94,6 +94,7 @@ namespace Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule
             NuvotonLedMode resultMode = NuvotonLedMode.Unspecified;
             var cColor = Color.FromArgb(newColor);
             IntPtr pColor = IntPtr.Zero;
+            GCHandle hColor = default(GCHandle);
 
             if (!IsSupported)
             {
@@ -126,7 +127,8 @@ namespace Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule
                     iLedColor += ((newColor & 0xff) << 16);
                     lstInt.Add(iLedColor);
                 }
-                pColor = Marshal.UnsafeAddrOfPinnedArrayElement(lstInt.ToArray(), 0);
+                hColor = GCHandle.Alloc(lstInt.ToArray(), GCHandleType.Pinned);
+                pColor = hColor.AddrOfPinnedObject();
             }
 
             // Breathing and Strobe send their enum value, while Cycling, Rainbow and Double_Strobe
@@ -157,6 +159,8 @@ namespace Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule
                     NuvotonNativeMethods.SetEffect_RGB_SP(10, cColor.R, cColor.G, cColor.B, newSpeed);
                     break;
             }
+            if (hColor.IsAllocated)
+                hColor.Free();
 
             return rc;
         }
