@@ -762,11 +762,17 @@ namespace Norrano.ULightingEffects.Devices
                         UleMutexAssistant.Open();
                         // WaitSmBus is called with -1 as its timeout. If it returns false, nothing
                         // is written, status stays Err_Success, and ReleaseSmBus is still called.
+                        try
+                        {
                         if (UleMutexAssistant.WaitSmBus(-1))
                         {
                             status = SetLEDEffectToMem(Red, Green, Blue, Speed, Pattern, bSync);
                         }
+                        }
+                        finally
+                        {
                         UleMutexAssistant.ReleaseSmBus();
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -866,11 +872,17 @@ namespace Norrano.ULightingEffects.Devices
                     else
                     {
                         UleMutexAssistant.Open();
+                        try
+                        {
                         if (UleMutexAssistant.WaitSmBus(-1))
                         {
                             status = Software_ControlToMem(Pattern, iColor, Speed, Brightness, bApplyNow);
                         }
+                        }
+                        finally
+                        {
                         UleMutexAssistant.ReleaseSmBus();
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -917,11 +929,17 @@ namespace Norrano.ULightingEffects.Devices
                     else
                     {
                         UleMutexAssistant.Open();
+                        try
+                        {
                         if (UleMutexAssistant.WaitSmBus(-1))
                         {
                             TurnOffRamLedToMem();
                         }
+                        }
+                        finally
+                        {
                         UleMutexAssistant.ReleaseSmBus();
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -1036,8 +1054,8 @@ namespace Norrano.ULightingEffects.Devices
 
         /// <summary>
         /// Must run before MemENESetLedEffect, which checks the DIMM and LED counts cached here.
-        /// Until then both counts are 0, so only dimmIdx 0 passes and Flow, Breath and Still need
-        /// an empty colour list. When there is no ENE memory object, it returns 4317u and leaves
+        /// Until then both counts are 0, so every dimmIdx is rejected. When there is no ENE memory
+        /// object, it returns 4317u and leaves
         /// the refs untouched.
         /// </summary>
         public uint MemENEGetLedCapability(
@@ -1071,7 +1089,7 @@ namespace Norrano.ULightingEffects.Devices
             UleLightingEffectModes effectMode = UleLightingEffectModes.Unknown;
 
             // dimmIdx is checked against the DIMM count cached by MemENEGetLedCapability.
-            if (IsSupported == false || dimmIdx > MemENEDimmCount)
+            if (IsSupported == false || dimmIdx >= MemENEDimmCount)
             {
                 return status;
             }
@@ -2372,7 +2390,10 @@ namespace Norrano.ULightingEffects.Devices
                     status = corsairDeviceObj.SetLedEffect(mode, iColor, Brightness, Speed);
                     break;
                 case UleMemDeviceVendor.CorsairV2:
-                    status = corsairDCSObj.SetLedEffect(mode, iColor, Brightness, Speed);
+                    if (corsairServiceObj != null)
+                        status = corsairServiceObj.SetLedEffect(mode, iColor, Brightness, Speed);
+                    if (corsairDCSObj != null)
+                        status = corsairDCSObj.SetLedEffect(mode, iColor, Brightness, Speed);
                     break;
                 case UleMemDeviceVendor.Use_IT8295:
                 case UleMemDeviceVendor.Seltevia:
