@@ -138,6 +138,10 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
                     case SonixLedMode.Rainbow:
                     case SonixLedMode.Wave:
                     case SonixLedMode.Staggered_Spectrum12:
+                    case SonixLedMode.Wave_Spectrum12:
+                    case SonixLedMode.Wave_Spectrum256:
+                    case SonixLedMode.Spectrum_Rainbow:
+                    case SonixLedMode.Breathing_B:
                         {
                             // These modes take mode, speed, speed type, brightness and colour in
                             // one call. Speed type is always 0, and the byte casts keep only the
