@@ -25,14 +25,16 @@ namespace MB_Update_Lib
             List<String[]> m_Driver_Table_list_t = new List<String[]> { };
             String Line;
 
-            StreamReader mStreamReader = new StreamReader(File_Path);
+            using (StreamReader mStreamReader = new StreamReader(File_Path))
+            {
             while ((Line = mStreamReader.ReadLine()) != null)
             {
                 string[] Split = Line.Split(',');
                 m_Driver_Table_list_t.Add(Split);
             }
-            // If ReadLine throws, this Close is skipped and the file stays open.
+            // If ReadLine throws, the using block still closes the file.
             mStreamReader.Close();
+            }
             return m_Driver_Table_list_t;
 
         }
