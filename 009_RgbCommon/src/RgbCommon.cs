@@ -327,6 +327,7 @@ namespace RgbCommon
         public NbProfForm1(NbProfForm1 other)
         {
             if (other == null) return;
+            this.iProfileType = other.iProfileType;
             this.iSyncFlag = other.iSyncFlag;
             this.iZoneSel = other.iZoneSel;
             this.iOperation = other.iOperation;
