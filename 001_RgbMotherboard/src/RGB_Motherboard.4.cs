@@ -1864,6 +1864,7 @@ namespace RgbMotherboard
                 // Comments must be skipped, because every child node is cast to XmlElement and a
                 // comment node would make the cast throw.
                 st.IgnoreComments = true;
+                st.CloseInput = true;
                 using (XmlReader rd = XmlReader.Create(tStmReader, st))
                 {
                     doc.Load(rd);
