@@ -620,13 +620,13 @@ namespace RgbMotherboard
                         break;
                     }
 
-                    // sInfo is expected as "a,b". Only the first character becomes arg1, so arg1
-                    // must be a single digit. Example: "3,12" gives arg1 3 and arg2 12. Without a
+                    // sInfo is expected as "a,b". The text before the comma becomes arg1.
+                    // Example: "3,12" gives arg1 3 and arg2 12. Without a
                     // comma, the defaults 5 and 8 are used.
                     state = sInfo.IndexOf(',');
                     if (state != -1)
                     {
-                        arg1 = int.Parse(sInfo.Substring(0, 1));
+                        arg1 = int.Parse(sInfo.Substring(0, state));
                         arg2 = int.Parse(sInfo.Substring(state + 1));
                     }
 

@@ -395,7 +395,7 @@ namespace RgbMotherboard
             commaIdx = this.sInfo.IndexOf(',');
             if (commaIdx != -1)
             {
-              speed = int.Parse(this.sInfo.Substring(0, 1));
+              speed = int.Parse(this.sInfo.Substring(0, commaIdx));
               brightness = int.Parse(this.sInfo.Substring(commaIdx + 1));
             }
             if (this.bAllWave)
