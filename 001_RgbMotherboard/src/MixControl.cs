@@ -295,7 +295,7 @@ namespace RgbMotherboard
                 // flagged for ApplyArgb20Eff.
                 iArgb20Flag2 = 0;
 
-                m_lstAdvSetting.Clear();
+                m_lstAdvSetting?.Clear();
                 m_lstAdvSetting = (List<LEDParam>)Json_Fun.From_Json_String(jsStr, typeof(List<LEDParam>));
 
                 // All running effects, scenes and V2 tasks are stopped before new modes are

@@ -2691,7 +2691,7 @@ namespace RgbMotherboard
         {
             try
             {
-                lstParam.Clear();
+                lstParam?.Clear();
                 lstParam = (List<LEDParam>)Json_Fun.From_Json_String(jsStr, typeof(List<LEDParam>));
 
                 // One pass is made per layout entry, using the same index into lstParam. A list
