@@ -1291,14 +1291,20 @@ namespace RgbMotherboard
                         // and the parallel RGB bits.
                         Task.Factory.StartNew(ParseCfgXml);
 
+                        //20150831
+                        if (coll97.McuCount > 1)
+                        {
+                            //CrossImport
+                            coll97.Reorganize();
+                        }
+
                         //20160108: need to do for MCU setting
                         if (bSuppGen2Strip)
                         {
                             // The strip scan also runs in the background. iGen2ScanDone only turns
                             // 1 after the scan, the config copy and the parameter save have all
                             // finished. When bSuppGen2Strip is false this task never starts and
-                            // iGen2ScanDone stays 0, so Gen2ARGBScanComplete() never reports 1 on
-                            // such a board.
+                            // iGen2ScanDone is set right away.
                             Task.Factory.StartNew(() =>
                             {
                                 ChkGen2ARGBCfg();
@@ -1314,14 +1320,8 @@ namespace RgbMotherboard
                         {
                             // Without gen2 support, the parameters are saved here synchronously
                             // instead of in the scan task.
+                            iGen2ScanDone = 1;
                             coll97.SaveLedParameters();
-                        }
-
-                        //20150831
-                        if (coll97.McuCount > 1)
-                        {
-                            //CrossImport
-                            coll97.Reorganize();
                         }
 
                         //Get Feature info

@@ -453,6 +453,9 @@ namespace RgbMotherboard {
                         bSuppGen2Strip = coll97.lstM97[ 0 ].Gen2StripDetectSupport() == 1;
                         if( lstLayout.Count > 0 )
                             coll97.CopyLayoutInfo( lstLayout );
+                        // Reorganize is only needed when more than one MCU was connected.
+                        if( coll97.McuCount > 1 )
+                            coll97.Reorganize();
                         // The gen2 scan runs on a background task and sets iGen2ScanDone to 1 only
                         // after the scan, config update and parameter save finish; callers poll
                         // GetGen2ScanState until it reads 1.
@@ -467,9 +470,6 @@ namespace RgbMotherboard {
                             iGen2ScanDone = 1;
                             coll97.SaveLedParameters( 0 );
                         }
-                        // Reorganize is only needed when more than one MCU was connected.
-                        if( coll97.McuCount > 1 )
-                            coll97.Reorganize();
                         // A firmware version of 0 is treated as unknown and is not written to the
                         // registry.
                         if( coll97.lstM97[ 0 ].uFwVer != 0 ) {
@@ -483,14 +483,15 @@ namespace RgbMotherboard {
                         if( lstLayout.Count > 0 )
                             mixCtrlObj.CopyLayoutInfo( lstLayout );
                         bSuppGen2Strip = mixCtrlObj.SuppGen2StripDetect() == 1;
-                        // iGen2ScanDone is set only inside this scan task, so without a scan it
-                        // stays at its prior value on this path.
+                        // Without a scan, iGen2ScanDone is set right away.
                         if( bSuppGen2Strip && gen2_init_scan_flag > 0 ) {
                             Task.Factory.StartNew( () => {
                                 mixCtrlObj.ScanGen2Strip( gen2_init_scan_flag, true );
                                 mixCtrlObj.UpdateGen2StripCfg( ref gen2_strip_cfg );
                                 iGen2ScanDone = 1;
                             } );
+                        } else {
+                            iGen2ScanDone = 1;
                         }
                         DevId = 0x01000004;
                     } else if( LedCtrlBy == LED_CTRL_BY.IT8295 ) {
