@@ -147,8 +147,8 @@ namespace RgbMotherboard
 
         #region IDStripLight Members
         /// <summary>
-        /// select_strip is a bit mask: bit 0 is strip 0 and bit 1 is strip 1. Only bit 0 sets the
-        /// return to 0, so a mask of 2 alone returns E_FAIL even when strip 1 was set up.
+        /// select_strip is a bit mask: bit 0 is strip 0 and bit 1 is strip 1. A strip that is set
+        /// up sets the return to 0, so a mask of 2 alone returns E_FAIL only on chips other than BX.
         /// </summary>
         public int InitStrip(int select_strip, int led_count)
         {
@@ -170,7 +170,10 @@ namespace RgbMotherboard
             {
                 //strip 1 only support on IT5702BX. IT5702AX not support. Skip to call this function.
                 if (coll97.lstM97[0].chip_ver == IT8297_5702.MCU_8297.ChipVer.BX)
+                {
                     coll97.lstM97[0].init_dstrip_direct_control(select_strip, led_count);
+                    ret = 0;
+                }
             }
 
             return ret;            

@@ -145,8 +145,8 @@ namespace RgbMotherboard {
             if( coll97.McuCount < 1 ) return E_FAIL;
             bInAdvanced = true;
             coll97.lstM97[0].TurnOff_DStrip( select_strip );
-            // Only the header-1 bit sets the result to 0; a header-2 request is initialised only
-            // on BX chips and leaves the result unchanged.
+            // A header that is initialised sets the result to 0; a header-2 request is
+            // initialised only on BX chips.
             if( ( select_strip & ( int )UsbLedStripSelect.USB_LED_HEADER_1 ) > 0 ) {
                 coll97.lstM97[0].init_dstrip_direct_control( select_strip, led_count );
                 iRet = 0;
@@ -154,6 +154,7 @@ namespace RgbMotherboard {
             if( ( select_strip & ( int )UsbLedStripSelect.USB_LED_HEADER_2 ) > 0 ) {
                 if( coll97.lstM97[0].chip_ver == MCU_8297.ChipVer.BX ) {
                     coll97.lstM97[0].init_dstrip_direct_control( select_strip, led_count );
+                    iRet = 0;
                 }
             }
             return iRet;
