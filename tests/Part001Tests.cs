@@ -60,6 +60,44 @@ namespace Tests
         }
 
         [Fact]
+        public void IT86xx_SettingAfterAnUnreadableOneIsWritten()
+        {
+            var rgb = Board("it86xx");
+            rgb.SetZoneEffect(2, (int)RgbCommon.PatternType.Breathing, 0x00FF80, 9, 5);
+            string setting = rgb.GetLedSetting();
+            rgb.sInfo = "";
+            Assert.Equal(0, rgb.Apply(3));
+            rgb.sInfo = setting;
+            Assert.Equal(0, rgb.Apply(3));
+            Assert.Contains("Set_IT86xx_LedMode_ARGB 1 2 65408", Log("io.log"));
+        }
+
+        [Fact]
+        public void IT86xx_SceneStepThatFailsDoesNotBlockTheNextSetting()
+        {
+            string usdata = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "usdata2.xml"), kept = File.ReadAllText(usdata);
+            try
+            {
+                // Header 1 plays zone 5: flashing at brightness level 9, past the IT86xx brightness table.
+                File.WriteAllText(usdata, kept.Replace("pt=\"72\" color=\"00FF0000\" spLv=\"5\" briLv=\"8\"", "pt=\"3\" color=\"00FF0000\" spLv=\"5\" briLv=\"9\""));
+                var rgb = Board("it86xx");
+                rgb.SetZoneEffect(1, (int)RgbCommon.PatternType.Pat_Scenes, 0, 9, 5);
+                rgb.sInfo = rgb.GetLedSetting();
+                Assert.Equal(0, rgb.Apply(3));
+                Thread.Sleep(500);
+                var next = System.Threading.Tasks.Task.Run(() => rgb.Apply(3)); // stops the scene tasks first
+                Assert.True(next.Wait(5000));
+            }
+            finally { File.WriteAllText(usdata, kept); }
+        }
+
+        [Fact]
+        public void MixControl_NoGen2ScanAsked_ScanStateDone()
+        {
+            Assert.Equal(1, Board("mix").GetGen2ScanState());
+        }
+
+        [Fact]
         public void Detect_64BitIdBoard_ControllerFromTheIdParser()
         {
             // board 205, controller code 6 (IT5711), layout 1
