@@ -1685,7 +1685,8 @@ namespace RgbMotherboard.IT8295
         /// <summary>
         /// Replaces the advanced settings with the parsed JSON list and stages each entry by its
         /// list position. An unknown pattern returns at once and leaves the earlier entries staged.
-        /// A parse failure is logged, and the method then returns ERROR_INVALID_OPERATION.
+        /// A parse failure is logged, leaves the list empty, and the method then returns
+        /// ERROR_INVALID_OPERATION.
         /// </summary>
         public uint jsAdvancedSetMode(string jsStr)
         {
@@ -1787,6 +1788,10 @@ namespace RgbMotherboard.IT8295
             {
                 LogFile.wrLog("[ex788]: Apply(3), " + ex.Message, false);
                 ret = ERROR_INVALID_OPERATION;
+                if (this.m_lstAdvSetting95 == null)
+                {
+                    this.m_lstAdvSetting95 = new List<RgbCommon.LEDParam>();
+                }
             }
             return ret;
         }
