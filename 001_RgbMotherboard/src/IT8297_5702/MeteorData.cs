@@ -124,6 +124,10 @@ namespace RgbMotherboard.IT8297_5702
             if (OutputConfig.BufferLength == 0 || OutputConfig.BufferLength != iBufferLength)
             {
                 OutputConfig.BufferLength = iBufferLength;
+                if (OutputConfig.Index >= OutputConfig.Count)
+                {
+                    OutputConfig.Index = 0;
+                }
             }
 
             try

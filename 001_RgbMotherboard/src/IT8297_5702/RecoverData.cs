@@ -83,6 +83,10 @@ namespace RgbMotherboard.IT8297_5702
             if (OutputConfig.BufferLength == 0 || OutputConfig.BufferLength != iArrayReceiveLength)
             {
                 OutputConfig.BufferLength = iArrayReceiveLength;
+                if (OutputConfig.Index >= OutputConfig.Count)
+                {
+                    OutputConfig.Index = 0;
+                }
             }
 
             // On the first frame, every LED is set to the last list entry (purple). The output
