@@ -88,6 +88,13 @@ namespace RgbMotherboard.IT8297_5702
             }
             ToSectionNumberTable(m_groupInfo, ref m_sectionNumberTable);
 
+            m_rgbCalibrateConfig = new RGBCalibration
+            {
+                R = newRGBCalibration.R,
+                G = newRGBCalibration.G,
+                B = newRGBCalibration.B
+            };
+
             // LedCount must be read after InitializeVariables, because that call rebuilds the
             // buffer it is taken from.
             InitializeVariables(newRGBCalibration, newOutputBufferLength, newLedGroupInfo, ref m_colorConfigs);
