@@ -397,5 +397,35 @@ namespace Tests
             Assert.Equal(0, rgb.Apply(101));
             Assert.Equal(new[] { "BIOS led_pwr_state_value=1" }, Log("smb.log"));
         }
+
+        [Fact]
+        public void Apply3_IT8295RefusesSettingsItCannotRead()
+        {
+            var rgb = Board("it8295");
+            rgb.sInfo = "not json";
+            Assert.NotEqual(0, rgb.Apply(3));
+            rgb.SetZoneEffect(1, 2, 0x0000FF, 9, 5);
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3)); // a readable setting is taken again
+        }
+
+        [Fact]
+        public void Argb20Effect_StopReturnsAfterAGroupFailed()
+        {
+            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header0Setting.json");
+            var rgb = Board("it5711");
+            _rgb = null; // Free would wait for the effects too
+            Assert.Equal(0, rgb.Apply(21));
+            // the section runs past the 45 LEDs of header 0, so the group's effect task throws
+            File.WriteAllText(setting, "{\"totalLEDs\":45,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":255,\"iSpLv\":2,\"iBriLv\":4," +
+                "\"lstSectionInfo\":[{\"start_sn\":44,\"length\":5}],\"lstExpColor\":[]}]}");
+            try
+            {
+                Assert.Equal(0, rgb.Apply(8));
+                Thread.Sleep(300);
+                Assert.True(System.Threading.Tasks.Task.Run(() => rgb.Apply(7)).Wait(5000)); // the effects stop
+            }
+            finally { File.Delete(setting); }
+        }
     }
 }
