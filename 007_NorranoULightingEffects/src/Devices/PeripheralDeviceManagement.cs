@@ -823,11 +823,17 @@ namespace Norrano.ULightingEffects.Devices
                     else
                     {
                         UleMutexAssistant.Open();
+                        try
+                        {
                         if (UleMutexAssistant.WaitSmBus(-1))
                         {
                             status = SetLEDEffect2ToMem(Pattern, iColor, Speed, Brightness, bSync, bApplyNow);
                         }
+                        }
+                        finally
+                        {
                         UleMutexAssistant.ReleaseSmBus();
+                        }
                     }
 
                 }
