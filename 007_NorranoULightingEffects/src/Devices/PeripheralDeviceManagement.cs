@@ -2555,7 +2555,10 @@ namespace Norrano.ULightingEffects.Devices
                     status = corsairDeviceObj.SetLedEffect(mode, iColor, Brightness, 0);
                     break;
                 case UleMemDeviceVendor.CorsairV2:
-                    status = corsairDCSObj.SetLedEffect(mode, iColor, Brightness, Speed);
+                    if (corsairServiceObj != null)
+                        status = corsairServiceObj.SetLedEffect(mode, iColor, Brightness, Speed);
+                    if (corsairDCSObj != null)
+                        status = corsairDCSObj.SetLedEffect(mode, iColor, Brightness, Speed);
                     break;
                 case UleMemDeviceVendor.Patriot:
                     patriotDeviceObj.SetLedEffect(mode, iColor, 0, Speed);
@@ -2785,7 +2788,10 @@ namespace Norrano.ULightingEffects.Devices
                     corsairDeviceObj.DarkOff();
                     break;
                 case UleMemDeviceVendor.CorsairV2:
-                    corsairDCSObj.DarkOff();
+                    if (corsairServiceObj != null)
+                        corsairServiceObj.DarkOff();
+                    if (corsairDCSObj != null)
+                        corsairDCSObj.DarkOff();
                     break;
                 case UleMemDeviceVendor.Apacer:
                     apacerDeviceObj.DarkOff();
