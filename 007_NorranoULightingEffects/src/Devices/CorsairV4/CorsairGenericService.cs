@@ -146,11 +146,11 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
                 return rc;
             }
 
-            // -1 keeps the previous level. spLevel indexes the six-entry offset table in
-            // LedEffBreathThd and the flash timing tables, so it must stay within their range.
+            // -1 keeps the previous level. Any other level is limited to 0..9, the rows of the
+            // flash timing tables; LedEffBreathThd reads levels above 5 as 5.
             if (newSpeed != -1)
             {
-                ThreadEffectConfig.spLevel = (int)newSpeed;
+                ThreadEffectConfig.spLevel = Math.Min(Math.Max((int)newSpeed, 0), 9);
             }
             // The running effect is stopped before a new one starts, so only one thread writes
             // colours at a time.
@@ -337,8 +337,8 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             double h, s, l;
             double max_Light = 0.5;
             double step = 0.02;
-            // Every entry is 300, so levels 0 to 5 get the same offset; a level of 6 or more
-            // throws.
+            // Every entry is 300, so levels 0 to 5 get the same offset; a level of 6 or more uses
+            // the last entry.
             UInt16[] LedAction_fin_16_SP_OffSet = new UInt16[6] { 300, 300, 300, 300, 300, 300 };
 
             Color newColor = Color.FromArgb(0, 0, 0);
@@ -346,7 +346,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             ColorUtil.RGB2HSL(newColor, out h, out s, out l);
 
             iTiming = newLedEffectConfig.Speed / 2 / iStep;
-            iFinal_16_SP = newLedEffectConfig.Speed / 2 - LedAction_fin_16_SP_OffSet[ThreadEffectConfig.spLevel];
+            iFinal_16_SP = newLedEffectConfig.Speed / 2 - LedAction_fin_16_SP_OffSet[Math.Min(ThreadEffectConfig.spLevel, 5)];
             CorsairSetColor(newColor);
             if (iFinal_16_SP > 0)
             {
