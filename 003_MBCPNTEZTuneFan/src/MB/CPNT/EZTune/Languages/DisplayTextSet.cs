@@ -53,6 +53,11 @@ namespace MB.CPNT.EZTune.Languages
             bool ret = false;
             StringComparison comparison = StringComparison.InvariantCultureIgnoreCase;
 
+            if (null == other)
+            {
+                return ret;
+            }
+
             if (string.Compare(Title, other.Title, comparison) != 0)
             {
                 return ret;
@@ -123,6 +128,11 @@ namespace MB.CPNT.EZTune.Languages
         {
             bool ret = false;
             StringComparison comparison = StringComparison.InvariantCultureIgnoreCase;
+
+            if (null == other)
+            {
+                return ret;
+            }
 
             if (string.Compare(Title, other.Title, comparison) != 0)
             {
@@ -223,6 +233,11 @@ namespace MB.CPNT.EZTune.Languages
         public bool Equals(OverclockWarningComboString other)
         {
             bool ret = false;
+
+            if (null == other)
+            {
+                return ret;
+            }
 
             // string.Compare without a comparison type is culture-sensitive and case-sensitive
             // under the current culture, so "OK" and "ok" differ here.
