@@ -52,6 +52,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoStopWriteWithUnknownTitleSendsNothing()
+        {
+            AutoFanStopService.Available = true; AutoFanStopService.Fans = Fans(40, 50); AutoFanStopService.Writes.Clear();
+            var w = new FanAutoStopWrapper();
+            var user = new List<AutoFanStopConfig> { (AutoFanStopConfig)w.Configures[0].Clone(), (AutoFanStopConfig)w.Configures[1].Clone() };
+            user[0].IsEnabled = false; user[1].Title = "NO_SUCH_FAN";
+            Assert.False(w.Write(user));
+            Assert.Empty(AutoFanStopService.Writes);
+        }
+
+        [Fact]
         public void ImportTakesCurveOfSameTitleKeepingShownInput()
         {
             var shown = new List<SmartFanDataPointConfig> { Curve("CPU_FAN", 40), Curve("SYS_FAN1", 40) }; shown[0].TemperatureInputSelection = 2;
