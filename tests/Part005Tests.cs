@@ -89,6 +89,17 @@ namespace Tests
         }
 
         [Fact]
+        public void WebSocket_MessageLongerThanOneBufferIsReceivedWhole()
+        {
+            var echo = new Host.WsEchoServer();
+            var ws = new LorroRen.WebSocket();
+            ws.ConnectAsync("ws://127.0.0.1:" + echo.Port + "/").Wait();
+            string msg = "x" + new string('ä', 1500);
+            ws.SendMessageAsync(msg).Wait();
+            Assert.Equal(msg, ws.ReceiveMessageAsync().Result);
+        }
+
+        [Fact]
         public void Json_UpdateItemInfoRoundTrip()
         {
             var item = new UpdateItemInfo { isSelected = true, Name = "FW", ItemType = UpdateType.Bios, Product = Category_ID_Enum.Monitor_2, GroupName = UpdateGroup.Aero, Status = new StatusInfo { StatusMsg = SetupStatus.Installing, ProgressValue = 70 } };
