@@ -105,6 +105,26 @@ namespace Tests
         }
 
         [Fact]
+        public void SonixRippleEffectReachesModule()
+        {
+            var m = Detect("sonix", UleMemDeviceVendor.Sonix);
+            Assert.Equal(0u, m.SetLEDEffect2((int)M.Seltevia_Mono_Ripple, 0x12AB34, 2, 5, false));
+            Assert.Equal(new byte[] { 10, 0x12, 0xAB, 0x34 }, Peek(0x80, 0x20, 0x21, 0x22, 0x23));
+        }
+
+        [Fact]
+        public void CorsairV2FromServiceProbe_EffectAndTurnOffReachModule()
+        {
+            var m = new PeripheralDeviceManagement();
+            m.RAM_LED_CorsairObject();
+            Assert.Equal(0u, m.SetLEDEffect2((int)M.Still, 0x12AB34, 2, 5, false));
+            Assert.All(CorsairV4Sdk.LedColors["{dram-1}"], c => Assert.Equal(unchecked((int)0xFF12AB34), c));
+            m.TurnOffRamLed();
+            Assert.All(CorsairV4Sdk.LedColors["{dram-1}"], c => Assert.Equal(Color.Black.ToArgb(), c));
+            m.Dispose();
+        }
+
+        [Fact]
         public void NuvotonProbe_FindsModule_StillSendsEachLedColour()
         {
             var m = Detect("nuvoton", UleMemDeviceVendor.NuvoTon);
