@@ -167,6 +167,7 @@ namespace Tests
             rgb.SetZoneEffect(0, (int)RgbCommon.PatternType.Args2_PMode, 0, 9, 5);
             rgb.sInfo = rgb.GetLedSetting();
             rgb.Apply(3);
+            Thread.Sleep(200); // Apply(6) stops only scenes whose task has started
             Assert.Equal(0, rgb.Apply(6));
             int n = Log("hid.log").Length;
             Thread.Sleep(1500); // a running scene would have taken its next step
