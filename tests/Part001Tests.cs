@@ -60,6 +60,44 @@ namespace Tests
         }
 
         [Fact]
+        public void IT86xx_SettingAfterAnUnreadableOneIsWritten()
+        {
+            var rgb = Board("it86xx");
+            rgb.SetZoneEffect(2, (int)RgbCommon.PatternType.Breathing, 0x00FF80, 9, 5);
+            string setting = rgb.GetLedSetting();
+            rgb.sInfo = "";
+            Assert.Equal(0, rgb.Apply(3));
+            rgb.sInfo = setting;
+            Assert.Equal(0, rgb.Apply(3));
+            Assert.Contains("Set_IT86xx_LedMode_ARGB 1 2 65408", Log("io.log"));
+        }
+
+        [Fact]
+        public void IT86xx_SceneStepThatFailsDoesNotBlockTheNextSetting()
+        {
+            string usdata = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "usdata2.xml"), kept = File.ReadAllText(usdata);
+            try
+            {
+                // Header 1 plays zone 5: flashing at brightness level 9, past the IT86xx brightness table.
+                File.WriteAllText(usdata, kept.Replace("pt=\"72\" color=\"00FF0000\" spLv=\"5\" briLv=\"8\"", "pt=\"3\" color=\"00FF0000\" spLv=\"5\" briLv=\"9\""));
+                var rgb = Board("it86xx");
+                rgb.SetZoneEffect(1, (int)RgbCommon.PatternType.Pat_Scenes, 0, 9, 5);
+                rgb.sInfo = rgb.GetLedSetting();
+                Assert.Equal(0, rgb.Apply(3));
+                Thread.Sleep(500);
+                var next = System.Threading.Tasks.Task.Run(() => rgb.Apply(3)); // stops the scene tasks first
+                Assert.True(next.Wait(5000));
+            }
+            finally { File.WriteAllText(usdata, kept); }
+        }
+
+        [Fact]
+        public void MixControl_NoGen2ScanAsked_ScanStateDone()
+        {
+            Assert.Equal(1, Board("mix").GetGen2ScanState());
+        }
+
+        [Fact]
         public void Detect_64BitIdBoard_ControllerFromTheIdParser()
         {
             // board 205, controller code 6 (IT5711), layout 1
@@ -129,6 +167,7 @@ namespace Tests
             rgb.SetZoneEffect(0, (int)RgbCommon.PatternType.Args2_PMode, 0, 9, 5);
             rgb.sInfo = rgb.GetLedSetting();
             rgb.Apply(3);
+            Thread.Sleep(200); // Apply(6) stops only scenes whose task has started
             Assert.Equal(0, rgb.Apply(6));
             int n = Log("hid.log").Length;
             Thread.Sleep(1500); // a running scene would have taken its next step
@@ -358,6 +397,36 @@ namespace Tests
             rgb.sInfo = "1";
             Assert.Equal(0, rgb.Apply(101));
             Assert.Equal(new[] { "BIOS led_pwr_state_value=1" }, Log("smb.log"));
+        }
+
+        [Fact]
+        public void Apply3_IT8295RefusesSettingsItCannotRead()
+        {
+            var rgb = Board("it8295");
+            rgb.sInfo = "not json";
+            Assert.NotEqual(0, rgb.Apply(3));
+            rgb.SetZoneEffect(1, 2, 0x0000FF, 9, 5);
+            rgb.sInfo = rgb.GetLedSetting();
+            Assert.Equal(0, rgb.Apply(3)); // a readable setting is taken again
+        }
+
+        [Fact]
+        public void Argb20Effect_StopReturnsAfterAGroupFailed()
+        {
+            string setting = Path.Combine(Path.GetTempPath(), "ArgbG2Header0Setting.json");
+            var rgb = Board("it5711");
+            _rgb = null; // Free would wait for the effects too
+            Assert.Equal(0, rgb.Apply(21));
+            // the section runs past the 45 LEDs of header 0, so the group's effect task throws
+            File.WriteAllText(setting, "{\"totalLEDs\":45,\"ledGroupInfos\":[{\"iGroup\":0,\"iLedMode\":1,\"iLedColor\":255,\"iSpLv\":2,\"iBriLv\":4," +
+                "\"lstSectionInfo\":[{\"start_sn\":44,\"length\":5}],\"lstExpColor\":[]}]}");
+            try
+            {
+                Assert.Equal(0, rgb.Apply(8));
+                Thread.Sleep(300);
+                Assert.True(System.Threading.Tasks.Task.Run(() => rgb.Apply(7)).Wait(5000)); // the effects stop
+            }
+            finally { File.Delete(setting); }
         }
     }
 }

@@ -147,8 +147,8 @@ namespace RgbMotherboard
 
         #region IDStripLight Members
         /// <summary>
-        /// select_strip is a bit mask: bit 0 is strip 0 and bit 1 is strip 1. Only bit 0 sets the
-        /// return to 0, so a mask of 2 alone returns E_FAIL even when strip 1 was set up.
+        /// select_strip is a bit mask: bit 0 is strip 0 and bit 1 is strip 1. A strip that is set
+        /// up sets the return to 0, so a mask of 2 alone returns E_FAIL only on chips other than BX.
         /// </summary>
         public int InitStrip(int select_strip, int led_count)
         {
@@ -170,7 +170,10 @@ namespace RgbMotherboard
             {
                 //strip 1 only support on IT5702BX. IT5702AX not support. Skip to call this function.
                 if (coll97.lstM97[0].chip_ver == IT8297_5702.MCU_8297.ChipVer.BX)
+                {
                     coll97.lstM97[0].init_dstrip_direct_control(select_strip, led_count);
+                    ret = 0;
+                }
             }
 
             return ret;            
@@ -579,6 +582,14 @@ namespace RgbMotherboard
                             coll97.CopyLayoutInfo(lstLayout);
                         }
 
+                        #region Merge X-Dock ------
+                        // With more than one MCU, the list is reorganised so that entry 0 is the
+                        // one used for the firmware version and strip calls.
+                        if (coll97.McuCount > 1)
+                        {
+                            coll97.Reorganize();
+                        }
+
                         // When a scan is requested, iGen2ScanDone becomes 1 only after the
                         // background scan and save finish; otherwise it is set right away.
                         if(bSuppGen2Strip && gen2_init_scan_flag > 0)
@@ -598,13 +609,6 @@ namespace RgbMotherboard
                             coll97.SaveLedParameters(0); //Try ot save led parameters when driver loaded.
                         }
                     
-                        #region Merge X-Dock ------
-                        // With more than one MCU, the list is reorganised so that entry 0 is the
-                        // one used for the firmware version and strip calls.
-                        if (coll97.McuCount > 1)
-                        {
-                            coll97.Reorganize();
-                        }
                         // A firmware version of 0 is not written to the registry.
                         if (coll97.lstM97[0].uFwVer != 0)
                         {
@@ -624,7 +628,7 @@ namespace RgbMotherboard
                         }
                         
                         bSuppGen2Strip = (mixCtrlObj.SuppGen2StripDetect() == 1) ? true : false;
-                        // Without a scan request, iGen2ScanDone is not set on this path.
+                        // Without a scan request, iGen2ScanDone is set right away.
                         if (bSuppGen2Strip && gen2_init_scan_flag > 0)
                         {
                             Task.Factory.StartNew(() =>
@@ -633,6 +637,10 @@ namespace RgbMotherboard
                                 mixCtrlObj.UpdateGen2StripCfg(ref gen2_strip_cfg);
                                 iGen2ScanDone = 1;
                             });
+                        }
+                        else
+                        {
+                            iGen2ScanDone = 1;
                         }
 
                         DevId = (uint)DeviceIndex.MB_MIX_IT8297IT5666;

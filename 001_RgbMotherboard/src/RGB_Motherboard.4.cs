@@ -620,13 +620,13 @@ namespace RgbMotherboard
                         break;
                     }
 
-                    // sInfo is expected as "a,b". Only the first character becomes arg1, so arg1
-                    // must be a single digit. Example: "3,12" gives arg1 3 and arg2 12. Without a
+                    // sInfo is expected as "a,b". The text before the comma becomes arg1.
+                    // Example: "3,12" gives arg1 3 and arg2 12. Without a
                     // comma, the defaults 5 and 8 are used.
                     state = sInfo.IndexOf(',');
                     if (state != -1)
                     {
-                        arg1 = int.Parse(sInfo.Substring(0, 1));
+                        arg1 = int.Parse(sInfo.Substring(0, state));
                         arg2 = int.Parse(sInfo.Substring(state + 1));
                     }
 
@@ -899,6 +899,7 @@ namespace RgbMotherboard
                 && coll97.lstM97[0].chip_ver == MCU_8297.ChipVer.BX)
             {
                 coll97.lstM97[0].init_dstrip_direct_control(select_strip, led_count);
+                rv = 0;
             }
 
             return rv;
@@ -1290,14 +1291,20 @@ namespace RgbMotherboard
                         // and the parallel RGB bits.
                         Task.Factory.StartNew(ParseCfgXml);
 
+                        //20150831
+                        if (coll97.McuCount > 1)
+                        {
+                            //CrossImport
+                            coll97.Reorganize();
+                        }
+
                         //20160108: need to do for MCU setting
                         if (bSuppGen2Strip)
                         {
                             // The strip scan also runs in the background. iGen2ScanDone only turns
                             // 1 after the scan, the config copy and the parameter save have all
                             // finished. When bSuppGen2Strip is false this task never starts and
-                            // iGen2ScanDone stays 0, so Gen2ARGBScanComplete() never reports 1 on
-                            // such a board.
+                            // iGen2ScanDone is set right away.
                             Task.Factory.StartNew(() =>
                             {
                                 ChkGen2ARGBCfg();
@@ -1313,14 +1320,8 @@ namespace RgbMotherboard
                         {
                             // Without gen2 support, the parameters are saved here synchronously
                             // instead of in the scan task.
+                            iGen2ScanDone = 1;
                             coll97.SaveLedParameters();
-                        }
-
-                        //20150831
-                        if (coll97.McuCount > 1)
-                        {
-                            //CrossImport
-                            coll97.Reorganize();
                         }
 
                         //Get Feature info
@@ -1863,6 +1864,7 @@ namespace RgbMotherboard
                 // Comments must be skipped, because every child node is cast to XmlElement and a
                 // comment node would make the cast throw.
                 st.IgnoreComments = true;
+                st.CloseInput = true;
                 using (XmlReader rd = XmlReader.Create(tStmReader, st))
                 {
                     doc.Load(rd);
@@ -2002,7 +2004,7 @@ namespace RgbMotherboard
                         led.ledColor2 = color2;
                         led.spLv = sp;
                         led.briLv = bri;
-                        if (idx <= lstLayout.Count)
+                        if (idx < lstLayout.Count)
                         {
                             led.ledType = lstLayout[idx].led_type;
                         }
@@ -2046,7 +2048,7 @@ namespace RgbMotherboard
             st.IgnoreComments = true;
             using (XmlReader rd = XmlReader.Create(CfgXml, st))
             {
-                doc.Load(CfgXml);
+                doc.Load(rd);
 
                 foreach (XmlNode msNode in doc.SelectSingleNode("html/mono_line").ChildNodes)
                 {
@@ -2689,7 +2691,7 @@ namespace RgbMotherboard
         {
             try
             {
-                lstParam.Clear();
+                lstParam?.Clear();
                 lstParam = (List<LEDParam>)Json_Fun.From_Json_String(jsStr, typeof(List<LEDParam>));
 
                 // One pass is made per layout entry, using the same index into lstParam. A list

@@ -88,6 +88,13 @@ namespace RgbMotherboard.IT8297_5702
             }
             ToSectionNumberTable(m_groupInfo, ref m_sectionNumberTable);
 
+            m_rgbCalibrateConfig = new RGBCalibration
+            {
+                R = newRGBCalibration.R,
+                G = newRGBCalibration.G,
+                B = newRGBCalibration.B
+            };
+
             // LedCount must be read after InitializeVariables, because that call rebuilds the
             // buffer it is taken from.
             InitializeVariables(newRGBCalibration, newOutputBufferLength, newLedGroupInfo, ref m_colorConfigs);
@@ -124,6 +131,10 @@ namespace RgbMotherboard.IT8297_5702
             if (OutputConfig.BufferLength == 0 || OutputConfig.BufferLength != iBufferLength)
             {
                 OutputConfig.BufferLength = iBufferLength;
+                if (OutputConfig.Index >= OutputConfig.Count)
+                {
+                    OutputConfig.Index = 0;
+                }
             }
 
             try
@@ -367,8 +378,8 @@ namespace RgbMotherboard.IT8297_5702
                 destinationValue.Clear();
             }
 
-            // An outputLedCount of 1 makes desLength 0, which gives negative source indexes.
-            desLength = (outputLedCount - 1) * 3;
+            // An outputLedCount of 1 uses the same 3-byte trail as a count of 2.
+            desLength = (Math.Max(outputLedCount, 2) - 1) * 3;
             switch (outputLedIndex)
             {
                 case 0:
@@ -922,7 +933,7 @@ namespace RgbMotherboard.IT8297_5702
             relativeLedIndex = temp4Index;
             if ((ledOutputAmount - temp4Index) >= iMaxLedCount)
             {
-                forLoopBeginOffset = (forLoopEndOffset - temp4Index) - 1;
+                forLoopBeginOffset = (forLoopEndOffset - temp4LedCount) + temp4Index;
             } else
             {
                 forLoopBeginOffset = forLoopEndOffset - 1;
