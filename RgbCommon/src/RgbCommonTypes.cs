@@ -41,8 +41,9 @@ namespace RgbCommon
 
     public enum MBIdentify
     {
-        // Board ids as LedFuncSupported and the wave lists read them in RGB_Motherboard.2.cs, .4.2.cs,
-        // .3.2.cs and .Corr.cs; INVALID and Unknown are 0, and ids from ID64 up carry a 64-bit LED id.
+        // Board ids as LedFuncSupported and the wave lists read them in RGB_Motherboard.BoardConfig.cs,
+        // .BoardConfig.NumericIdsCopy.cs, .StripQueriesAndInitial.cs and .Corr.cs; INVALID and Unknown are 0,
+        // and ids from ID64 up carry a 64-bit LED id.
         INVALID = 0,
         Unknown = INVALID,
         H510M_S2 = 2,

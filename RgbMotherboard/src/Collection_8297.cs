@@ -76,7 +76,7 @@ namespace RgbMotherboard
                 if (iMcu == -1 || iMcu == i) lstM97[i].Start_SWaveMode1(Direction, Speed_Lv, Brightness_Lv);
         }
 
-        // Applied at once unless told not to, as RGB_Motherboard.3.cs and .4.cs call it.
+        // Applied at once unless told not to, as RGB_Motherboard.UsbColor.ShortCopy.cs and .WholeClassCopy.cs call it.
         internal uint SetLedEffect(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int Divisions = -1, bool bApplyNow = true)
             => ForAll(m => m.SetLedEffect(mode, iColor, speed_Lv, Brightness_Lv, Divisions, bApplyNow));
 
