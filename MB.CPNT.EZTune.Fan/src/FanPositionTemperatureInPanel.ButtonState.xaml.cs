@@ -282,7 +282,7 @@ namespace MB.CPNT.EZTune.Fan
         /// </summary>
         private void EnableTemperatureInputToggleButton4IntelPlatform(int fanControlIndex)
         {
-            MotherboardGroupIdentification tmpMsid = 0;
+            MotherboardGroupIdentification tmpMsid = MotherboardGroupIdentification.MGID_0000_0000;
             int tmpTemperatureInputCount = this.TemperatureInputCount;
 
             // IC-number.

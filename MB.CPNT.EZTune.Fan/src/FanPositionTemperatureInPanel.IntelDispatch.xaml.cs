@@ -388,21 +388,21 @@ namespace MB.CPNT.EZTune.Fan
                 case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x810A090A:
                     bIsProcessed = ChangePosition4IntelTemperatureInputCount4MGID8XXXXXXX(newDescription);
                     break;
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x9008090A:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x9008090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x900A0909:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x900A090A:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x9108090A:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x910A090A:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID9008090A:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID9008090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID900A0909:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID900A090A:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID9108090A:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID910A090A:
                     bIsProcessed = ChangePosition4IntelTemperatureInputCount4MGID9XXXXXXX(newDescription);
                     break;
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA008090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA009090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA00A080B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA00A090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA00B090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA108090B:
-                case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0xA10A090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA008090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA009090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA00A080B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA00A090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA00B090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA108090B:
+                case Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGIDA10A090B:
                     bIsProcessed = ChangePosition4IntelTemperatureInputCount4MGIDAXXXXXXX(newDescription);
                     break;
                 // Only this route passes the form factor on. The per-group selectors take just the
