@@ -46,14 +46,14 @@ namespace MB.CPNT.EZTune.Fan
             // Running sensor counter shared by the blocks below. The post-increment on each
             // TemperatureInputIndex line means the title lookup and the index use the same value
             // before it advances. Example: system1 gets 0, cpu 1, vrm 2, pch 3.
-            int Index = 0;
+            int temperatureInputIndex = 0;
             string newTitle = string.Empty;
 
-            // The title is fetched before the index is bumped on the next lines, so with Index 0
-            // the title and TemperatureInputIndex both describe input 0.
-            RetrieveTemperatureTitle(Index, out newTitle);
+            // The title is fetched before the index is bumped on the next lines, so with
+            // temperatureInputIndex 0 the title and TemperatureInputIndex both describe input 0.
+            RetrieveTemperatureTitle(temperatureInputIndex, out newTitle);
             this.system1ToggleButton.TemperatureTitle = newTitle;
-            this.system1ToggleButton.TemperatureInputIndex = Index++;
+            this.system1ToggleButton.TemperatureInputIndex = temperatureInputIndex++;
             this.system1ToggleButton.TemperatureInputPosition = TemperatureInputPositions.System_1;
             this.system1ToggleButton.ECControlStatus = false;
             this.system1ToggleButton.IsEnabled = true;
@@ -62,21 +62,21 @@ namespace MB.CPNT.EZTune.Fan
             this.system1ToggleButton.ComponentPosition = MotherboardLayoutComponentPositions.FrontOfLastPCIeSlot;
             this.system1ToggleButton.Visibility = Visibility.Visible;
 
-            // Index is 1 at this point, so the CPU button gets title and index 1.
-            RetrieveTemperatureTitle(Index, out newTitle);
+            // temperatureInputIndex is 1 at this point, so the CPU button gets title and index 1.
+            RetrieveTemperatureTitle(temperatureInputIndex, out newTitle);
             this.cpuToggleButton.TemperatureTitle = newTitle;
-            this.cpuToggleButton.TemperatureInputIndex = Index++;
+            this.cpuToggleButton.TemperatureInputIndex = temperatureInputIndex++;
             this.cpuToggleButton.TemperatureInputPosition = TemperatureInputPositions.Processor;
             this.cpuToggleButton.ECControlStatus = false;
             this.cpuToggleButton.IsEnabled = true;
             this.cpuToggleButton.ComponentPosition = MotherboardLayoutComponentPositions.CPU;
             this.cpuToggleButton.Visibility = Visibility.Visible;
 
-            // Index is 2 at this point, so the VRM button gets title and index 2. With a PCH,
-            // Index reaches 3 next.
-            RetrieveTemperatureTitle(Index, out newTitle);
+            // temperatureInputIndex is 2 at this point, so the VRM button gets title and index 2.
+            // With a PCH, it reaches 3 next.
+            RetrieveTemperatureTitle(temperatureInputIndex, out newTitle);
             this.vrmToggleButton.TemperatureTitle = newTitle;
-            this.vrmToggleButton.TemperatureInputIndex = Index++;
+            this.vrmToggleButton.TemperatureInputIndex = temperatureInputIndex++;
             this.vrmToggleButton.TemperatureInputPosition = TemperatureInputPositions.VRM;
             this.vrmToggleButton.ECControlStatus = false;
             this.vrmToggleButton.IsEnabled = true;
@@ -88,9 +88,9 @@ namespace MB.CPNT.EZTune.Fan
             // TemperatureInputIndex is not assigned here.
             if (pchMotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
-                RetrieveTemperatureTitle(Index, out newTitle);
+                RetrieveTemperatureTitle(temperatureInputIndex, out newTitle);
                 this.pchToggleButton.TemperatureTitle = newTitle;
-                this.pchToggleButton.TemperatureInputIndex = Index++;
+                this.pchToggleButton.TemperatureInputIndex = temperatureInputIndex++;
                 this.pchToggleButton.TemperatureInputPosition = TemperatureInputPositions.PCH;
                 this.pchToggleButton.ECControlStatus = false;
                 this.pchToggleButton.IsEnabled = true;

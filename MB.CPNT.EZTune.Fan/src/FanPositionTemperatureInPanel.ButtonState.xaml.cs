@@ -252,26 +252,26 @@ namespace MB.CPNT.EZTune.Fan
         /// collapses a visible button, and enabling brings a collapsed one back. A Hidden button,
         /// which marks an unused input, is never changed here, so enabling cannot reveal it.
         /// </summary>
-        private void EnableTemperatureInputToggleButton4It8792(TemperatureToggleButton obj,
+        private void EnableTemperatureInputToggleButton4It8792(TemperatureToggleButton targetToggleButton,
                                                                bool bEnableIt8792)
         {
-            obj.IsEnabled = bEnableIt8792;
+            targetToggleButton.IsEnabled = bEnableIt8792;
 
             if (!bEnableIt8792)
             {
                 // Hide all visible TemperatureToggleButton
-                if (obj.Visibility == System.Windows.Visibility.Visible)
+                if (targetToggleButton.Visibility == System.Windows.Visibility.Visible)
                 {
-                    obj.Visibility = System.Windows.Visibility.Collapsed;
+                    targetToggleButton.Visibility = System.Windows.Visibility.Collapsed;
                 }
 
                 return;
             }
 
             // Bring the temporarily hided TemperatureToggleButton into visible state
-            if (obj.Visibility == System.Windows.Visibility.Collapsed)
+            if (targetToggleButton.Visibility == System.Windows.Visibility.Collapsed)
             {
-                obj.Visibility = System.Windows.Visibility.Visible;
+                targetToggleButton.Visibility = System.Windows.Visibility.Visible;
             }
         }
 
@@ -489,7 +489,7 @@ namespace MB.CPNT.EZTune.Fan
             TemperatureToggleButton temperatureToggleButton = null;
             int tmpTemperatureInputIndex = 0;
             string tmpSnesorTitle = string.Empty;
-            int targetHardwareMonitoredData = 0;
+            int targetHardwareMonitoredDataIndex = 0;
 
 
             // An empty collection leaves every button's last value in place.
@@ -541,14 +541,14 @@ namespace MB.CPNT.EZTune.Fan
 
 
                     // Display temperature input data (Celsius).
-                    targetHardwareMonitoredData = Norrano.EnvironmentControl.Common.FindData.IndexOf(SensorTypes.Temperature, tmpSnesorTitle, ref newHardwareMonitoredDatas);
+                    targetHardwareMonitoredDataIndex = Norrano.EnvironmentControl.Common.FindData.IndexOf(SensorTypes.Temperature, tmpSnesorTitle, ref newHardwareMonitoredDatas);
 
                     // IndexOf returns -1 when no temperature entry has this title, so the button
                     // keeps its previous reading.
-                    if (targetHardwareMonitoredData != -1)
+                    if (targetHardwareMonitoredDataIndex != -1)
                     {
                         temperatureToggleButton.TemperatureValue =
-                                newHardwareMonitoredDatas[targetHardwareMonitoredData].Value;
+                                newHardwareMonitoredDatas[targetHardwareMonitoredDataIndex].Value;
                     }
                 }
             }

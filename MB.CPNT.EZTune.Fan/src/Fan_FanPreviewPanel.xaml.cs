@@ -604,13 +604,13 @@ namespace MB.CPNT.EZTune.Fan
             ShowFanPwmValue(temperatureValue);
         }
 
-        private void HandleOnConfigurationChanged(SmartFanDataPointSet newEventArgs)
+        private void HandleOnConfigurationChanged(SmartFanDataPointSet newConfiguration)
         {
             SmartFanDataPointSet dataPointSet = null;
             List<WorkloadTemperaturePair> workloadTemperaturePairs = null;
             FanConfigMode fanMode = FanConfigMode.DutyCycle;
 
-            dataPointSet = newEventArgs;
+            dataPointSet = newConfiguration;
 
             // A null configuration returns here, leaving both charts, their visibility and the
             // text boxes as they were.
@@ -628,7 +628,7 @@ namespace MB.CPNT.EZTune.Fan
             // A fresh list is built on each call and filled by the converter through the ref
             // argument.
             workloadTemperaturePairs = new List<WorkloadTemperaturePair>();
-            WorkloadTemperaturePairConverter.To(fanMode, newEventArgs, true, ref workloadTemperaturePairs);
+            WorkloadTemperaturePairConverter.To(fanMode, newConfiguration, true, ref workloadTemperaturePairs);
             switch (fanMode)
             {
                 case FanConfigMode.Workload:
