@@ -167,12 +167,10 @@ namespace MB.CPNT.EZTune.Fan
             const MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition =
                 MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
-            const MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition =
+            const MotherboardLayoutComponentPositions pcie2ndX16MotherboardLayoutPosition =
                 MotherboardLayoutComponentPositions.PCIEX16_2;
 
-            // Despite its name, this is a component position like the others and is passed as the
-            // fifth position argument.
-            const MotherboardLayoutComponentPositions systemHighIndex =
+            const MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition =
                 MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
 
             try
@@ -187,8 +185,8 @@ namespace MB.CPNT.EZTune.Fan
                             pchMotherboardLayoutPosition,
                             vrmMotherboardLayoutPosition,
                             ec1MotherboardLayoutPosition,
+                            pcie2ndX16MotherboardLayoutPosition,
                             ec2MotherboardLayoutPosition,
-                            systemHighIndex,
                             MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         isChanged = true;
                         break;
