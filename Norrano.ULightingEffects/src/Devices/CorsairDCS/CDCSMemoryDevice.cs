@@ -868,7 +868,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
             ontimeMs = LEDTiming.Mem_CycleTiming[speedLevel, 0] - LEDTiming.Mem_CycleTiming[speedLevel, 1];
 
             HSLObject hsl = new HSLObject();
-            hsl.Init_Obj((double)0x00, (uint)newLedEffectConfig.Brightness, loopTimes);
+            hsl.Init_Obj(0x00, (uint)newLedEffectConfig.Brightness, loopTimes);
 
             while (true)
             {

@@ -150,7 +150,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             // flash timing tables; LedEffBreathThd reads levels above 5 as 5.
             if (newSpeed != -1)
             {
-                ThreadEffectConfig.spLevel = Math.Min(Math.Max((int)newSpeed, 0), 9);
+                ThreadEffectConfig.spLevel = Math.Min(Math.Max(newSpeed, 0), 9);
             }
             // The running effect is stopped before a new one starts, so only one thread writes
             // colours at a time.
@@ -173,7 +173,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
                 effectCfg.LedColor.Green = cColor.G;
                 effectCfg.LedColor.Blue = cColor.B;
             }
-            effectCfg.Brightness = (int)newBrightness;
+            effectCfg.Brightness = newBrightness;
 
             switch (effectMode)
             {
@@ -181,7 +181,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
                     // Negative levels become 0. LedEffBreathThd halves the resulting Speed and
                     // splits it into 25 steps.
                     newSpeed = (newSpeed < 0) ? 0 : (newSpeed);
-                    effectCfg.Speed = UleBreathTiming.To((int)newSpeed);
+                    effectCfg.Speed = UleBreathTiming.To(newSpeed);
                     ThreadEffectConfig.gModeLedEffThd = new Thread(
                         (object o) =>
                         {
@@ -350,7 +350,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             CorsairSetColor(newColor);
             if (iFinal_16_SP > 0)
             {
-                Thread.Sleep((int)iFinal_16_SP);
+                Thread.Sleep(iFinal_16_SP);
             }
             while (true)
             {
@@ -366,7 +366,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
                     bIslighten = false;
                     if (iFinal_16_SP > 0)
                     {
-                        Thread.Sleep((int)iFinal_16_SP);
+                        Thread.Sleep(iFinal_16_SP);
                     }
                 }
                 else
@@ -382,7 +382,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
 
                     if (iFinal_16_SP > 0)
                     {
-                        Thread.Sleep((int)iFinal_16_SP);
+                        Thread.Sleep(iFinal_16_SP);
                     }
                 }
             }
@@ -407,16 +407,16 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
             if (ThreadEffectConfig.IsDoubleFlash == false)
             {
                 iLoop = 1;
-                iOnTiming = (int)LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 0];
-                iDestTiming = (int)LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 1];
-                iOffTiming = (int)LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 2];
+                iOnTiming = LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 0];
+                iDestTiming = LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 1];
+                iOffTiming = LEDTiming.FlashTiming[ThreadEffectConfig.spLevel, 2];
             }
             else
             {
                 iLoop = 2;
-                iOnTiming = (int)LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 0];
-                iDestTiming = (int)LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 1];
-                iOffTiming = (int)LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 2];
+                iOnTiming = LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 0];
+                iDestTiming = LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 1];
+                iOffTiming = LEDTiming.DFlashTiming[ThreadEffectConfig.spLevel, 2];
             }
 
             // A negative result here throws from Thread.Sleep, so column 1 must not be below
@@ -432,13 +432,13 @@ namespace Norrano.ULightingEffects.Devices.CorsairV4
                 for (int i = 0; i < iLoop; i++)
                 {
                     CorsairSetColor(newColor);
-                    Thread.Sleep((int)iOnTiming);
+                    Thread.Sleep(iOnTiming);
                     CorsairSetColor(Color.Black);
-                    Thread.Sleep((int)rpeatTiming);
+                    Thread.Sleep(rpeatTiming);
                 }
                 if (iForceWait > 0)
                 {
-                    Thread.Sleep((int)iForceWait);
+                    Thread.Sleep(iForceWait);
                 }
             }
         }

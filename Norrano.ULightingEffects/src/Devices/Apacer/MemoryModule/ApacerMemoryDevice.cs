@@ -169,7 +169,7 @@ namespace Norrano.ULightingEffects.Devices.Apacer.MemoryModule
                 }
                 // The enum value is sent as the mode byte, so ApacerLedMode values must fit in a
                 // byte.
-                byte_mode = (byte)(int)CurrentLedMode;
+                byte_mode = (byte)CurrentLedMode;
 
                 // The first argument is 1 here, while Check_Apacer_DDR passes 0. The native result
                 // is not read, so rc stays 0.
@@ -196,7 +196,7 @@ namespace Norrano.ULightingEffects.Devices.Apacer.MemoryModule
                 Color_G = (byte)G;
                 Color_B = (byte)B;
 
-                byte_mode = (byte)(int)CurrentLedMode;
+                byte_mode = (byte)CurrentLedMode;
 
                 ApacerNativeMethods.Apacer_DLL_function(1, byte_mode, Speed_Value, Color_R, Color_G, Color_B);
             }
@@ -220,7 +220,7 @@ namespace Norrano.ULightingEffects.Devices.Apacer.MemoryModule
                 // (250), while 25 gives 260, which wraps to 4.
                 Speed_Value = (byte)((SP_Org_value + 1) * 10);
 
-                byte_mode = (byte)(int)CurrentLedMode;
+                byte_mode = (byte)CurrentLedMode;
 
                 ApacerNativeMethods.Apacer_DLL_function(1, byte_mode, Speed_Value, Color_R, Color_G, Color_B);
             }

@@ -221,7 +221,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 uStatus = SetCmdDone();
 
             }
-            else if ((KingstonLedModeV5)kgMode != KingstonLedModeV5.Off)
+            else if (kgMode != KingstonLedModeV5.Off)
             {
                 uStatus = SetCmdDone();
             }
@@ -980,7 +980,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 case KingstonLedModeV5.Breath:
                 case KingstonLedModeV5.Flash:
                 case KingstonLedModeV5.RacingCar:
-                    uStatus = SMbusCommand((Byte)bMcuRegOffset, tempBright);
+                    uStatus = SMbusCommand(bMcuRegOffset, tempBright);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
                         return uStatus;
@@ -1032,7 +1032,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 case KingstonLedModeV5.Breath:
                 case KingstonLedModeV5.Dynamic:
                 case KingstonLedModeV5.Flash:
-                    uStatus = SMbusCommand((Byte)bMcuRegOffset, bRegVal);
+                    uStatus = SMbusCommand(bMcuRegOffset, bRegVal);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
                         return uStatus;

@@ -113,7 +113,7 @@ namespace Norrano.ULightingEffects.Devices.NuvoTon.MemoryModule
 
             LogFile.wrLog("NuvotonRamLedObject: " + (int)resultMode + " : " + cColor.R.ToString() + " : " + cColor.G.ToString() + " : " + cColor.B.ToString() + " : " + newSpeed.ToString(), true);
             // pColor stays IntPtr.Zero for every mode except Static.
-            if ((int)resultMode == (int)NuvotonLedMode.Static)
+            if (resultMode == NuvotonLedMode.Static)
             {
                 int iLedColor = 0;
                 List<int> lstInt = new List<int>();

@@ -103,7 +103,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             iBrightness = newBrightness = newBrightness + 1;
             LogFile.wrLog("SonixRamLedObject: " + (int)resultMode + " : " + cColor.R.ToString() + " : " + cColor.G.ToString() + " : " + cColor.B.ToString() + " : " + newSpeed.ToString(), true);
 
-            for (uint ii = 0; ii < (uint)iDeviceCount; ii++)
+            for (uint ii = 0; ii < iDeviceCount; ii++)
             {
                 switch (resultMode)
                 {
