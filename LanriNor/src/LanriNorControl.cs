@@ -624,7 +624,6 @@ namespace LanriNor
         private void Get_Driver_Data(bool isDistyVersion)
         {
             string szDrvDataPath = string.Empty;
-            string rtString = string.Empty;
             try
             {
                 if (RAW_Table_Info == null)
@@ -666,7 +665,6 @@ namespace LanriNor
         private void Get_Driver_Data_4Local()
         {
             string szDrvDataPath = string.Empty;
-            string rtString = string.Empty;
             try
             {
                 if (RAW_Table_Info == null)
@@ -995,7 +993,6 @@ namespace LanriNor
             bool isInstall = false;
             UpdateItemInfo updateItemInfo = new UpdateItemInfo();
             RgbCommon.PLATFORM cpuPlatform = RgbCommon.PLATFORM.INTEL;
-            string szTemp = string.Empty;
             MB_Update_Lib.IteDevFw itedev = new MB_Update_Lib.IteDevFw(isDistyFlag);
 
             if (packageInfos == null)
@@ -1008,7 +1005,6 @@ namespace LanriNor
             foreach (var item in packageInfos)
             {
                 isInstall = false;
-                szTemp = string.Empty;
                 //check the Item Type is Exe or Registry
                 if (item.PackageType != Norrano.DeviceDriver.PackageTypes.Hotfix)
                 {
@@ -1512,7 +1508,6 @@ namespace LanriNor
             bool isInstall = false;
             UpdateItemInfo updateItemInfo = new UpdateItemInfo();
             RgbCommon.PLATFORM cpuPlatform = RgbCommon.PLATFORM.INTEL;
-            string szTemp = string.Empty;
             MB_Update_Lib.IteDevFw itedev = new MB_Update_Lib.IteDevFw(false);
 
             if (packageInfos == null)
@@ -1525,7 +1520,6 @@ namespace LanriNor
             foreach (var item in packageInfos)
             {
                 isInstall = false;
-                szTemp = string.Empty;
                 //check the Item Type is Exe or Registry
                 if (item.PackageType != Norrano.DeviceDriver.PackageTypes.Hotfix)
                 {

@@ -1890,8 +1890,7 @@ namespace Norrano.ULightingEffects.Devices
                 LogFile.wrLog("RetrieveCorsairDeviceCount srvHostVer.Major >= 4.", true);
                 deviceVendor = UleMemDeviceVendor.CorsairV2;
             }
-            int count = (from dev in pDeviceProvider.Devices select dev).Count();
-            deviceCount = count;
+            deviceCount = (from dev in pDeviceProvider.Devices select dev).Count();
         }
 
         /// <summary>

@@ -146,11 +146,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
                             // These modes take mode, speed, speed type, brightness and colour in
                             // one call. Speed type is always 0, and the byte casts keep only the
                             // low 8 bits.
-                            byte ColorMode = (byte)resultMode;
-                            int speed = iSpeed;
-                            int speedType = iSpeedType;
-                            int brightness = iBrightness;
-                            SonixNativeMethods.SetCurrentEffectSettings(ii, ColorMode, (byte)speed, (byte)speedType, (byte)brightness, cColor.R, cColor.G, cColor.B);
+                            SonixNativeMethods.SetCurrentEffectSettings(ii, (byte)resultMode, (byte)iSpeed, (byte)iSpeedType, (byte)iBrightness, cColor.R, cColor.G, cColor.B);
                             break;
                         }
                     // These modes, and any that are not listed, send no settings, but
