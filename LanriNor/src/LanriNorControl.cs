@@ -174,12 +174,12 @@ namespace LanriNor
             MB_Update_Lib.DriverUpdateFileLogger.Write("gettingAllUpdatesList isDistyVersion:" + isDistyVersion.ToString());
             string rtString = string.Empty;
             List<Device_Capability_Desp> lstUIs = null;
-            Device_Capability_Desp lstUI = null;
+            Device_Capability_Desp uiDesp = null;
             List<UpdateItemInfo> lstUpdateItems = null;
             List<UpdateItemInfo> noUpdateItems = null;
             rtString = "driverlist";
             lstUIs = new List<Device_Capability_Desp>();
-            lstUI = new Device_Capability_Desp();
+            uiDesp = new Device_Capability_Desp();
             lstUpdateItems = new List<UpdateItemInfo>();
             noUpdateItems = new List<UpdateItemInfo>();
 
@@ -355,40 +355,40 @@ namespace LanriNor
             }
 
             // Create UI List
-            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
-            lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
+            uiDesp.Support_Flag = (int)Capability_Keys.Cap_Update;
+            uiDesp.Device_Category_ID = (int)Category_ID_Enum.MB;
             // Device_ID tells the host which mode produced the list: 0 for CKD/WebUI (and local),
             // 1 for the normal version.
             if (!isDistyVersion)
             {
-                lstUI.Device_ID = 0;
+                uiDesp.Device_ID = 0;
             }
             else
             {
-                lstUI.Device_ID = 1;
+                uiDesp.Device_ID = 1;
             }
            
             if (BDR_INFO_Obj == null)
             {
-                lstUI.Device_Desp_Name = "";
+                uiDesp.Device_Desp_Name = "";
             }
             else
             {
-                lstUI.Device_Desp_Name = BDR_INFO_Obj.ModelName;
+                uiDesp.Device_Desp_Name = BDR_INFO_Obj.ModelName;
             }
 
-            lstUI.Ext_Desp = new Dictionary<string, string>();
+            uiDesp.Ext_Desp = new Dictionary<string, string>();
             // The host reads the pending items from "Update_List" and the current ones from
             // "Update_List_UpToDate", both as JSON arrays of UpdateItemInfo.
-            lstUI.Ext_Desp.Add("Cap_Update", "Update_List");
+            uiDesp.Ext_Desp.Add("Cap_Update", "Update_List");
             string updateItems = Json_Fun.Get_Json_String(lstUpdateItems, typeof(List<UpdateItemInfo>));
-            lstUI.Ext_Desp.Add("Update_List", updateItems);
+            uiDesp.Ext_Desp.Add("Update_List", updateItems);
             updateItems = string.Empty;
             updateItems = Json_Fun.Get_Json_String(noUpdateItems, typeof(List<UpdateItemInfo>));
-            lstUI.Ext_Desp.Add("Update_List_UpToDate", updateItems);
+            uiDesp.Ext_Desp.Add("Update_List_UpToDate", updateItems);
 
-            string logUI = JsonConvert.SerializeObject(lstUI);
-            lstUIs.Add(lstUI);
+            string logUI = JsonConvert.SerializeObject(uiDesp);
+            lstUIs.Add(uiDesp);
             // The event is raised on the worker thread that runs the query. Handlers that touch
             // WPF elements must marshal to the dispatcher.
             OnUIEvent(lstUIs);
@@ -400,12 +400,12 @@ namespace LanriNor
         {
             string rtString = string.Empty;
             List<Device_Capability_Desp> lstUIs = null;
-            Device_Capability_Desp lstUI = null;
+            Device_Capability_Desp uiDesp = null;
             List<UpdateItemInfo> lstUpdateItems = null;
             List<UpdateItemInfo> noUpdateItems = null;
             rtString = "driverlist";
             lstUIs = new List<Device_Capability_Desp>();
-            lstUI = new Device_Capability_Desp();
+            uiDesp = new Device_Capability_Desp();
             lstUpdateItems = new List<UpdateItemInfo>();
             noUpdateItems = new List<UpdateItemInfo>();
 
@@ -494,27 +494,27 @@ namespace LanriNor
                 return rtString;
             }
 
-            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
-            lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
-            lstUI.Device_ID = 0;
+            uiDesp.Support_Flag = (int)Capability_Keys.Cap_Update;
+            uiDesp.Device_Category_ID = (int)Category_ID_Enum.MB;
+            uiDesp.Device_ID = 0;
             if (BDR_INFO_Obj == null)
             {
-                lstUI.Device_Desp_Name = "";
+                uiDesp.Device_Desp_Name = "";
             }
             else
             {
-                lstUI.Device_Desp_Name = BDR_INFO_Obj.ModelName;
+                uiDesp.Device_Desp_Name = BDR_INFO_Obj.ModelName;
             }
 
-            lstUI.Ext_Desp = new Dictionary<string, string>();
-            lstUI.Ext_Desp.Add("Cap_Update", "Update_List");
+            uiDesp.Ext_Desp = new Dictionary<string, string>();
+            uiDesp.Ext_Desp.Add("Cap_Update", "Update_List");
             string updateItems = Json_Fun.Get_Json_String(lstUpdateItems, typeof(List<UpdateItemInfo>));
-            lstUI.Ext_Desp.Add("Update_List", updateItems);
+            uiDesp.Ext_Desp.Add("Update_List", updateItems);
             updateItems = string.Empty;
             updateItems = Json_Fun.Get_Json_String(noUpdateItems, typeof(List<UpdateItemInfo>));
-            lstUI.Ext_Desp.Add("Update_List_UpToDate", updateItems);
+            uiDesp.Ext_Desp.Add("Update_List_UpToDate", updateItems);
 
-            lstUIs.Add(lstUI);
+            lstUIs.Add(uiDesp);
             OnUIEvent(lstUIs);
 
             return rtString;
@@ -526,18 +526,18 @@ namespace LanriNor
         /// </summary>
         private void GetFakeDevInfo()
         {
-            Device_Capability_Desp lstUI = new Device_Capability_Desp();
+            Device_Capability_Desp uiDesp = new Device_Capability_Desp();
             List<Device_Capability_Desp> lstUIs = new List<Device_Capability_Desp>();
-            lstUI.Support_Flag = (int)Capability_Keys.Cap_Update;
-            lstUI.Device_Category_ID = (int)Category_ID_Enum.MB;
-            lstUI.Device_ID = 0;
-            lstUI.Device_Desp_Name = "";
-            lstUI.Ext_Desp = new Dictionary<string, string>();
-            lstUI.Ext_Desp.Add("Cap_Update", "Update_List");
+            uiDesp.Support_Flag = (int)Capability_Keys.Cap_Update;
+            uiDesp.Device_Category_ID = (int)Category_ID_Enum.MB;
+            uiDesp.Device_ID = 0;
+            uiDesp.Device_Desp_Name = "";
+            uiDesp.Ext_Desp = new Dictionary<string, string>();
+            uiDesp.Ext_Desp.Add("Cap_Update", "Update_List");
             string updateItems = "";
-            lstUI.Ext_Desp.Add("Update_List", updateItems);
-            lstUI.Ext_Desp.Add("Update_List_UpToDate", updateItems);
-            lstUIs.Add(lstUI);
+            uiDesp.Ext_Desp.Add("Update_List", updateItems);
+            uiDesp.Ext_Desp.Add("Update_List_UpToDate", updateItems);
+            lstUIs.Add(uiDesp);
             OnUIEvent(lstUIs);
         }
 
@@ -753,12 +753,12 @@ namespace LanriNor
                 //Support SUPREME 5 / PRIME 5 and SUPREME 3 / PRIME 3 from AMD X870/B850 / Intel Z890/Z790 family
                 if (szMbModelName.Contains("SUPREME 5") || szMbModelName.Contains("PRIME 5") || szMbModelName.Contains("SUPREME 3") || szMbModelName.Contains("PRIME 3"))
                 {
-                    string szTmp = RAW_Table_Info.GetSysFamily();
-                    if (szTmp.IndexOf("X870") >= 0 || szTmp.IndexOf("B850") >= 0)
+                    string szSysFamily = RAW_Table_Info.GetSysFamily();
+                    if (szSysFamily.IndexOf("X870") >= 0 || szSysFamily.IndexOf("B850") >= 0)
                     {
                         rtPlatformID = RgbCommon.MBIdentify.AMD_X870;
                     }
-                    else if (szTmp.IndexOf("Z890") >= 0 || szTmp.IndexOf("B860") >= 0)
+                    else if (szSysFamily.IndexOf("Z890") >= 0 || szSysFamily.IndexOf("B860") >= 0)
                     {
                         rtPlatformID = RgbCommon.MBIdentify.INTEL_Z890;
                     }
@@ -896,12 +896,12 @@ namespace LanriNor
             try
             {
                 string szFileName = string.Empty;
-                string temPath2 = string.Empty;
-                string temPath = packageInfoAssistant.FilePath;
+                string szDataFolder = string.Empty;
+                string szPackagePath = packageInfoAssistant.FilePath;
                 // The folder is taken from the last backslash in the path built just above. It is
                 // the same folder as m_szDrvDataFolderPath.
-                int nIndex = temPath.LastIndexOf(@"\");
-                temPath2 = temPath.Substring(0, nIndex);
+                int nIndex = szPackagePath.LastIndexOf(@"\");
+                szDataFolder = szPackagePath.Substring(0, nIndex);
 
                 if (cpuPlatform == RgbCommon.PLATFORM.AMD)
                 {
@@ -946,7 +946,7 @@ namespace LanriNor
                 // Platform-specific entries come first, and the general Package.csv entries are
                 // appended after them. GetExcptionAppInfo walks them in this order, so items it
                 // appends keep this order too.
-                packageInfoAssistant.FilePath = Path.Combine(temPath2, szFileName);
+                packageInfoAssistant.FilePath = Path.Combine(szDataFolder, szFileName);
                 packageInfoAssistant.Read(ref packageInfoAPs);
                 // Only the listed properties are copied into new PackageInfo objects. Any other
                 // property read from the platform file is dropped. Entries from Package.csv are
@@ -965,7 +965,7 @@ namespace LanriNor
                 //////////////Merge the package.csv information
                 packageInfoAPs = new List<Norrano.DeviceDriver.PackageInfo>();
                 szFileName = "Package.csv";
-                packageInfoAssistant.FilePath = Path.Combine(temPath2, szFileName);
+                packageInfoAssistant.FilePath = Path.Combine(szDataFolder, szFileName);
                 GCC_Main_COMM_Fun.Log_Fun.Save_to_Log("Package2 info the path is ", packageInfoAssistant.FilePath);
                 packageInfoAssistant.Read(ref packageInfoAPs);
                 foreach (var item in packageInfoAPs)
@@ -1351,12 +1351,12 @@ namespace LanriNor
         private bool CheckSmartBackupSupport(string partnumber)
         {
             // Supported by default. Only the one listed part number is excluded.
-            bool isSpecialSku = true;
+            bool isSupported = true;
             if (string.Equals(partnumber.ToUpper(), "8ARPT053", StringComparison.OrdinalIgnoreCase))
             {
-                isSpecialSku = false;
+                isSupported = false;
             }
-            return isSpecialSku;
+            return isSupported;
         }
 
         /// <summary>

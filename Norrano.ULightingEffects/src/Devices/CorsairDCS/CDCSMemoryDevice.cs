@@ -529,8 +529,8 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
                         for (int idx = 0; idx < actSize; idx++)
                         {
                             var color = new CDCSColor(0x00, 0xFF, 0x00, 0xFF);
-                            var newColor2 = new CDCSLedColor(ledsArr[idx].LedId, color);
-                            devLedColors.Add(newColor2);
+                            var ledColor = new CDCSLedColor(ledsArr[idx].LedId, color);
+                            devLedColors.Add(ledColor);
                         }
                         CDCSLedColor[] tmp = devLedColors.ToArray();
 

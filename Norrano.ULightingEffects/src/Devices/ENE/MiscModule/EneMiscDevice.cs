@@ -203,15 +203,15 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
         /// </summary>
         private void SetCOMRegister()
         {
-            RegistryKey currentUserKey = Registry.LocalMachine
+            RegistryKey inprocServerKey = Registry.LocalMachine
                                .OpenSubKey(@"SOFTWARE\Classes\Wow6432Node\CLSID\{2FDB11F0-F1B9-47FE-A96F-1620D200F834}\InprocServer32", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
 
-            if (currentUserKey != null)
+            if (inprocServerKey != null)
             {
-                currentUserKey.SetValue("ThreadingModel", "Both", RegistryValueKind.String);
-                currentUserKey.Flush();
-                currentUserKey.Close();
-                currentUserKey = null;
+                inprocServerKey.SetValue("ThreadingModel", "Both", RegistryValueKind.String);
+                inprocServerKey.Flush();
+                inprocServerKey.Close();
+                inprocServerKey = null;
             }        
         }
 

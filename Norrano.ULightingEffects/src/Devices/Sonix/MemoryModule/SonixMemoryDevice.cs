@@ -83,7 +83,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             int iSpeed = 0;
             int iSpeedType = 0;
             int iBrightness = 0;
-            byte effectMode0 = 0;
+            byte currentEffectMode = 0;
 
             if (!IsSupported)
             {
@@ -113,10 +113,10 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
                     case SonixLedMode.Static:
                         {
                             // get current mode
-                            SonixNativeMethods.GetCurrentEffectMode(ii, ref effectMode0);
+                            SonixNativeMethods.GetCurrentEffectMode(ii, ref currentEffectMode);
                             // Mode and brightness are written only when the device reports a
                             // different value; the colour is always written.
-                            if (effectMode0 != (int)resultMode)
+                            if (currentEffectMode != (int)resultMode)
                             {
                                 SonixNativeMethods.SetEffectMode(ii, (byte)resultMode);
                             }
