@@ -1209,7 +1209,7 @@ namespace LanriNor
                             case MB_Update_Lib.ExceptionDriverID.ExDrv_Google_Chrome:
                             {
                                 IntPtr hwnd = IntPtr.Zero;
-                                isInstall = MB_Update_Lib.GoogleNativeMethods.GoogleChromeCompatibilityCheck(false ,2 , hwnd);
+                                isInstall = MB_Update_Lib.GoogleNativeMethods.GoogleChromeCompatibilityCheck(false ,MB_Update_Lib.GoogleNativeMethods.GCAPI_INVOKED_UAC_ELEVATION , hwnd);
                             }
                             break;
                         
@@ -1736,9 +1736,9 @@ namespace LanriNor
                     for (int i = 1; i < tempDriverTableRAW.Count; i++)
                     {
                         int driverID;
-                        if (int.TryParse(tempDriverTableRAW[i][0], out driverID) && driverIDsToUpdate.Contains(driverID))
+                        if (int.TryParse(tempDriverTableRAW[i][(int)MB_Update_Lib.DriverTable_Index_num.Num], out driverID) && driverIDsToUpdate.Contains(driverID))
                         {
-                            tempDriverTableRAW[i][13] = driverVer;
+                            tempDriverTableRAW[i][(int)MB_Update_Lib.DriverTable_Index_num.Current_Ver] = driverVer;
                             GCC_Main_COMM_Fun.Log_Fun.Save_to_Log("SetAmdRaidDriverVerByPlatform", "Num:" + driverID.ToString() + " Ver changed to "+ driverVer);
                         }
 

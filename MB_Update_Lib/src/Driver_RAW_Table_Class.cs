@@ -230,7 +230,7 @@ namespace MB_Update_Lib
             }
             foreach (string[] ext in Driver_Fun.Get_Driver_info(szFile).Skip(1))
             {
-                string[] drv = int.TryParse(Col(ext, 0), out int num) ? Row(DriverTable_RAW, num) : null;
+                string[] drv = int.TryParse(Col(ext, (int)ExtendedTable_Index_enum.Num), out int num) ? Row(DriverTable_RAW, num) : null;
                 if (drv == null || drv.Length <= (int)DriverTable_Index_num.Current_Ver) continue;
                 string szVer = Col(ext, (int)col);
                 drv[(int)DriverTable_Index_num.Current_Ver] = szVer != "" ? szVer : Col(ext, (int)ExtendedTable_Index_enum.Default_Ver);

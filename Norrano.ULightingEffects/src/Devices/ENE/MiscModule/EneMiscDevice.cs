@@ -498,7 +498,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
 
             // Off is sent as mode 0 with black.
             if (eneLedMode == EneLedMode.OFF)
-                EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(activedeviceindex, 0, 0, 0, 0, 0, newBrightness);
+                EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(activedeviceindex, (int)UleLightingEffectModes.Off, 0, 0, 0, 0, newBrightness);
             else if (eneLedMode == EneLedMode.Still 
                 || eneLedMode == EneLedMode.Breath
                 || eneLedMode == EneLedMode.Flash
@@ -601,7 +601,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
             show_t = newLedEffectConfig.Speed / 2 - sp_delta[array_id];
 
             // Shows the chosen colour once before the first fade.
-            EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, 1, orgColor.R, orgColor.G, orgColor.B, 0, newLedEffectConfig.Brightness);
+            EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, (int)EneLedMode.Still, orgColor.R, orgColor.G, orgColor.B, 0, newLedEffectConfig.Brightness);
             if (show_t > 0)
                 Thread.Sleep(show_t);
             while (true)
@@ -626,7 +626,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                     {
                         hslL_v += hslL_diff;
                         orgColor = ColorUtil.HSL2RGB(hslH, hslS, hslL_v);
-                        EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, 1, orgColor.R, orgColor.G, orgColor.B, 0, newLedEffectConfig.Brightness);
+                        EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, (int)EneLedMode.Still, orgColor.R, orgColor.G, orgColor.B, 0, newLedEffectConfig.Brightness);
                         Thread.Sleep(delay_t);
                     }
                     bUp = true;
@@ -677,10 +677,10 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
             {
                 for (i = 0; i < times_loop; i++)
                 {
-                    EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, 1, newLedEffectConfig.LedColor.Red, newLedEffectConfig.LedColor.Green, newLedEffectConfig.LedColor.Blue, 0, newLedEffectConfig.Brightness);
+                    EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, (int)EneLedMode.Still, newLedEffectConfig.LedColor.Red, newLedEffectConfig.LedColor.Green, newLedEffectConfig.LedColor.Blue, 0, newLedEffectConfig.Brightness);
                     Thread.Sleep(onDuration);
 
-                    EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, 0, 0, 0, 0, 0, newLedEffectConfig.Brightness);
+                    EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, (int)UleLightingEffectModes.Off, 0, 0, 0, 0, newLedEffectConfig.Brightness);
                     Thread.Sleep(diffTimeOffOn);
                 }
 
@@ -733,7 +733,7 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                 // device.
                 newRGB = Color.FromArgb((byte)(colorTemp >> 24), (byte)(colorTemp >> 16), (byte)(colorTemp >> 8), (byte)(colorTemp));
 
-                EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, 1, newRGB.R, newRGB.G, newRGB.B, 0, newLedEffectConfig.Brightness);
+                EneNativeMethods.AAC_PCIeSSD_SetDeviceMode(ActiveDeviceIndex, (int)EneLedMode.Still, newRGB.R, newRGB.G, newRGB.B, 0, newLedEffectConfig.Brightness);
 
                 // i stays 0, so on multiples of 30 the sleep is 0 and the step passes at once.
                 if (rainbowColor % 30 != 0)

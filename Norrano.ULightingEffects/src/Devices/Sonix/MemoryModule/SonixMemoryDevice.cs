@@ -51,7 +51,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             bool isSonixRam = false;
             try
             {
-                if (SonixNativeMethods.Initialize() == 0)
+                if (SonixNativeMethods.Initialize() == (uint)E_InitializeResult.e_InitializeSuccess)
                 {
                     iDeviceCount = SonixNativeMethods.SearchDevice();
                     if (iDeviceCount > 0)
@@ -108,7 +108,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
                 switch (resultMode)
                 {
                     case SonixLedMode.TurnOff:
-                        SonixNativeMethods.SetEffectMode(ii, 0);
+                        SonixNativeMethods.SetEffectMode(ii, (byte)SonixLedMode.TurnOff);
                         break;
                     case SonixLedMode.Static:
                         {
