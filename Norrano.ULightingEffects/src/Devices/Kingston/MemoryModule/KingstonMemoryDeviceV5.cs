@@ -128,7 +128,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     set_mode(KingstonLedModeV5.Off);
                     // set_bright refuses Off, so brightness register 0x20 gets 0 here, which darkens
                     // the LEDs before the done command below.
-                    uStatus = SMbusCommand(0x20, 0);
+                    uStatus = SMbusCommand((Byte)KingstonCommandRegister.KCR_ALL_MODULE_LED_BRIGHTNESS, 0);
                     bCurrBright = 0;
                     break;
                 case KingstonLedModeV5.Static:
@@ -398,7 +398,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
 
                 //LED Strip
                 bMcuRegValue = (Byte)(mArrayMcuSAddressInfos.Count - 1); // one is mb
-                bMcuRegOffset = 0x0B;
+                bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_MASTER_SLAVE_ROLE;
                 uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                 if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                 {
@@ -409,7 +409,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 for (Byte i = 0; i < 21; ++i)
                 {
                     bMcuRegValue = LEDTiming.KsD5CycleColor[i];
-                    bMcuRegOffset = (Byte)(0x31 + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_COLOR0_RED + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -419,7 +419,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
 
                 //Important: we must write 0x0D = 0x00 after we program the mode parameters. 
                 bMcuRegValue = 0x00;
-                bMcuRegOffset = 0x0D;
+                bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_IR_DELAY_TIME;
                 uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                 if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                 {
@@ -428,7 +428,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
 
                 //Num_of_addr
                 bMcuRegValue = (Byte)(mArrayMcuSAddressInfos.Count);
-                bMcuRegOffset = 0x27;
+                bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_NUMBER_OF_DIMMS;
                 uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                 if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                 {
@@ -437,7 +437,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
 
                 //Num_of_color
                 bMcuRegValue = bCurrNumOfColors;
-                bMcuRegOffset = 0x30;
+                bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_NUMBER_OF_COLORS;
                 uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                 if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                 {
@@ -536,9 +536,9 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
             // The three colour registers get a 1 ms gap instead of TimeGap on the non-Skx path,
             // which keeps multi-register colour updates fast.
-            Boolean bDboostFlg = bRegOffset == 0x31
-                                || bRegOffset == 0x32
-                                || bRegOffset == 0x33
+            Boolean bDboostFlg = bRegOffset == (Byte)KingstonCommandRegister.KCR_COLOR0_RED
+                                || bRegOffset == (Byte)KingstonCommandRegister.KCR_COLOR0_GREEN
+                                || bRegOffset == (Byte)KingstonCommandRegister.KCR_COLOR0_BLUE
                 ? true : false;
 
             // While no controllers are known, a start command becomes detection instead of a
@@ -614,7 +614,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                         , ng.bMcuSlaveAddress, bRegOffset, bVal));
                     // Only register 0x0B is stepped down per device, giving each controller a
                     // different value in list order.
-                    if (bRegOffset == 0x0B)
+                    if (bRegOffset == (Byte)KingstonCommandRegister.KCR_MASTER_SLAVE_ROLE)
                     {
                         --bVal;
                     }
@@ -634,23 +634,23 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
 
             //Bright
-            uStatus = SMbusCommand(0x20, brightness);
+            uStatus = SMbusCommand((Byte)KingstonCommandRegister.KCR_ALL_MODULE_LED_BRIGHTNESS, brightness);
             if (uStatus != Ule_Status.Status_SMB_SUCCESS)
             {
                 return uStatus;
             }
             //Color
-            uStatus = SMbusCommand(0x31, r);
+            uStatus = SMbusCommand((Byte)KingstonCommandRegister.KCR_COLOR0_RED, r);
             if (uStatus != Ule_Status.Status_SMB_SUCCESS)
             {
                 return uStatus;
             }
-            uStatus = SMbusCommand(0x32, g);
+            uStatus = SMbusCommand((Byte)KingstonCommandRegister.KCR_COLOR0_GREEN, g);
             if (uStatus != Ule_Status.Status_SMB_SUCCESS)
             {
                 return uStatus;
             }
-            uStatus = SMbusCommand(0x33, b);
+            uStatus = SMbusCommand((Byte)KingstonCommandRegister.KCR_COLOR0_BLUE, b);
             if (uStatus != Ule_Status.Status_SMB_SUCCESS)
             {
                 return uStatus;
@@ -696,7 +696,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 set_number_of_colors(Byte number)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            var bMcuRegOffset = 0x30;
+            var bMcuRegOffset = KingstonCommandRegister.KCR_NUMBER_OF_COLORS;
 
             //do not check the number of colors of current mode first
             uStatus = SMbusCommand((Byte)bMcuRegOffset, number);
@@ -711,7 +711,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 set_number_of_colors_byMode(KingstonLedModeV5 mode)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            var bMcuRegOffset = 0x30;
+            var bMcuRegOffset = KingstonCommandRegister.KCR_NUMBER_OF_COLORS;
             // Dynamic uses the 7-colour cycle and every other mode uses one colour. The write is
             // skipped when the cached count already matches.
             Byte numOfColors = 1;     //only dynamic need to set 7.
@@ -737,7 +737,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 set_mode(KingstonLedModeV5 mode)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0x09;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_LIGHT_EFFECT_SELECTION;
 
             switch (mode)
             {
@@ -806,26 +806,26 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         /// </summary>
         private void SetQuickModeOn()
         {
-            Byte bMcuRegOffset = 0x08;
-            Byte bMcuRegValue = 0x53;//Set Control cmd
+            Byte bMcuRegOffset = Ule_Const.KsMcuCmdOffset;
+            Byte bMcuRegValue = Ule_Const.KsCmdVal_Start_Poweron;//Set Control cmd
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x09;
-            bMcuRegValue = 0x00;    //set Static mode
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_LIGHT_EFFECT_SELECTION;
+            bMcuRegValue = (Byte)KingstonLedModeV5.Static;    //set Static mode
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x31;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_RED;
             bMcuRegValue = 0x00;    //Set Red color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x32;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_GREEN;
             bMcuRegValue = 0x00;    //Set Green color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x33;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_BLUE;
             bMcuRegValue = 0x00;    //Set Blue color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x28;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_QUICK_MODE;
             bMcuRegValue = 0x01;    //Set Quick Mode to 1, Quick LED On Mode
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x08;
+            bMcuRegOffset = Ule_Const.KsMcuCmdOffset;
             bMcuRegValue = 0x42;//Set Done CMD
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
         }
@@ -836,36 +836,36 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         /// </summary>
         private void SetQuickModeOff()
         {
-            Byte bMcuRegOffset = 0x08;
-            Byte bMcuRegValue = 0x53;//Set Control cmd
+            Byte bMcuRegOffset = Ule_Const.KsMcuCmdOffset;
+            Byte bMcuRegValue = Ule_Const.KsCmdVal_Start_Poweron;//Set Control cmd
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x09;
-            bMcuRegValue = 0x0A;    //set Off mode
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_LIGHT_EFFECT_SELECTION;
+            bMcuRegValue = (Byte)KingstonLedModeV5.Off;    //set Off mode
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x31;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_RED;
             bMcuRegValue = 0x00;    //Set Red color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x32;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_GREEN;
             bMcuRegValue = 0x00;    //Set Green color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x33;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_COLOR0_BLUE;
             bMcuRegValue = 0x00;    //Set Blue color is 0
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x28;
+            bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_QUICK_MODE;
             bMcuRegValue = 0x00;    //Set Quick Mode to 0, Quick LED Off Mode
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
-            bMcuRegOffset = 0x08;
-            bMcuRegValue = 0x44;//Set Done CMD
+            bMcuRegOffset = Ule_Const.KsMcuCmdOffset;
+            bMcuRegValue = Ule_Const.KsCmdValue_Done;//Set Done CMD
             uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
         }
 
         private UInt32 set_color(Byte newValR, Byte newValG, Byte newValB)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            var bRegR = 0x31;
-            var bRegG = 0x32;
-            var bRegB = 0x33;
+            var bRegR = KingstonCommandRegister.KCR_COLOR0_RED;
+            var bRegG = KingstonCommandRegister.KCR_COLOR0_GREEN;
+            var bRegB = KingstonCommandRegister.KCR_COLOR0_BLUE;
 
             // Only Static, Breath and Flash take a colour. In any other mode this returns success
             // without writing anything.
@@ -957,7 +957,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 set_bright(int newBright)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0x20;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_ALL_MODULE_LED_BRIGHTNESS;
 
             // Negative inputs are clamped to 0. There is no upper clamp, so inputs above 25 wrap
             // when multiplied into a byte. For example, 26 × 10 = 260, which stores as 4.
@@ -1000,7 +1000,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 set_speed(int newSpeed)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0x0E;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_SPEED;
             Byte bRegVal = 0;
             // Speed is clamped to 0–6 and indexes SpeedTimingKsD5, so that table needs 7 entries.
             if (newSpeed <= 0)
@@ -1052,7 +1052,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 SetBreathModeCmds(KingstonLedModeV5 mode, int newSpeed, int newBrightness)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0xFF;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_UNKNOWN;
             Byte bMcuRegValue = 0x00;
             Byte i = 0;
 
@@ -1066,7 +1066,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     // newSpeed and newBrightness index the tables without clamping. Callers must
                     // keep them within the table bounds, or an IndexOutOfRangeException is thrown.
                     bMcuRegValue = LEDTiming.KsD5BreathTiming[newSpeed, i];
-                    bMcuRegOffset = (Byte)(0x16 + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_BREATH_UP_MID_TIMER + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -1078,7 +1078,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 for (i = 0; i < 3; ++i)
                 {
                     bMcuRegValue = LEDTiming.KsD5BreathBrightness[newBrightness, i];
-                    bMcuRegOffset = (Byte)(0x1B + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_BREATH_MAX_BRIGHTNESS + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -1092,14 +1092,14 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 SetFlashModeCmds(KingstonLedModeV5 mode, int newSpeed, int newBrightness)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0xFF;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_UNKNOWN;
             Byte bMcuRegValue = 0x00;
             Byte i = 0;
 
             if (mode == KingstonLedModeV5.Flash) //This mode for kingston is set on pattern only on cmd
             {
                 bMcuRegValue = 0x01;
-                bMcuRegOffset = 0x0C;
+                bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_DIRECTION;
                 uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                 if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                 {
@@ -1111,7 +1111,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     // Flash uses the breath brightness table, and its timing comes from a separate
                     // flash table.
                     bMcuRegValue = LEDTiming.KsD5BreathBrightness[newBrightness, i];
-                    bMcuRegOffset = (Byte)(0x1B + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_BREATH_MAX_BRIGHTNESS + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -1122,7 +1122,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                 for (i = 0; i < 5; ++i)
                 {
                     bMcuRegValue = LEDTiming.KsD5FlashTiming[newSpeed, i];
-                    bMcuRegOffset = (Byte)(0x16 + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_BREATH_UP_MID_TIMER + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -1138,7 +1138,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         private UInt32 SetColorCycleModeCmds(KingstonLedModeV5 mode, int newSpeed)
         {
             UInt32 uStatus = Ule_Status.Status_SMB_SUCCESS;
-            Byte bMcuRegOffset = 0xFF;
+            Byte bMcuRegOffset = (Byte)KingstonCommandRegister.KCR_UNKNOWN;
             Byte bMcuRegValue = 0x00;
             Byte i = 0;
 
@@ -1150,7 +1150,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     // newSpeed is not clamped here, so it must be a valid first index into
                     // KsD5CycleTiming.
                     bMcuRegValue = LEDTiming.KsD5CycleTiming[newSpeed, i];
-                    bMcuRegOffset = (Byte)(0x12 + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_COLOR_HOLDER_TIMER_MSB + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
@@ -1164,7 +1164,7 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     // Only the first three cycle colours are rewritten here. All 21 were loaded
                     // during initialisation.
                     bMcuRegValue = LEDTiming.KsD5CycleColor[i];
-                    bMcuRegOffset = (Byte)(0x31 + i);
+                    bMcuRegOffset = (Byte)(KingstonCommandRegister.KCR_COLOR0_RED + i);
                     uStatus = SMbusCommand(bMcuRegOffset, bMcuRegValue);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
