@@ -12,13 +12,13 @@ namespace LorroRen
             String retString = "";
             try
             {
-                MemoryStream stream1 = new MemoryStream();
+                MemoryStream stream = new MemoryStream();
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(Class_Type);
-                ser.WriteObject(stream1, Tar_Obj);
-                stream1.Position = 0;
-                StreamReader sr = new StreamReader(stream1);
+                ser.WriteObject(stream, Tar_Obj);
+                stream.Position = 0;
+                StreamReader sr = new StreamReader(stream);
                 retString = sr.ReadToEnd();
-                stream1.Close();
+                stream.Close();
             }
             catch (Exception)
             {
@@ -33,9 +33,9 @@ namespace LorroRen
 
             try
             {
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(Json_String));
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(Json_String));
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(Class_Type);
-                retObject = ser.ReadObject(stream1);
+                retObject = ser.ReadObject(stream);
             }
             catch (Exception)
             {
