@@ -529,8 +529,8 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
                         for (int idx = 0; idx < actSize; idx++)
                         {
                             var color = new CDCSColor(0x00, 0xFF, 0x00, 0xFF);
-                            var newColor2 = new CDCSLedColor(ledsArr[idx].LedId, color);
-                            devLedColors.Add(newColor2);
+                            var ledColor = new CDCSLedColor(ledsArr[idx].LedId, color);
+                            devLedColors.Add(ledColor);
                         }
                         CDCSLedColor[] tmp = devLedColors.ToArray();
 
@@ -868,7 +868,7 @@ namespace Norrano.ULightingEffects.Devices.CorsairDCS
             ontimeMs = LEDTiming.Mem_CycleTiming[speedLevel, 0] - LEDTiming.Mem_CycleTiming[speedLevel, 1];
 
             HSLObject hsl = new HSLObject();
-            hsl.Init_Obj((double)0x00, (uint)newLedEffectConfig.Brightness, loopTimes);
+            hsl.Init_Obj(0x00, (uint)newLedEffectConfig.Brightness, loopTimes);
 
             while (true)
             {

@@ -51,7 +51,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             bool isSonixRam = false;
             try
             {
-                if (SonixNativeMethods.Initialize() == 0)
+                if (SonixNativeMethods.Initialize() == (uint)E_InitializeResult.e_InitializeSuccess)
                 {
                     iDeviceCount = SonixNativeMethods.SearchDevice();
                     if (iDeviceCount > 0)
@@ -83,7 +83,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             int iSpeed = 0;
             int iSpeedType = 0;
             int iBrightness = 0;
-            byte effectMode0 = 0;
+            byte currentEffectMode = 0;
 
             if (!IsSupported)
             {
@@ -103,20 +103,20 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
             iBrightness = newBrightness = newBrightness + 1;
             LogFile.wrLog("SonixRamLedObject: " + (int)resultMode + " : " + cColor.R.ToString() + " : " + cColor.G.ToString() + " : " + cColor.B.ToString() + " : " + newSpeed.ToString(), true);
 
-            for (uint ii = 0; ii < (uint)iDeviceCount; ii++)
+            for (uint ii = 0; ii < iDeviceCount; ii++)
             {
                 switch (resultMode)
                 {
                     case SonixLedMode.TurnOff:
-                        SonixNativeMethods.SetEffectMode(ii, 0);
+                        SonixNativeMethods.SetEffectMode(ii, (byte)SonixLedMode.TurnOff);
                         break;
                     case SonixLedMode.Static:
                         {
                             // get current mode
-                            SonixNativeMethods.GetCurrentEffectMode(ii, ref effectMode0);
+                            SonixNativeMethods.GetCurrentEffectMode(ii, ref currentEffectMode);
                             // Mode and brightness are written only when the device reports a
                             // different value; the colour is always written.
-                            if (effectMode0 != (int)resultMode)
+                            if (currentEffectMode != (int)resultMode)
                             {
                                 SonixNativeMethods.SetEffectMode(ii, (byte)resultMode);
                             }
@@ -146,11 +146,7 @@ namespace Norrano.ULightingEffects.Devices.Sonix.MemoryModule
                             // These modes take mode, speed, speed type, brightness and colour in
                             // one call. Speed type is always 0, and the byte casts keep only the
                             // low 8 bits.
-                            byte ColorMode = (byte)resultMode;
-                            int speed = iSpeed;
-                            int speedType = iSpeedType;
-                            int brightness = iBrightness;
-                            SonixNativeMethods.SetCurrentEffectSettings(ii, ColorMode, (byte)speed, (byte)speedType, (byte)brightness, cColor.R, cColor.G, cColor.B);
+                            SonixNativeMethods.SetCurrentEffectSettings(ii, (byte)resultMode, (byte)iSpeed, (byte)iSpeedType, (byte)iBrightness, cColor.R, cColor.G, cColor.B);
                             break;
                         }
                     // These modes, and any that are not listed, send no settings, but
