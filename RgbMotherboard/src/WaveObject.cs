@@ -51,15 +51,15 @@ namespace RgbMotherboard
 				lstWavColor.Clear();
 			}
 			int i = 0;
-			int num = 0;
+			int hue = 0;
 			// Twelve hues spaced 30 apart: 0, 30, …, 330.
 			while (i < 12)
 			{
 				HSLObject hSLObject = new HSLObject();
-				hSLObject.Init_Obj(num, (uint)Brightness_Lv, wStep, _rgbCal);
+				hSLObject.Init_Obj(hue, (uint)Brightness_Lv, wStep, _rgbCal);
 				lstWavColor.Add(hSLObject);
 				i++;
-				num += 30;
+				hue += 30;
 			}
 		}
 
@@ -79,24 +79,24 @@ namespace RgbMotherboard
 
 		public byte[] GetWaveData1()
 		{
-			int num;
+			int colorIndex;
 			if (iDirect == 0)
 			{
-				num = 0;
-				while (num < 12)
+				colorIndex = 0;
+				while (colorIndex < 12)
 				{
-					Array.Copy(lstWavColor[num].GetColorArray(), 0, ary, num * 3, 3);
-					num++;
+					Array.Copy(lstWavColor[colorIndex].GetColorArray(), 0, ary, colorIndex * 3, 3);
+					colorIndex++;
 				}
 			}
 			else
 			{
 				// Reverses the order of the colours but keeps each colour's bytes in order.
-				num = 11;
+				colorIndex = 11;
 				for (int i = 0; i < 12; i++)
 				{
-					Array.Copy(lstWavColor[num].GetColorArray(), 0, ary, i * 3, 3);
-					num--;
+					Array.Copy(lstWavColor[colorIndex].GetColorArray(), 0, ary, i * 3, 3);
+					colorIndex--;
 				}
 			}
 			return ary;
