@@ -38,7 +38,7 @@ namespace RgbMotherboard
 		public bool LoadScenesData()
 		{
 			bool result = true;
-			string text = "";
+			string zoneNo = "";
 			XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
 			if (string.IsNullOrWhiteSpace(cfgxml_path) || !File.Exists(cfgxml_path))
 			{
@@ -57,39 +57,39 @@ namespace RgbMotherboard
 				xmlDocument.Load(reader);
 				// Throws if the scenes node is absent, because SelectSingleNode then returns null
 				// and this part is outside the try blocks.
-				foreach (XmlNode xmlNode in xmlDocument.SelectSingleNode("html/mb_config/scenes").ChildNodes)
+				foreach (XmlNode zoneNode in xmlDocument.SelectSingleNode("html/mb_config/scenes").ChildNodes)
 				{
 					try
 					{
 						ScnData scnData = new ScnData();
-						text = ((XmlElement)xmlNode).GetAttribute("no");
+						zoneNo = ((XmlElement)zoneNode).GetAttribute("no");
 						// Zones with no "no" attribute are skipped and never added.
-						if (string.IsNullOrWhiteSpace(text))
+						if (string.IsNullOrWhiteSpace(zoneNo))
 						{
 							continue;
 						}
-						scnData.iZone = int.Parse(text);
-						foreach (XmlNode xmlNode2 in xmlNode.ChildNodes)
+						scnData.iZone = int.Parse(zoneNo);
+						foreach (XmlNode sceneNode in zoneNode.ChildNodes)
 						{
 							// A malformed scene entry is logged and dropped, and the rest of the
 							// zone still loads, so the list can be shorter than the node count.
 							try
 							{
-								ScenesData_v2 scenesData_ = new ScenesData_v2();
-								XmlElement xmlElement = (XmlElement)xmlNode2;
-								string attribute = xmlElement.GetAttribute("pt");
-								string attribute2 = xmlElement.GetAttribute("color");
-								string attribute3 = xmlElement.GetAttribute("spLv");
-								string attribute4 = xmlElement.GetAttribute("briLv");
-								string attribute5 = xmlElement.GetAttribute("period");
-								scenesData_.scnMode = int.Parse(attribute);
+								ScenesData_v2 scene = new ScenesData_v2();
+								XmlElement sceneElement = (XmlElement)sceneNode;
+								string modeText = sceneElement.GetAttribute("pt");
+								string colorText = sceneElement.GetAttribute("color");
+								string spLvText = sceneElement.GetAttribute("spLv");
+								string briLvText = sceneElement.GetAttribute("briLv");
+								string periodText = sceneElement.GetAttribute("period");
+								scene.scnMode = int.Parse(modeText);
 								// Colour is stored as hex; SaveToCfgXml writes it back with eight
 								// hex digits.
-								scenesData_.scnColor = int.Parse(attribute2, NumberStyles.HexNumber);
-								scenesData_.scnSpLv = int.Parse(attribute3);
-								scenesData_.scnBriLv = int.Parse(attribute4);
-								scenesData_.scnTime = int.Parse(attribute5);
-								scnData.lstSD.Add(scenesData_);
+								scene.scnColor = int.Parse(colorText, NumberStyles.HexNumber);
+								scene.scnSpLv = int.Parse(spLvText);
+								scene.scnBriLv = int.Parse(briLvText);
+								scene.scnTime = int.Parse(periodText);
+								scnData.lstSD.Add(scene);
 							}
 							catch (Exception ex)
 							{
@@ -98,9 +98,9 @@ namespace RgbMotherboard
 						}
 						lstScnData.Add(scnData);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						LogFile.wrLog("[ex389]: Load scene data fail, " + ex2.Message, false);
+						LogFile.wrLog("[ex389]: Load scene data fail, " + ex.Message, false);
 					}
 				}
 			}
@@ -153,8 +153,8 @@ namespace RgbMotherboard
 		private void SaveToCfgXml(List<ScenesData_v2> _lst)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
-			int num = 0;
-			bool flag = false;
+			int sceneIdx = 0;
+			bool zoneFound = false;
 			if (!File.Exists(cfgxml_path))
 			{
 				return;
@@ -163,40 +163,40 @@ namespace RgbMotherboard
 			{
 				xmlDocument.Load(cfgxml_path);
 				// The zone node is found by its "no" attribute matching save_zone as text.
-				foreach (XmlNode childNode in xmlDocument.SelectSingleNode("html/mb_config/scenes").ChildNodes)
+				foreach (XmlNode zoneNode in xmlDocument.SelectSingleNode("html/mb_config/scenes").ChildNodes)
 				{
-					if (((XmlElement)childNode).GetAttribute("no") == save_zone.ToString())
+					if (((XmlElement)zoneNode).GetAttribute("no") == save_zone.ToString())
 					{
-						num = 0;
-						flag = true;
+						sceneIdx = 0;
+						zoneFound = true;
 						{
 							// Scene nodes are paired with _lst by position. More nodes than list
 							// items throws and is logged, and then nothing is saved.
-							foreach (XmlNode childNode2 in childNode.ChildNodes)
+							foreach (XmlNode sceneNode in zoneNode.ChildNodes)
 							{
-								XmlAttribute xmlAttribute = childNode2.Attributes["pt"];
-								int num2 = _lst[num].scnMode;
+								XmlAttribute xmlAttribute = sceneNode.Attributes["pt"];
+								int num2 = _lst[sceneIdx].scnMode;
 								xmlAttribute.Value = num2.ToString();
-								XmlAttribute xmlAttribute2 = childNode2.Attributes["color"];
-								num2 = _lst[num].scnColor;
+								XmlAttribute xmlAttribute2 = sceneNode.Attributes["color"];
+								num2 = _lst[sceneIdx].scnColor;
 								xmlAttribute2.Value = num2.ToString("X8");
-								XmlAttribute xmlAttribute3 = childNode2.Attributes["spLv"];
-								num2 = _lst[num].scnSpLv;
+								XmlAttribute xmlAttribute3 = sceneNode.Attributes["spLv"];
+								num2 = _lst[sceneIdx].scnSpLv;
 								xmlAttribute3.Value = num2.ToString();
-								XmlAttribute xmlAttribute4 = childNode2.Attributes["briLv"];
-								num2 = _lst[num].scnBriLv;
+								XmlAttribute xmlAttribute4 = sceneNode.Attributes["briLv"];
+								num2 = _lst[sceneIdx].scnBriLv;
 								xmlAttribute4.Value = num2.ToString();
-								XmlAttribute xmlAttribute5 = childNode2.Attributes["period"];
-								num2 = _lst[num].scnTime;
+								XmlAttribute xmlAttribute5 = sceneNode.Attributes["period"];
+								num2 = _lst[sceneIdx].scnTime;
 								xmlAttribute5.Value = num2.ToString();
-								num++;
+								sceneIdx++;
 							}
 							break;
 						}
 					}
 				}
 				// The file is saved only when a matching zone node was found.
-				if (flag)
+				if (zoneFound)
 				{
 					xmlDocument.Save(cfgxml_path);
 				}
