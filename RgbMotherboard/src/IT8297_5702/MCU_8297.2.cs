@@ -9,9 +9,9 @@ namespace RgbMotherboard.IT8297_5702
     {
         public uint SetLedEffect(LMode_8297 mode, int iColor, int speed_Lv, int Brightness_Lv, int Divisions = -1, bool bApplyNow = false)
         {
-            uint num = 0U;
-            int num2 = 0;
-            bool flag = false;
+            uint ret = 0U;
+            int applyMask = 0;
+            bool bForcedDivision = false;
             LED_Strip led_Strip = LED_Strip.None;
             // No controller connection was made, so return the same error code without touching
             // state.
@@ -999,8 +999,8 @@ namespace RgbMotherboard.IT8297_5702
                     // Earlier steps still hold, though: the strip stop and disable steps have run,
                     // and a strip's speed level may already have been stored.
                     default:
-                        num = ERROR_INVALID_OPERATION;
-                        return num;
+                        ret = ERROR_INVALID_OPERATION;
+                        return ret;
                 }
                 // -1 means "keep the colour the case set". Otherwise only the low 24 bits are
                 // kept, so the top byte of iColor is dropped. For example, 0xFF123456 becomes
@@ -1033,24 +1033,24 @@ namespace RgbMotherboard.IT8297_5702
                     case LMode_8297.SystemPatter1:
                     case LMode_8297.SystemPatter2:
                         Divisions = 1;
-                        flag = true;
+                        bForcedDivision = true;
                         break;
                     case LMode_8297.SystemPatter1_MCU1:
                     case LMode_8297.SystemPatter2_MCU1:
                         Divisions = 0;
-                        flag = true;
+                        bForcedDivision = true;
                         break;
                     case LMode_8297.Wave17:
                     case LMode_8297.Wave18:
                     case LMode_8297.Wave35:
                     case LMode_8297.Wave36:
                         Divisions = 2;
-                        flag = true;
+                        bForcedDivision = true;
                         break;
                 }
                 // The record goes to the division chosen above, or the whole board for -1. Apply
                 // is a separate step, so without bApplyNow the setting is stored but not shown.
-                num = this.write_to_mcu(Divisions);
+                ret = this.write_to_mcu(Divisions);
                 if (bApplyNow)
                 {
                     if (Divisions == -1)
@@ -1062,27 +1062,27 @@ namespace RgbMotherboard.IT8297_5702
                         // the stored byte, not the requested mode.
                         if (this.setting_data.Mode_Sel == 6 || this.setting_data.Mode_Sel == 9 || this.setting_data.Mode_Sel == 10)
                         {
-                            num2 = 1;
+                            applyMask = 1;
                         }
                         else
                         {
-                            num2 = 2047;
+                            applyMask = 2047;
                         }
                     }
                     else
                     {
                         // Single-division apply mask, matching the Zone_Sel0 bit. For example,
                         // Divisions 7 gives 128 and Divisions 2 gives 4.
-                        num2 = (int)Math.Pow(2.0, (double)Divisions);
+                        applyMask = (int)Math.Pow(2.0, (double)Divisions);
                     }
-                    if (flag)
+                    if (bForcedDivision)
                     {
                         // The forced-division patterns wait 100 ms between the write and Apply.
                         // The delay uses SpinWait with a predicate that is never true, so it acts
                         // as a timed wait.
                         SpinWait.SpinUntil(() => false, 100);
                     }
-                    num = this.Apply(num2);
+                    ret = this.Apply(applyMask);
                     // A 25 ms gap after Apply comes before the Z390 follow-up write below.
                     SpinWait.SpinUntil(() => false, 25);
                     // On a Z390 board whose LED id matches this value, a mode 9 effect that has
@@ -1100,14 +1100,14 @@ namespace RgbMotherboard.IT8297_5702
                         this.setting_data.wTime_base0 = 2000;
                         this.setting_data.wTime_base1 = 1500;
                         this.setting_data.CtrlVal0 = 7;
-                        num = this.write_to_mcu(1);
-                        num = this.Apply(2);
+                        ret = this.write_to_mcu(1);
+                        ret = this.Apply(2);
                     }
                 }
             }
             // The result is from the last write or Apply that ran, so an earlier failure can be
             // hidden by a later success.
-            return num;
+            return ret;
         }
     }
 }
