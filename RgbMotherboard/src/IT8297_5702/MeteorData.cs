@@ -241,9 +241,9 @@ namespace RgbMotherboard.IT8297_5702
         private void InitializeVariables(RGBCalibration newRGBCalibration, int newOutputBufferLength, LedGroupInfo newLedGroupInfo, ref ColorComboSet pOutputColorConfigs)
         {
             Color color = Color.FromArgb(newLedGroupInfo.iLedColor);
-            byte[] array = null;
-            int num = 0;
-            int num2 = 0;
+            byte[] briColorArray = null;
+            int ledAmount = 0;
+            int firstStep = 0;
 
             if (pOutputColorConfigs == null)
             {
@@ -264,30 +264,30 @@ namespace RgbMotherboard.IT8297_5702
             // The base colour gets the group brightness level before the trail percentages are
             // applied on top.
             myColorObj_v2 myColorObj_v = new myColorObj_v2(color, newLedGroupInfo.iBriLv, newRGBCalibration);
-            array = myColorObj_v.GetApplyBriLvArray();
-            ColorComboSet.CalculateLedAmount(newOutputBufferLength, out num);
-            if (num == 0)
+            briColorArray = myColorObj_v.GetApplyBriLvArray();
+            ColorComboSet.CalculateLedAmount(newOutputBufferLength, out ledAmount);
+            if (ledAmount == 0)
             {
                 return;
             }
 
             // Short strips get the brightest part of the trail. For example, 3 LEDs start at step
             // 3 and keep 0.60 and 1.00, while 2 LEDs keep only 1.00.
-            if (num > 4) {
-                num2 = 1;
-            } else if (num == 4) {
-                num2 = 2;
-            } else if (num == 3) {
-                num2 = 3;
+            if (ledAmount > 4) {
+                firstStep = 1;
+            } else if (ledAmount == 4) {
+                firstStep = 2;
+            } else if (ledAmount == 3) {
+                firstStep = 3;
             } else {
-                num2 = 4;
+                firstStep = 4;
             }
 
-            for (int i = num2; i <= 4; i++)
+            for (int i = firstStep; i <= 4; i++)
             {
                 // Calibration R, G and B are used as byte positions, so the source channel order
                 // follows the calibration.
-                pOutputColorConfigs.Buffer.Add(new myColorObj_v2(array[(int)newRGBCalibration.R], array[(int)newRGBCalibration.G], array[(int)newRGBCalibration.B], bri_percentage[(i - 1)], newRGBCalibration));
+                pOutputColorConfigs.Buffer.Add(new myColorObj_v2(briColorArray[(int)newRGBCalibration.R], briColorArray[(int)newRGBCalibration.G], briColorArray[(int)newRGBCalibration.B], bri_percentage[(i - 1)], newRGBCalibration));
             }
         }
 
