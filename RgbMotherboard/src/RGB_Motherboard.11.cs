@@ -283,7 +283,7 @@ namespace RgbMotherboard
                 // The controller is called through dynamic binding, so a missing method or an
                 // argument mismatch is only found at run time. Its return value is passed on
                 // through hr.
-                int ret = ((dynamic)assLedIoControl).Set_IT86xx_LedMode_ARGB_PWM_SYNC(1, 0, (int)rgb_val);
+                int ret = assLedIoControl.Set_IT86xx_LedMode_ARGB_PWM_SYNC(1, 0, (int)rgb_val);
                 hr = unchecked((uint)ret);
                 
             }

@@ -828,11 +828,11 @@ namespace RgbMotherboard
                         // it86xx_calib_zone records the zone for the following colour steps. The
                         // zone is switched off first, so each colour step starts from dark.
                         it86xx_calib_zone = 0;  //Set All LED as white.
-                        ((dynamic)assLedIoControl).Adjust_IT86xx_RGB_ARGB(0, 0);//zone 0, val off
+                        assLedIoControl.Adjust_IT86xx_RGB_ARGB(0, 0);//zone 0, val off
                         break;
                     case StripLight.Strip3:
                         it86xx_calib_zone = 1;
-                        ((dynamic)assLedIoControl).Adjust_IT86xx_RGB_ARGB(1, 0);//zone 1, val off
+                        assLedIoControl.Adjust_IT86xx_RGB_ARGB(1, 0);//zone 1, val off
 
                         break;
                     default:

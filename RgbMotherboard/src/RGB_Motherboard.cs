@@ -622,11 +622,11 @@ namespace RgbMotherboard
         {
           case StripLight.StripLight_B1_Header:
             this.it86xx_calib_zone = 0;
-            ((dynamic) this.assLedIoControl).Adjust_IT86xx_RGB_ARGB(0, 0);
+            this.assLedIoControl.Adjust_IT86xx_RGB_ARGB(0, 0);
             break;
           case StripLight.StripLight_B2_Header:
             this.it86xx_calib_zone = 1;
-            ((dynamic) this.assLedIoControl).Adjust_IT86xx_RGB_ARGB(1, 0);
+            this.assLedIoControl.Adjust_IT86xx_RGB_ARGB(1, 0);
             break;
           default:
             return RGB_Motherboard.E_FAIL;
