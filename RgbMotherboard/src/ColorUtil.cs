@@ -11,9 +11,9 @@ namespace RgbMotherboard
         /// </summary>
         public static void RGB2HSL(Color _rgb, out double _h, out double _s, out double _l)
         {
-            double r = (double)_rgb.R / 255.0;
-            double g = (double)_rgb.G / 255.0;
-            double b = (double)_rgb.B / 255.0;
+            double r = _rgb.R / 255.0;
+            double g = _rgb.G / 255.0;
+            double b = _rgb.B / 255.0;
             double max = r;
             if (max < g)
             {

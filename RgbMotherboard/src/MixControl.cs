@@ -266,9 +266,9 @@ namespace RgbMotherboard
                 // The onboard zones get the raw PatternType value, not the controller mode, so the
                 // LedIoControl object must accept PatternType numbering.
                 if ((analog_led & 1) != 0)
-                    assLedIoControl.GetType().InvokeMember("Set_IT86xx_LedMode", System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, assLedIoControl, new object[] { (int)0, (int)_pType, iColor });
+                    assLedIoControl.GetType().InvokeMember("Set_IT86xx_LedMode", System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, assLedIoControl, new object[] { 0, (int)_pType, iColor });
                 if ((analog_led & 2) != 0)
-                    assLedIoControl.GetType().InvokeMember("Set_IT86xx_LedMode", System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, assLedIoControl, new object[] { (int)1, (int)_pType, iColor });                
+                    assLedIoControl.GetType().InvokeMember("Set_IT86xx_LedMode", System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, assLedIoControl, new object[] { 1, (int)_pType, iColor });                
                 
 
                 result = MCU.SetLedEffect(_effMode, iColor, speedLv, BrightnessLv, -1, bApplyNow);

@@ -332,8 +332,8 @@ namespace RgbMotherboard
 
             // Only the stored parameters change here; nothing is sent to the controller in this
             // method.
-            lstParam[iZone].ledMode = (int)iPattern;
-            lstParam[iZone].ledColor0 = (int)iColor;
+            lstParam[iZone].ledMode = iPattern;
+            lstParam[iZone].ledColor0 = iColor;
             // Callers pass 1-based brightness and speed levels; they are stored 0-based, so a
             // level of 1 becomes 0. Neither value is range-checked here, so a level of 0 is stored
             // as -1.

@@ -882,7 +882,7 @@ namespace RgbMotherboard
                                                     // The 3-pin and 4-pin values use separate bits, so
                                                     // this addition gives the same result as a bitwise
                                                     // OR.
-                                                    iPinCfg = (int)(type_4p + type_3p);
+                                                    iPinCfg = type_4p + type_3p;
                                                     // Returns at the first matching layout, so later
                                                     // duplicate entries are ignored.
                                                     return;

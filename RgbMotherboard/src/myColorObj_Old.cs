@@ -53,32 +53,32 @@ namespace RgbMotherboard
             if (_R != 0)
             {
                 // The cast truncates, e.g. 255 * 0.05 = 12.75 stores 12.
-                double tmp = (double)_R * Bright_Percentage[bri];
+                double tmp = _R * Bright_Percentage[bri];
                 RGB_Array[R_Cal] = (byte)tmp;
             }
             else
             {
-                RGB_Array[R_Cal] = (byte)0;
+                RGB_Array[R_Cal] = 0;
             }
 
             if (_G != 0)
             {
-                double tmp = (double)_G * Bright_Percentage[bri];
+                double tmp = _G * Bright_Percentage[bri];
                 RGB_Array[G_Cal] = (byte)tmp;
             }
             else
             {
-                RGB_Array[G_Cal] = (byte)0;
+                RGB_Array[G_Cal] = 0;
             }
 
             if (_B != 0)
             {
-                double tmp = (double)_B * Bright_Percentage[bri];
+                double tmp = _B * Bright_Percentage[bri];
                 RGB_Array[B_Cal] = (byte)tmp;
             }
             else
             {
-                RGB_Array[B_Cal] = (byte)0;
+                RGB_Array[B_Cal] = 0;
             }
         }
         public myColorObj_Old(Color _color)
@@ -101,19 +101,19 @@ namespace RgbMotherboard
             // 200 into 80, then 32.
             if (RGB_Array[R_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[R_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[R_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[R_Cal] = (byte)tmp;
             }
 
             if (RGB_Array[G_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[G_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[G_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[G_Cal] = (byte)tmp;
             }
 
             if (RGB_Array[B_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[B_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[B_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[B_Cal] = (byte)tmp;
             }
         }

@@ -112,32 +112,32 @@ namespace RgbMotherboard
             RGB_Array[B_Cal] = _B;
             if (_R != 0)
             {
-                double tmp = (double)_R * briPerc;
+                double tmp = _R * briPerc;
                 BriLv_RGB_Array[R_Cal] = (byte)tmp;
             }
             else
             {
-                BriLv_RGB_Array[R_Cal] = (byte)0;
+                BriLv_RGB_Array[R_Cal] = 0;
             }
 
             if (_G != 0)
             {
-                double tmp = (double)_G * briPerc;
+                double tmp = _G * briPerc;
                 BriLv_RGB_Array[G_Cal] = (byte)tmp;
             }
             else
             {
-                BriLv_RGB_Array[G_Cal] = (byte)0;
+                BriLv_RGB_Array[G_Cal] = 0;
             }
 
             if (_B != 0)
             {
-                double tmp = (double)_B * briPerc;
+                double tmp = _B * briPerc;
                 BriLv_RGB_Array[B_Cal] = (byte)tmp;
             }
             else
             {
-                BriLv_RGB_Array[B_Cal] = (byte)0;
+                BriLv_RGB_Array[B_Cal] = 0;
             }
         }
 
@@ -204,19 +204,19 @@ namespace RgbMotherboard
             // level 2 turns 100 into 60.
             if (RGB_Array[R_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[R_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[R_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[R_Cal] = (byte)tmp;
             }
 
             if (RGB_Array[G_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[G_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[G_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[G_Cal] = (byte)tmp;
             }
 
             if (RGB_Array[B_Cal] != 0)
             {
-                double tmp = (double)RGB_Array[B_Cal] * Bright_Percentage[bright_level];
+                double tmp = RGB_Array[B_Cal] * Bright_Percentage[bright_level];
                 RGB_Array[B_Cal] = (byte)tmp;
             }
         }

@@ -207,7 +207,7 @@ namespace RgbMotherboard.IT8295
             // same defaults are serialised into off_arr below.
             for (int iIndex = 0; iIndex < NumOfDivs; iIndex++)
             {
-                DataFormat_8295 dfDefault = new DataFormat_8295(0x04, 100, 0, 0, (byte)0, (byte)0, (byte)0, (byte)0, 0);
+                DataFormat_8295 dfDefault = new DataFormat_8295(0x04, 100, 0, 0, 0, 0, 0, 0, 0);
                 lstSData.Add(dfDefault);
             }
 
@@ -1225,7 +1225,7 @@ namespace RgbMotherboard.IT8295
                 // ERROR_INVALID_OPERATION with obj set to 0.
                 if (regRgb != null)
                 {
-                    obj = regRgb.GetValue(ValName, (object)0);
+                    obj = regRgb.GetValue(ValName, 0);
                     // IsFirstRun is cleared after it is read as 1, so only the first caller sees a
                     // first run.
                     if ((ValName == "IsFirstRun") && ((int)obj == 1))
@@ -1235,13 +1235,13 @@ namespace RgbMotherboard.IT8295
                 }
                 else
                 {
-                    obj = (object)0;
+                    obj = 0;
                     ret = ERROR_INVALID_OPERATION;
                 }
             }
             catch (Exception exptn)
             {
-                obj = (object)0;
+                obj = 0;
                 ret = ERROR_INVALID_OPERATION;
                 LogFile.wrLog("[ex338]: GetRegVal(), " + exptn.Message, false);
             }
@@ -1698,8 +1698,8 @@ namespace RgbMotherboard.IT8295
                 for (int i = 0; i < m_lstAdvSetting95.Count; i++)
                 {
                     uint uLedColor0 = (uint)m_lstAdvSetting95[i].ledColor0;
-                    int spLv1 = (int)m_lstAdvSetting95[i].spLv;
-                    int briLv1 = (int)m_lstAdvSetting95[i].briLv;
+                    int spLv1 = m_lstAdvSetting95[i].spLv;
+                    int briLv1 = m_lstAdvSetting95[i].briLv;
                     switch ((RgbCommon.PatternType)m_lstAdvSetting95[i].ledMode)
                     {
                         case PatternType.Off:
@@ -1818,11 +1818,11 @@ namespace RgbMotherboard.IT8295
                 // The 30 ms pause gives the chip time to take the latched settings before the PWM
                 // control write.
                 InvkSMBCtrl.DelayMicroSeconds(30000);
-                ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x36, (byte)0, ref pNull, (byte)0, 0); //LEDEff_PWM_Ctrl
+                ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x36, 0, ref pNull, 0, 0); //LEDEff_PWM_Ctrl
             }
             else
             {
-                ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x36, (byte)0x1, ref pNull, (byte)0, 0); //LEDEff_PWM_Ctrl
+                ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x36, 0x1, ref pNull, 0, 0); //LEDEff_PWM_Ctrl
             }
             return ret;
         }
@@ -1933,7 +1933,7 @@ namespace RgbMotherboard.IT8295
                         ret = InvkSMBCtrl.IT8295_Block_RW(IT2958_slvAddr, 0x19, ref bSize, LedStripSetting, 0, 0);
                         // After the calibrated table, register 0x1E is written to save it to the
                         // chip, the same write SaveCurrentSetting makes.
-                        ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1E, (byte)0, ref pNull, (byte)0, 0);
+                        ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1E, 0, ref pNull, 0, 0);
                         break;
                     default:
                         ret = ERROR_INVALID_OPERATION;
@@ -2053,7 +2053,7 @@ namespace RgbMotherboard.IT8295
                 }
                 else
                 {
-                    ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, (byte)applybit, ref pNull, (byte)0, 0);
+                    ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, (byte)applybit, ref pNull, 0, 0);
                 }
             }
 
@@ -2196,12 +2196,12 @@ namespace RgbMotherboard.IT8295
         /// <returns></returns>
         public uint SaveCurrentSetting()
         {
-            return InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1E, (byte)0, ref pNull, 0, 0);
+            return InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1E, 0, ref pNull, 0, 0);
         }
 
         public uint IT8295_Reset()
         {
-            return InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1D, (byte)0, ref pNull, 0, 0);
+            return InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x1D, 0, ref pNull, 0, 0);
         }
 
         /// <summary>

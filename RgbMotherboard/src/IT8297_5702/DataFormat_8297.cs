@@ -38,7 +38,7 @@ namespace RgbMotherboard.IT8297_5702
             this.Zone_Sel0 = 0;
             this.Zone_Sel1 = 0;
             this.Reserve0 = 0;
-            this.Mode_Sel = (byte)mode;
+            this.Mode_Sel = mode;
             this.MaxBrightness = maxBri;
             this.MinBrightness = 0x00;
             this.dwColor0 = uColor;

@@ -181,7 +181,7 @@ namespace RgbMotherboard.IT8297_5702
                     // << 5 = 32. Math.Pow returns a double, which is cast back to uint. Values
                     // from 0 to 31 fit in the uint, and any other value other than -1 gives a mask
                     // that the switch statements above do not recognise.
-                    this.setting_data.Zone_Sel0 = (uint)Math.Pow(2.0, (double)Divisions);
+                    this.setting_data.Zone_Sel0 = (uint)Math.Pow(2.0, Divisions);
                 }
                 // The speed level is passed through Valid_Speed before it is used as a row index
                 // into the timing tables below. The addressable cases further down index their
@@ -1073,7 +1073,7 @@ namespace RgbMotherboard.IT8297_5702
                     {
                         // Single-division apply mask, matching the Zone_Sel0 bit. For example,
                         // Divisions 7 gives 128 and Divisions 2 gives 4.
-                        applyMask = (int)Math.Pow(2.0, (double)Divisions);
+                        applyMask = (int)Math.Pow(2.0, Divisions);
                     }
                     if (bForcedDivision)
                     {

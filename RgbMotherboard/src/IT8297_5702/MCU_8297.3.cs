@@ -238,26 +238,26 @@ namespace RgbMotherboard.IT8297_5702
         public int init_dstrip_direct_control(int _selectStrip, int _max_led_count)
         {
             int ret = 1;
-            UInt16 signature = (UInt16)0x5702;
+            UInt16 signature = 0x5702;
 
             switch (LedCtrlBy)
             {
                 case LED_CTRL_BY.MixType1:
                 case LED_CTRL_BY.IT82950:
-                    signature = (UInt16)0x8950;
+                    signature = 0x8950;
                     break;
                 case LED_CTRL_BY.IT5711:
-                    signature = (UInt16)0x5711;
+                    signature = 0x5711;
                     break;
                 case LED_CTRL_BY.IT5702:
                 case LED_CTRL_BY.IT5701:
                     // This signature is the hex literal 0x5702, like the hex literals in the
                     // other cases.
-                    signature = (UInt16)0x5702;
+                    signature = 0x5702;
                     break;
                 case LED_CTRL_BY.IT8297:
                 case LED_CTRL_BY.IT8297BX:
-                    signature = (UInt16)0x8297;
+                    signature = 0x8297;
                     break;
                 // Controllers not listed here return 0 and no strip is touched.
                 default:
@@ -298,11 +298,11 @@ namespace RgbMotherboard.IT8297_5702
         {
             // _selectStrip is a bit mask here (1 for strip 0, 2 for strip 1), unlike
             // init_dstrip_direct_control, which takes 1 or 2 as a number.
-            if (((int)_selectStrip & 1) != 0)
+            if ((_selectStrip & 1) != 0)
             {
                 dcStrip0.OutputLED(true);
             }
-            if (((int)_selectStrip & 2) != 0)
+            if ((_selectStrip & 2) != 0)
             {
                 if (chip_ver == ChipVer.BX)
                     dcStrip1.OutputLED(true);
@@ -395,7 +395,7 @@ namespace RgbMotherboard.IT8297_5702
             {
                 // This is a one-bit zone mask. For example, i = 3 gives 8.
                 sdata.Zone_Sel0 = (uint)(Math.Pow(2, i));
-                sdata.Mode_Sel = (byte)(int)LMode_8297.On;
+                sdata.Mode_Sel = (byte)LMode_8297.On;
                 sdata.MaxBrightness = 100;
 
                 // Only the chosen zone gets the colour. All other zones are written black, so
@@ -495,7 +495,7 @@ namespace RgbMotherboard.IT8297_5702
             for (int i = 0; i < iNo; i++)
             {
                 sdata.Zone_Sel0 = (uint)(Math.Pow(2, i));
-                sdata.Mode_Sel = (byte)(int)LMode_8297.On;
+                sdata.Mode_Sel = (byte)LMode_8297.On;
                 // Full brightness is used so that the calibration colour is shown unscaled.
                 sdata.MaxBrightness = 0xFF;
 

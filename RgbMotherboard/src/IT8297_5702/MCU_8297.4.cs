@@ -823,7 +823,7 @@ namespace RgbMotherboard.IT8297_5702
 
             // Swaps the two low bytes of the count, e.g. 0x1200 becomes 0x0012; bits above 16 are
             // dropped by the mask and shift.
-            return (int)(((iCount << 8) & 0xFF00) | (iCount >> 8));
+            return ((iCount << 8) & 0xFF00) | (iCount >> 8);
         }
 
         private uint GetLedCount(uint iVal)

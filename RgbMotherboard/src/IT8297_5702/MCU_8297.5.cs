@@ -343,8 +343,8 @@ namespace RgbMotherboard.IT8297_5702
 
                     // Example: 40 LEDs with a group of 6 give 6 full groups (out_times) and 4 LEDs
                     // left over (led_remainder).
-                    this.out_times = iLedNum / (int)group_led_count;
-                    this.led_remainder = iLedNum % (int)group_led_count;
+                    this.out_times = iLedNum / group_led_count;
+                    this.led_remainder = iLedNum % group_led_count;
                     break;
             }
 

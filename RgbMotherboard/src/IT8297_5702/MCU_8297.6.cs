@@ -704,10 +704,10 @@ namespace RgbMotherboard.IT8297_5702
                 // over from the previous one.
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 // Write results are not checked, so a failed chunk is skipped and the rest of the
@@ -718,7 +718,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed1;
@@ -736,10 +736,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -748,7 +748,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed2;
@@ -767,10 +767,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -779,7 +779,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed3;
@@ -798,10 +798,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -810,7 +810,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed4;
@@ -829,10 +829,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -841,7 +841,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed5;

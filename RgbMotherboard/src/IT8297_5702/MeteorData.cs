@@ -287,7 +287,7 @@ namespace RgbMotherboard.IT8297_5702
             {
                 // Calibration R, G and B are used as byte positions, so the source channel order
                 // follows the calibration.
-                pOutputColorConfigs.Buffer.Add(new myColorObj_v2(briColorArray[(int)newRGBCalibration.R], briColorArray[(int)newRGBCalibration.G], briColorArray[(int)newRGBCalibration.B], bri_percentage[(i - 1)], newRGBCalibration));
+                pOutputColorConfigs.Buffer.Add(new myColorObj_v2(briColorArray[newRGBCalibration.R], briColorArray[newRGBCalibration.G], briColorArray[newRGBCalibration.B], bri_percentage[(i - 1)], newRGBCalibration));
             }
         }
 

@@ -135,9 +135,9 @@ namespace RgbMotherboard.IT8297_5702
             try
             {
                 // calibration order
-                tmp_buf[(int)_rgb_cal.R] = (Color_Value & 0x00ff0000) >> 16;
-                tmp_buf[(int)_rgb_cal.G] = (Color_Value & 0x0000ff00) >> 8;
-                tmp_buf[(int)_rgb_cal.B] = (Color_Value & 0x000000ff);
+                tmp_buf[_rgb_cal.R] = (Color_Value & 0x00ff0000) >> 16;
+                tmp_buf[_rgb_cal.G] = (Color_Value & 0x0000ff00) >> 8;
+                tmp_buf[_rgb_cal.B] = (Color_Value & 0x000000ff);
 
                 // Brightness scales each channel and truncates; at level 0 (20 %), 0xff becomes
                 // 51. An iBriLv or calibration value out of range throws, which the catch turns
