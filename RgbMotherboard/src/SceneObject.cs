@@ -174,21 +174,11 @@ namespace RgbMotherboard
 							// items throws and is logged, and then nothing is saved.
 							foreach (XmlNode sceneNode in zoneNode.ChildNodes)
 							{
-								XmlAttribute xmlAttribute = sceneNode.Attributes["pt"];
-								int num2 = _lst[sceneIdx].scnMode;
-								xmlAttribute.Value = num2.ToString();
-								XmlAttribute xmlAttribute2 = sceneNode.Attributes["color"];
-								num2 = _lst[sceneIdx].scnColor;
-								xmlAttribute2.Value = num2.ToString("X8");
-								XmlAttribute xmlAttribute3 = sceneNode.Attributes["spLv"];
-								num2 = _lst[sceneIdx].scnSpLv;
-								xmlAttribute3.Value = num2.ToString();
-								XmlAttribute xmlAttribute4 = sceneNode.Attributes["briLv"];
-								num2 = _lst[sceneIdx].scnBriLv;
-								xmlAttribute4.Value = num2.ToString();
-								XmlAttribute xmlAttribute5 = sceneNode.Attributes["period"];
-								num2 = _lst[sceneIdx].scnTime;
-								xmlAttribute5.Value = num2.ToString();
+								sceneNode.Attributes["pt"].Value = _lst[sceneIdx].scnMode.ToString();
+								sceneNode.Attributes["color"].Value = _lst[sceneIdx].scnColor.ToString("X8");
+								sceneNode.Attributes["spLv"].Value = _lst[sceneIdx].scnSpLv.ToString();
+								sceneNode.Attributes["briLv"].Value = _lst[sceneIdx].scnBriLv.ToString();
+								sceneNode.Attributes["period"].Value = _lst[sceneIdx].scnTime.ToString();
 								sceneIdx++;
 							}
 							break;
