@@ -19,10 +19,9 @@ namespace RgbMotherboard.IT8297_5702
             {
                 return ERROR_INVALID_OPERATION;
             }
-            object obj = this.lockObj3;
             // The whole build-and-write sequence holds lockObj3, so concurrent calls cannot
             // interleave their setting_data contents or their writes.
-            lock (obj)
+            lock (this.lockObj3)
             {
                 // The record is reset on every call, so any field a case does not set is sent as zero
                 // rather than as the previous effect's value.

@@ -263,8 +263,7 @@ namespace RgbMotherboard.IT8297_5702
 
             // The base colour gets the group brightness level before the trail percentages are
             // applied on top.
-            myColorObj_v2 myColorObj_v = new myColorObj_v2(color, newLedGroupInfo.iBriLv, newRGBCalibration);
-            briColorArray = myColorObj_v.GetApplyBriLvArray();
+            briColorArray = new myColorObj_v2(color, newLedGroupInfo.iBriLv, newRGBCalibration).GetApplyBriLvArray();
             ColorComboSet.CalculateLedAmount(newOutputBufferLength, out ledAmount);
             if (ledAmount == 0)
             {
