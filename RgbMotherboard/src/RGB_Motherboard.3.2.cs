@@ -82,8 +82,7 @@ namespace RgbMotherboard
                     // The IT86xx controller object is created by reflection in Initial(), so its
                     // method is reached through dynamic binding and a missing method only fails at
                     // run time.
-                    dynamic dLedIoControl = assLedIoControl;
-                    dLedIoControl.Adjust_IT86xx_RGB_ARGB(it86xx_calib_zone, (byte)ea);
+                    assLedIoControl.Adjust_IT86xx_RGB_ARGB(it86xx_calib_zone, (byte)ea);
                     
                     // Zone 0 is stored as argb1 and any other zone as argb2; Initial() replays
                     // these values on the next start.
@@ -674,13 +673,11 @@ namespace RgbMotherboard
                             //
                             if(it86xx_argb1_calib > 0 && it86xx_argb1_calib < 6)
                             {
-                                dynamic dLedIoControl = assLedIoControl;
-                                dLedIoControl.Adjust_IT86xx_RGB_ARGB(0, (byte)it86xx_argb1_calib);
+                                assLedIoControl.Adjust_IT86xx_RGB_ARGB(0, (byte)it86xx_argb1_calib);
                             }
                             if(it86xx_argb2_calib > 0 && it86xx_argb2_calib < 6)
                             {
-                                dynamic dLedIoControl = assLedIoControl;
-                                dLedIoControl.Adjust_IT86xx_RGB_ARGB(1, (byte)it86xx_argb2_calib);
+                                assLedIoControl.Adjust_IT86xx_RGB_ARGB(1, (byte)it86xx_argb2_calib);
                             }
                         }
                         catch (Exception ex)
