@@ -65,12 +65,12 @@ namespace RgbMotherboard.IT8297_5702
                                     case 2:
                                         this.bSetDigitalMode_0 = false;
                                         this.StopFrameThread(1);
-                                        this.Enable_DLedStripCtrl(1, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, false);
                                         break;
                                     case 3:
                                         this.bSetDigitalMode_1 = false;
                                         this.StopFrameThread(2);
-                                        this.Enable_DLedStripCtrl(2, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, false);
                                         break;
                                 }
                             }
@@ -87,27 +87,27 @@ namespace RgbMotherboard.IT8297_5702
                                     case 5:
                                         this.bSetDigitalMode_0 = false;
                                         this.StopFrameThread(1);
-                                        this.Enable_DLedStripCtrl(1, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, false);
                                         break;
                                     case 6:
                                         this.bSetDigitalMode_1 = false;
                                         this.StopFrameThread(2);
-                                        this.Enable_DLedStripCtrl(2, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, false);
                                         break;
                                     case 7:
                                         this.bSetDigitalMode_2 = false;
                                         this.StopFrameThread(4);
-                                        this.Enable_DLedStripCtrl(4, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT3, false);
                                         break;
                                     case 8:
                                         this.bSetDigitalMode_3 = false;
                                         this.StopFrameThread(8);
-                                        this.Enable_DLedStripCtrl(8, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT4, false);
                                         break;
                                     case 9:
                                         this.bSetDigitalMode_4 = false;
                                         this.StopFrameThread(16);
-                                        this.Enable_DLedStripCtrl(16, false);
+                                        this.Enable_DLedStripCtrl(RGB_8297_StripSel.OUT5, false);
                                         break;
                                 }
                             }

@@ -899,7 +899,7 @@ namespace RgbMotherboard.IT8297_5702
                     // Running tasks are stopped before the strip's control bit is set and the
                     // effect restarts, so two task sets never drive one strip.
                     argb20Obj0.stop_tasks();
-                    Enable_DLedStripCtrl(1, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, true);
 
                     // The flag must be set before StartAdvEffect, which starts the effect with
                     // this setting.
@@ -912,7 +912,7 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case LED_Strip.Strip_1:
                     argb20Obj1.stop_tasks();
-                    Enable_DLedStripCtrl(2, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, true);
 
                     argb20Obj1.bRunGen1v2 = false;
 
@@ -922,7 +922,7 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case LED_Strip.Strip_2:
                     argb20Obj2.stop_tasks();
-                    Enable_DLedStripCtrl(4, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT3, true);
 
                     argb20Obj2.bRunGen1v2 = false;
 
@@ -932,7 +932,7 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case LED_Strip.Strip_3:
                     argb20Obj3.stop_tasks();
-                    Enable_DLedStripCtrl(8, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT4, true);
 
                     argb20Obj3.bRunGen1v2 = false;
 
@@ -942,7 +942,7 @@ namespace RgbMotherboard.IT8297_5702
                     break;
                 case LED_Strip.Strip_4:
                     argb20Obj4.stop_tasks();
-                    Enable_DLedStripCtrl(16, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT5, true);
 
                     argb20Obj4.bRunGen1v2 = false;
 
@@ -982,7 +982,7 @@ namespace RgbMotherboard.IT8297_5702
                     // The output LED length is checked for this mode before strip control is
                     // enabled.
                     ChkOutLedLengthForGen1v2();
-                    Enable_DLedStripCtrl(1, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, true);
 
                     argb20Obj0.bRunGen1v2 = true;
 
@@ -993,7 +993,7 @@ namespace RgbMotherboard.IT8297_5702
                 case LED_Strip.Strip_1:
                     argb20Obj1.stop_tasks();
                     ChkOutLedLengthForGen1v2();
-                    Enable_DLedStripCtrl(2, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, true);
 
                     argb20Obj1.bRunGen1v2 = true;
 
@@ -1004,7 +1004,7 @@ namespace RgbMotherboard.IT8297_5702
                 case LED_Strip.Strip_2:
                     argb20Obj2.stop_tasks();
                     ChkOutLedLengthForGen1v2();
-                    Enable_DLedStripCtrl(4, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT3, true);
 
                     argb20Obj2.bRunGen1v2 = true;
 
@@ -1015,7 +1015,7 @@ namespace RgbMotherboard.IT8297_5702
                 case LED_Strip.Strip_3:
                     argb20Obj3.stop_tasks();
                     ChkOutLedLengthForGen1v2();
-                    Enable_DLedStripCtrl(8, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT4, true);
 
                     argb20Obj3.bRunGen1v2 = true;
 
@@ -1026,7 +1026,7 @@ namespace RgbMotherboard.IT8297_5702
                 case LED_Strip.Strip_4:
                     argb20Obj4.stop_tasks();
                     ChkOutLedLengthForGen1v2();
-                    Enable_DLedStripCtrl(16, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT5, true);
 
                     argb20Obj4.bRunGen1v2 = true;
 

@@ -426,7 +426,7 @@ namespace RgbMotherboard.IT8297_5702
                     bSetDigitalMode_0 = true;
                     // Strip enable bits go 0x01, 0x02, 0x04, 0x08, 0x10 for strips 0–4, the same
                     // layout StopFrameThread uses.
-                    Enable_DLedStripCtrl(0x01, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, true);
                     break;
                 case LED_Strip.Strip_1:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -443,7 +443,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip1);
                     }
                     bSetDigitalMode_1 = true;
-                    Enable_DLedStripCtrl(0x02, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, true);
                     break;
                 case LED_Strip.Strip_2:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -460,7 +460,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip2);
                     }
                     bSetDigitalMode_2 = true;
-                    Enable_DLedStripCtrl(0x04, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT3, true);
                     break;
                 case LED_Strip.Strip_3:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -477,7 +477,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip3);
                     }
                     bSetDigitalMode_3 = true;
-                    Enable_DLedStripCtrl(0x08, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT4, true);
                     break;
                 case LED_Strip.Strip_4:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -494,7 +494,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip4);
                     }
                     bSetDigitalMode_4 = true;
-                    Enable_DLedStripCtrl(0x10, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT5, true);
                     break;
                 default:
                     return ERROR_INVALID_OPERATION;
