@@ -820,9 +820,9 @@ namespace RgbMotherboard
                                                         break;
                                                 }
                                             }
-                                            catch (Exception ex2)
+                                            catch (Exception ex)
                                             {
-                                                LogFile.wrLog("[ex476]: ParseCfgXml(), " + ex2.Message);
+                                                LogFile.wrLog("[ex476]: ParseCfgXml(), " + ex.Message);
                                             }
                                         }
                                         // Unless bits 0 and 1 are both set, both are cleared and
@@ -861,16 +861,16 @@ namespace RgbMotherboard
                                         iPinCfg = Val;
                                         return;
                                     }
-                                    catch (Exception ex3)
+                                    catch (Exception ex)
                                     {
-                                        LogFile.wrLog("[ex477]: ParseCfgXml(), " + ex3.Message);
+                                        LogFile.wrLog("[ex477]: ParseCfgXml(), " + ex.Message);
                                     }
                                 }
 
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
-                                LogFile.wrLog("[ex445]: ParseCfgXml(), " + ex2.Message);
+                                LogFile.wrLog("[ex445]: ParseCfgXml(), " + ex.Message);
                             }
                         }//LedId64
                     }

@@ -1001,7 +1001,7 @@ namespace RgbMotherboard
         /// </summary>
         public void CheckMcuOnLine(UInt16 mcu_DevId, Connected_Devices[] lstDevs, HID_ReportByteLengt[] repLen)
         {
-            bool flag = false;
+            bool find = false;
 
             foreach (Connected_Devices cdev in lstDevs)
             {
@@ -1024,11 +1024,11 @@ namespace RgbMotherboard
                         bUseIT5702 = true;
                     }
                     coll97.Add(tcu);
-                    flag = true;
+                    find = true;
                 }
             }
 
-            if (flag)
+            if (find)
             {
                 // DevId is only forced when at least one device was added.
                 DevId = 0x1000001; //force setting when check MCU on line.
