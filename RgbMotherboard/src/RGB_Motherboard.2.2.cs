@@ -20,7 +20,7 @@ namespace RgbMotherboard
         {
             UInt32 stat = 0;
             int pos = -1;
-            int value1 = -1;
+            int msdlState = -1;
             // These are the default speed-like arguments for the SWave and wave modes. Case 504
             // may overwrite them from sInfo.
             int tempVal = 5;
@@ -110,8 +110,8 @@ namespace RgbMotherboard
                     // MCU is present, so callers must handle that value as well as real states.
                     if (coll97.McuCount>0)
                     {
-                        value1 = coll97.GetFwMSDLSwitchState();
-                        this.sInfo = value1.ToString();
+                        msdlState = coll97.GetFwMSDLSwitchState();
+                        this.sInfo = msdlState.ToString();
                     }
                     else
                     {
@@ -122,11 +122,11 @@ namespace RgbMotherboard
                 case 11:
                     // Only 0 and 1 are written to firmware. Any other number is logged, and text
                     // that does not parse is ignored.
-                    if(coll97.McuCount>0 && int.TryParse(this.sInfo, out value1))
+                    if(coll97.McuCount>0 && int.TryParse(this.sInfo, out msdlState))
                     {
-                        if(value1==0 || value1==1)
+                        if(msdlState==0 || msdlState==1)
                         {
-                            coll97.SetFwMSDLSwitchState(value1);
+                            coll97.SetFwMSDLSwitchState(msdlState);
                         }
                         else
                         {
