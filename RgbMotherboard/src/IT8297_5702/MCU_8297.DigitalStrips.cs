@@ -426,7 +426,7 @@ namespace RgbMotherboard.IT8297_5702
                     bSetDigitalMode_0 = true;
                     // Strip enable bits go 0x01, 0x02, 0x04, 0x08, 0x10 for strips 0–4, the same
                     // layout StopFrameThread uses.
-                    Enable_DLedStripCtrl(0x01, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT1, true);
                     break;
                 case LED_Strip.Strip_1:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -443,7 +443,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip1);
                     }
                     bSetDigitalMode_1 = true;
-                    Enable_DLedStripCtrl(0x02, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT2, true);
                     break;
                 case LED_Strip.Strip_2:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -460,7 +460,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip2);
                     }
                     bSetDigitalMode_2 = true;
-                    Enable_DLedStripCtrl(0x04, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT3, true);
                     break;
                 case LED_Strip.Strip_3:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -477,7 +477,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip3);
                     }
                     bSetDigitalMode_3 = true;
-                    Enable_DLedStripCtrl(0x08, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT4, true);
                     break;
                 case LED_Strip.Strip_4:
                     if (mode == LMode_8297.LStripCtrlBy_Tri)
@@ -494,7 +494,7 @@ namespace RgbMotherboard.IT8297_5702
                         bgColorObj = new myColorObj(bgColor.R, bgColor.G, bgColor.B, Brightness, Cal_For_DStrip4);
                     }
                     bSetDigitalMode_4 = true;
-                    Enable_DLedStripCtrl(0x10, true);
+                    Enable_DLedStripCtrl(RGB_8297_StripSel.OUT5, true);
                     break;
                 default:
                     return ERROR_INVALID_OPERATION;
@@ -704,10 +704,10 @@ namespace RgbMotherboard.IT8297_5702
                 // over from the previous one.
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 // Write results are not checked, so a failed chunk is skipped and the rest of the
@@ -718,7 +718,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed1;
@@ -736,10 +736,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -748,7 +748,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed2;
@@ -767,10 +767,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -779,7 +779,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed3;
@@ -798,10 +798,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -810,7 +810,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed4;
@@ -829,10 +829,10 @@ namespace RgbMotherboard.IT8297_5702
             {
                 Array.Clear(s, 0, s.Length);
                 s[0] = m_reportId;
-                s[1] = (byte)cmd;
+                s[1] = cmd;
                 s[2] = (byte)(index & 0xFF);
                 s[3] = (byte)((index >> 8) & 0xFF);
-                s[4] = (byte)0x39;
+                s[4] = 0x39;
                 Array.Copy(lBuf, index, s, 5, 0x39);
 
                 InvkGHidApi.WriteDataToDevice(m_vid, m_pid, (byte)devHandle, s, (byte)uFeatureLength);
@@ -841,7 +841,7 @@ namespace RgbMotherboard.IT8297_5702
 
             Array.Clear(s, 0, s.Length);
             s[0] = m_reportId;
-            s[1] = (byte)cmd;
+            s[1] = cmd;
             s[2] = (byte)(index & 0xFF);
             s[3] = (byte)((index >> 8) & 0xFF);
             s[4] = (byte)iLed5;
