@@ -15,7 +15,7 @@ namespace RgbMotherboard
         internal const uint ERROR_INVALID_OPERATION = 0x10DD;
     }
 
-    /// <summary>Device index that RGB_Motherboard reports as DevId, as RGB_Motherboard.Corr.cs and .WholeClassCopy.cs number it.</summary>
+    /// <summary>Device index that RGB_Motherboard reports as DevId, as RGB_Motherboard.StripQueriesAndInitial.NumbersCopy.cs and .WholeClassCopy.cs number it.</summary>
     enum DeviceIndex : uint
     {
         MB_8297 = 0x01000001,
