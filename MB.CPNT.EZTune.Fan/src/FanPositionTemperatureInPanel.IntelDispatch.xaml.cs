@@ -427,10 +427,10 @@ namespace MB.CPNT.EZTune.Fan
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
             // These defaults are the positions passed to the nine-input layout in the 9 and 8
             // cases. Only the 8 and 5 cases change one of them before the call.
-            MotherboardLayoutComponentPositions cpuPPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-            MotherboardLayoutComponentPositions Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions systemPosition = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
             // Used only by the 6 and 5 cases. The nine-input calls pass the same position as a
             // literal instead.
             MotherboardLayoutComponentPositions systemSubPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
@@ -443,15 +443,15 @@ namespace MB.CPNT.EZTune.Fan
                     case 9:
                         // Nine inputs: the system position stays at its default,
                         // BackOfLastPCIeSlot.
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     case 8:
                         // Eight inputs reuse the nine-input layout with the system position set to
                         // None. For example, a count of 8 gives the same call as 9 except that
                         // argument.
-                        systemPosition = MotherboardLayoutComponentPositions.None;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec2Position = MotherboardLayoutComponentPositions.None;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Six inputs: the sub-position stays at BottomLeftCornerOfPCH2 and the form
@@ -506,10 +506,10 @@ namespace MB.CPNT.EZTune.Fan
             bool bIsProcessed = false;
             int nTemperatureInputCount = 0;
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions cpuPPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions Position = MotherboardLayoutComponentPositions.RightSideOfCPU;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfCPU;
             MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions systemPosition = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
 
             try
             {
@@ -519,14 +519,14 @@ namespace MB.CPNT.EZTune.Fan
                 switch (nTemperatureInputCount)
                 {
                     case 9:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     case 8:
                         // As in the generic selector, eight inputs drop the system position to
                         // None and keep the rest.
-                        systemPosition = MotherboardLayoutComponentPositions.None;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec2Position = MotherboardLayoutComponentPositions.None;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Counts other than 9 and 8, including 6, 5, 4 and 3, return false here. There
@@ -553,12 +553,12 @@ namespace MB.CPNT.EZTune.Fan
             bool bIsProcessed = false;
             Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification mbGroupNumber = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID_0000_0000;
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions cpuPPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
             // Defaults used as they stand by the first case. Each later case overwrites both
-            // Position and systemPosition before its call.
-            MotherboardLayoutComponentPositions Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+            // ec1Position and ec2Position before its call.
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
             MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions systemPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
             try
             {
@@ -572,31 +572,31 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090A:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090B:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x730A090B:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Extra sensor beside the last PCIe slot, with the system sensor left of the
                     // 24-pin power connector.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7108090B:
-                        Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
-                        systemPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec1Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
+                        ec2Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Both sensors are placed by the front panel header, using its two position
                     // variants.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7208090B:
-                        Position = MotherboardLayoutComponentPositions.RightSideOfF_PANEL1;
-                        systemPosition = MotherboardLayoutComponentPositions.RightSideOfF_PANEL2;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec1Position = MotherboardLayoutComponentPositions.RightSideOfF_PANEL1;
+                        ec2Position = MotherboardLayoutComponentPositions.RightSideOfF_PANEL2;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Extra sensor left of the PCH, with the system sensor beside the last PCIe
                     // slot.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7106090B:
-                        Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        systemPosition = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec1Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Reached only for a group value not listed above. The Intel dispatcher sends
@@ -624,31 +624,31 @@ namespace MB.CPNT.EZTune.Fan
             bool bIsProcessed = false;
             Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification mbGroupNumber = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification.MGID_0000_0000;
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions cpuPPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
             MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            // Both this and Position default to RightSideOfDDR1, and the first case passes them
+            // Both this and ec1Position default to RightSideOfDDR1, and the first case passes them
             // unchanged.
-            MotherboardLayoutComponentPositions systemPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
 
             try
             {
                 mbGroupNumber = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupParser.To(newDescription.GroupNumber);
                 switch (mbGroupNumber)
                 {
-                    // These two groups take the defaults, so Position and systemPosition are both
+                    // These two groups take the defaults, so ec1Position and ec2Position are both
                     // RightSideOfDDR1 in this call.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x800A0909:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x800A090A:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Extra sensor left of the 24-pin power connector, with the system sensor left
                     // of the PCH.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x810A090A:
-                        Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        systemPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec1Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ec2Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // The reverse of the previous case: extra sensor left of the PCH, system
@@ -656,9 +656,9 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8008090A:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8008090B:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8108090A:
-                        Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        systemPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, cpuPPosition, Position, vgaPosition, systemPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ec1Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Reached only for an unlisted group value. The Intel dispatcher routes none
