@@ -441,13 +441,13 @@ namespace MB.CPNT.EZTune.Fan
                 switch (nTemperatureInputCount)
                 {
                     case 9:
-                        // Nine inputs: the system position stays at its default,
+                        // Nine inputs: the EC2 position stays at its default,
                         // BackOfLastPCIeSlot.
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     case 8:
-                        // Eight inputs reuse the nine-input layout with the system position set to
+                        // Eight inputs reuse the nine-input layout with the EC2 position set to
                         // None. For example, a count of 8 gives the same call as 9 except that
                         // argument.
                         ec2Position = MotherboardLayoutComponentPositions.None;
@@ -498,7 +498,7 @@ namespace MB.CPNT.EZTune.Fan
 
         /// <summary>
         /// Layout selector for the first Intel group list. Only counts 9 and 8 are handled, both
-        /// through the nine-input layout, with the CPU at FrontOfCPU and the extra sensor at
+        /// through the nine-input layout, with the VRM at FrontOfCPU and the EC1 sensor at
         /// RightSideOfCPU.
         /// </summary>
         private bool ChangePosition4IntelTemperatureInputCount4MGID2XXXXXXX(Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.MotherboardGroupIdentificationBasicDescription newDescription)
@@ -523,7 +523,7 @@ namespace MB.CPNT.EZTune.Fan
                         bIsProcessed = true;
                         break;
                     case 8:
-                        // As in the generic selector, eight inputs drop the system position to
+                        // As in the generic selector, eight inputs drop the EC2 position to
                         // None and keep the rest.
                         ec2Position = MotherboardLayoutComponentPositions.None;
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
@@ -567,15 +567,15 @@ namespace MB.CPNT.EZTune.Fan
                 mbGroupNumber = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupParser.To(newDescription.GroupNumber);
                 switch (mbGroupNumber)
                 {
-                    // These three groups use the defaults: extra sensor at RightSideOfDDR1 and
-                    // system at RightSideOfDDR2.
+                    // These three groups use the defaults: EC1 sensor at RightSideOfDDR1 and
+                    // EC2 at RightSideOfDDR2.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090A:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090B:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x730A090B:
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
-                    // Extra sensor beside the last PCIe slot, with the system sensor left of the
+                    // EC1 sensor beside the last PCIe slot, with the EC2 sensor left of the
                     // 24-pin power connector.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7108090B:
                         ec1Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
@@ -591,7 +591,7 @@ namespace MB.CPNT.EZTune.Fan
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
-                    // Extra sensor left of the PCH, with the system sensor beside the last PCIe
+                    // EC1 sensor left of the PCH, with the EC2 sensor beside the last PCIe
                     // slot.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7106090B:
                         ec1Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
@@ -643,7 +643,7 @@ namespace MB.CPNT.EZTune.Fan
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
-                    // Extra sensor left of the 24-pin power connector, with the system sensor left
+                    // EC1 sensor left of the 24-pin power connector, with the EC2 sensor left
                     // of the PCH.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x810A090A:
                         ec1Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
@@ -651,7 +651,7 @@ namespace MB.CPNT.EZTune.Fan
                         ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
-                    // The reverse of the previous case: extra sensor left of the PCH, system
+                    // The reverse of the previous case: EC1 sensor left of the PCH, EC2
                     // sensor left of the 24-pin power connector.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8008090A:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8008090B:
