@@ -43,10 +43,10 @@ namespace MB.CPNT.EZTune.Fan
             // method, so every matched group shares them. Each case sets the VRM and EC positions
             // itself.
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
             MotherboardLayoutComponentPositions pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             try
             {
                 // A parse failure throws into the catch below, so an unrecognised group number
@@ -60,14 +60,14 @@ namespace MB.CPNT.EZTune.Fan
                     case MotherboardGroupIdentification.MGID9008090A:
                     case MotherboardGroupIdentification.MGID9008090B:
                     case MotherboardGroupIdentification.MGID9108090A:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
                         // The sixth position is passed as a literal here, not as a local, so
                         // neither case in this method can change it. The leading true is passed
                         // the same way in every call in this file.
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         result = true;
                         break;
                     // These three groups put the VRM and EC sensors beside the memory slots, on
@@ -75,11 +75,11 @@ namespace MB.CPNT.EZTune.Fan
                     case MotherboardGroupIdentification.MGID900A0909:
                     case MotherboardGroupIdentification.MGID900A090A:
                     case MotherboardGroupIdentification.MGID910A090A:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         result = true;
                         break;
                 };
@@ -103,13 +103,13 @@ namespace MB.CPNT.EZTune.Fan
             bool result = false;
             MotherboardGroupIdentification newDescriptionMotherboardGroupIdentification;
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
             MotherboardLayoutComponentPositions pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             // These defaults are used as they stand by the first two case lists. Only the
             // single-group case below replaces the PCIe and second EC positions.
-            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
+            MotherboardLayoutComponentPositions system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
             try
             {
                 // Parsing is inside the try block, so an invalid group number returns false and
@@ -124,22 +124,22 @@ namespace MB.CPNT.EZTune.Fan
                     case MotherboardGroupIdentification.MGIDA00A090B:
                     case MotherboardGroupIdentification.MGIDA00B090B:
                     case MotherboardGroupIdentification.MGIDA10A090B:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
                     // These two groups place VRM left of the PCH and EC left of the 24-pin
                     // connector. The EC value repeats the method's default.
                     case MotherboardGroupIdentification.MGIDA008090B:
                     case MotherboardGroupIdentification.MGIDA108090B:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
                     // This one group moves the first PCIe x16 sensor to the right side of the CPU,
@@ -147,14 +147,14 @@ namespace MB.CPNT.EZTune.Fan
                     // to the lower left of the CPU. Its VRM and EC assignments repeat the method's
                     // defaults, so only the PCIe and second EC positions differ from them.
                     case MotherboardGroupIdentification.MGIDA00A080B:
-                        pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
                         pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideBottomOfCPU;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideBottomOfCPU;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
                 };
