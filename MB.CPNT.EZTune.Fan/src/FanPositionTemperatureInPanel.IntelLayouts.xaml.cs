@@ -39,9 +39,8 @@ namespace MB.CPNT.EZTune.Fan
             // case falls through and returns false.
             bool result = false;
             MotherboardGroupIdentification newDescriptionMotherboardGroupIdentification;
-            // The PCH, first PCIe x16 and second PCIe x16 positions are never reassigned in this
-            // method, so every matched group shares them. Each case sets the VRM and EC positions
-            // itself.
+            // The PCH, VRM and second PCIe x16 positions are never reassigned in this method, so
+            // every matched group shares them. Each case sets the EC1 and EC2 positions itself.
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
             MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
@@ -55,7 +54,7 @@ namespace MB.CPNT.EZTune.Fan
 
                 switch (newDescriptionMotherboardGroupIdentification)
                 {
-                    // These three groups put the VRM sensor left of the PCH and the EC sensor left
+                    // These three groups put the EC1 sensor left of the PCH and the EC2 sensor left
                     // of the 24-pin power connector.
                     case MotherboardGroupIdentification.MGID9008090A:
                     case MotherboardGroupIdentification.MGID9008090B:
@@ -70,7 +69,7 @@ namespace MB.CPNT.EZTune.Fan
                             pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         result = true;
                         break;
-                    // These three groups put the VRM and EC sensors beside the memory slots, on
+                    // These three groups put the EC1 and EC2 sensors beside the memory slots, on
                     // the right side of DDR1 and DDR2.
                     case MotherboardGroupIdentification.MGID900A0909:
                     case MotherboardGroupIdentification.MGID900A090A:
@@ -94,9 +93,9 @@ namespace MB.CPNT.EZTune.Fan
 
         /// <summary>
         /// Works like the routine above for a different set of seven group identifiers and returns
-        /// false for all other groups or on any exception. The difference is that the second EC
-        /// position is held in a local, so one group can override it together with the PCIe
-        /// positions.
+        /// false for all other groups or on any exception. The difference is that the system2
+        /// position is held in a local, so one group can override it together with the VRM and
+        /// second PCIe x16 positions.
         /// </summary>
         bool ChangePosition4IntelTemperatureInputCount4MGIDAXXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
         {
@@ -108,7 +107,7 @@ namespace MB.CPNT.EZTune.Fan
             MotherboardLayoutComponentPositions pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
             MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             // These defaults are used as they stand by the first two case lists. Only the
-            // single-group case below replaces the PCIe and second EC positions.
+            // single-group case below replaces the VRM, second PCIe x16 and system2 positions.
             MotherboardLayoutComponentPositions system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
             try
             {
@@ -118,7 +117,7 @@ namespace MB.CPNT.EZTune.Fan
 
                 switch (newDescriptionMotherboardGroupIdentification)
                 {
-                    // These four groups place VRM and EC on the right side of DDR1 and DDR2 and
+                    // These four groups place EC1 and EC2 on the right side of DDR1 and DDR2 and
                     // keep every other default.
                     case MotherboardGroupIdentification.MGIDA009090B:
                     case MotherboardGroupIdentification.MGIDA00A090B:
@@ -131,8 +130,8 @@ namespace MB.CPNT.EZTune.Fan
                             pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
-                    // These two groups place VRM left of the PCH and EC left of the 24-pin
-                    // connector. The EC value repeats the method's default.
+                    // These two groups place EC1 left of the PCH and EC2 left of the 24-pin
+                    // connector. The EC2 value repeats the method's default.
                     case MotherboardGroupIdentification.MGIDA008090B:
                     case MotherboardGroupIdentification.MGIDA108090B:
                         ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
@@ -142,10 +141,10 @@ namespace MB.CPNT.EZTune.Fan
                             pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
-                    // This one group moves the first PCIe x16 sensor to the right side of the CPU,
-                    // passes None for the second PCIe x16 position, and moves the second EC sensor
-                    // to the lower left of the CPU. Its VRM and EC assignments repeat the method's
-                    // defaults, so only the PCIe and second EC positions differ from them.
+                    // This one group moves the VRM sensor to the right side of the CPU, passes None
+                    // for the second PCIe x16 position, and moves the system2 sensor to the lower
+                    // left of the CPU. Its EC1 and EC2 assignments repeat the method's defaults, so
+                    // only the VRM, second PCIe x16 and system2 positions differ from them.
                     case MotherboardGroupIdentification.MGIDA00A080B:
                         vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
                         ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
