@@ -153,10 +153,10 @@ namespace MB.CPNT.EZTune.Fan
             // Positions are prepared as locals and passed by name; only the PCH2 position is
             // written inline in the call.
             MotherboardLayoutComponentPositions pchPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions cpuPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions pcieX16Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
             MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions pcieATXPower4PinPosition = MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin;
 
             try
             {
@@ -167,10 +167,10 @@ namespace MB.CPNT.EZTune.Fan
                     this.ChangePosition4TemperatureInputCount9(
                         true,
                         pchPosition,
-                        cpuPosition,
-                        pcieX16Position,
+                        vrmPosition,
+                        ec1Position,
                         pcie2ndX16Position,
-                        pcieATXPower4PinPosition,
+                        ec2Position,
                         MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
 
                     result = true;
@@ -200,10 +200,10 @@ namespace MB.CPNT.EZTune.Fan
             bool result = false;
 
             MotherboardLayoutComponentPositions pchPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions cpuPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-            MotherboardLayoutComponentPositions pcieX16Position = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+            MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.FrontOfCPU;
             MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions pcieATXPower4PinPosition = MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfATXPowerConnector24pin;
 
             try
             {
@@ -213,10 +213,10 @@ namespace MB.CPNT.EZTune.Fan
                     this.ChangePosition4TemperatureInputCount9(
                         true,
                         pchPosition,
-                        cpuPosition,
-                        pcieX16Position,
+                        vrmPosition,
+                        ec1Position,
                         pcie2ndX16Position,
-                        pcieATXPower4PinPosition,
+                        ec2Position,
                         MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
 
                     result = true;
