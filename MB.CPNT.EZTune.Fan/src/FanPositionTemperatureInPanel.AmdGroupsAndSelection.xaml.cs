@@ -192,7 +192,7 @@ namespace MB.CPNT.EZTune.Fan
 
         /// <summary>
         /// Same nine-input-only pattern as the group 2 method. The only differences are that the
-        /// CPU button sits at the right side of the CPU and the first x16 button sits at the front
+        /// VRM button sits at the right side of the CPU and the EC1 button sits at the front
         /// of the CPU.
         /// </summary>
         private bool ChangePosition4AmdTemperatureInputCount4MGID3XXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
