@@ -429,7 +429,7 @@ namespace MB.CPNT.EZTune.Fan
             // cases. Only the 8 and 5 cases change one of them before the call.
             MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
             MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-            MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
+            MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
             MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
             // Used only by the 6 and 5 cases. The nine-input calls pass the same position as a
             // literal instead.
@@ -443,7 +443,7 @@ namespace MB.CPNT.EZTune.Fan
                     case 9:
                         // Nine inputs: the EC2 position stays at its default,
                         // BackOfLastPCIeSlot.
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     case 8:
@@ -451,7 +451,7 @@ namespace MB.CPNT.EZTune.Fan
                         // None. For example, a count of 8 gives the same call as 9 except that
                         // argument.
                         ec2Position = MotherboardLayoutComponentPositions.None;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Six inputs: the sub-position stays at BottomLeftCornerOfPCH2 and the form
@@ -508,7 +508,7 @@ namespace MB.CPNT.EZTune.Fan
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
             MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfCPU;
-            MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
+            MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
             MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
 
             try
@@ -519,14 +519,14 @@ namespace MB.CPNT.EZTune.Fan
                 switch (nTemperatureInputCount)
                 {
                     case 9:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     case 8:
                         // As in the generic selector, eight inputs drop the EC2 position to
                         // None and keep the rest.
                         ec2Position = MotherboardLayoutComponentPositions.None;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Counts other than 9 and 8, including 6, 5, 4 and 3, return false here. There
@@ -557,7 +557,7 @@ namespace MB.CPNT.EZTune.Fan
             // Defaults used as they stand by the first case. Each later case overwrites both
             // ec1Position and ec2Position before its call.
             MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-            MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
+            MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
             MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
             try
@@ -572,7 +572,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090A:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x710A090B:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x730A090B:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // EC1 sensor beside the last PCIe slot, with the EC2 sensor left of the
@@ -580,7 +580,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7108090B:
                         ec1Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
                         ec2Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Both sensors are placed by the front panel header, using its two position
@@ -588,7 +588,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7208090B:
                         ec1Position = MotherboardLayoutComponentPositions.RightSideOfF_PANEL1;
                         ec2Position = MotherboardLayoutComponentPositions.RightSideOfF_PANEL2;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // EC1 sensor left of the PCH, with the EC2 sensor beside the last PCIe
@@ -596,7 +596,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x7106090B:
                         ec1Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
                         ec2Position = MotherboardLayoutComponentPositions.BackOfLastPCIeSlot;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Reached only for a group value not listed above. The Intel dispatcher sends
@@ -626,7 +626,7 @@ namespace MB.CPNT.EZTune.Fan
             MotherboardLayoutComponentPositions pchPPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions vrmPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
             MotherboardLayoutComponentPositions ec1Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-            MotherboardLayoutComponentPositions vgaPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
+            MotherboardLayoutComponentPositions pcie2ndX16Position = MotherboardLayoutComponentPositions.PCIEX16_2;
             // Both this and ec1Position default to RightSideOfDDR1, and the first case passes them
             // unchanged.
             MotherboardLayoutComponentPositions ec2Position = MotherboardLayoutComponentPositions.RightSideOfDDR1;
@@ -640,7 +640,7 @@ namespace MB.CPNT.EZTune.Fan
                     // RightSideOfDDR1 in this call.
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x800A0909:
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x800A090A:
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // EC1 sensor left of the 24-pin power connector, with the EC2 sensor left
@@ -648,7 +648,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x810A090A:
                         ec1Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
                         ec2Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // The reverse of the previous case: EC1 sensor left of the PCH, EC2
@@ -658,7 +658,7 @@ namespace MB.CPNT.EZTune.Fan
                     case (Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupIdentification)0x8108090A:
                         ec1Position = MotherboardLayoutComponentPositions.LeftSideOfPCH;
                         ec2Position = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, vgaPosition, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchPPosition, vrmPosition, ec1Position, pcie2ndX16Position, ec2Position, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         bIsProcessed = true;
                         break;
                     // Reached only for an unlisted group value. The Intel dispatcher routes none
