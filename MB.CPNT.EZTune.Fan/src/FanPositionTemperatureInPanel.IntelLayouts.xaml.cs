@@ -39,14 +39,13 @@ namespace MB.CPNT.EZTune.Fan
             // case falls through and returns false.
             bool result = false;
             MotherboardGroupIdentification newDescriptionMotherboardGroupIdentification;
-            // The PCH, first PCIe x16 and second PCIe x16 positions are never reassigned in this
-            // method, so every matched group shares them. Each case sets the VRM and EC positions
-            // itself.
+            // The PCH, VRM and second PCIe x16 positions are never reassigned in this method, so
+            // every matched group shares them. Each case sets the EC1 and EC2 positions itself.
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
             MotherboardLayoutComponentPositions pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             try
             {
                 // A parse failure throws into the catch below, so an unrecognised group number
@@ -55,31 +54,31 @@ namespace MB.CPNT.EZTune.Fan
 
                 switch (newDescriptionMotherboardGroupIdentification)
                 {
-                    // These three groups put the VRM sensor left of the PCH and the EC sensor left
+                    // These three groups put the EC1 sensor left of the PCH and the EC2 sensor left
                     // of the 24-pin power connector.
                     case MotherboardGroupIdentification.MGID9008090A:
                     case MotherboardGroupIdentification.MGID9008090B:
                     case MotherboardGroupIdentification.MGID9108090A:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
                         // The sixth position is passed as a literal here, not as a local, so
                         // neither case in this method can change it. The leading true is passed
                         // the same way in every call in this file.
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         result = true;
                         break;
-                    // These three groups put the VRM and EC sensors beside the memory slots, on
+                    // These three groups put the EC1 and EC2 sensors beside the memory slots, on
                     // the right side of DDR1 and DDR2.
                     case MotherboardGroupIdentification.MGID900A0909:
                     case MotherboardGroupIdentification.MGID900A090A:
                     case MotherboardGroupIdentification.MGID910A090A:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2);
                         result = true;
                         break;
                 };
@@ -94,22 +93,22 @@ namespace MB.CPNT.EZTune.Fan
 
         /// <summary>
         /// Works like the routine above for a different set of seven group identifiers and returns
-        /// false for all other groups or on any exception. The difference is that the second EC
-        /// position is held in a local, so one group can override it together with the PCIe
-        /// positions.
+        /// false for all other groups or on any exception. The difference is that the system2
+        /// position is held in a local, so one group can override it together with the VRM and
+        /// second PCIe x16 positions.
         /// </summary>
         bool ChangePosition4IntelTemperatureInputCount4MGIDAXXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
         {
             bool result = false;
             MotherboardGroupIdentification newDescriptionMotherboardGroupIdentification;
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
-            MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
             MotherboardLayoutComponentPositions pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16_2;
-            MotherboardLayoutComponentPositions ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
             // These defaults are used as they stand by the first two case lists. Only the
-            // single-group case below replaces the PCIe and second EC positions.
-            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
+            // single-group case below replaces the VRM, second PCIe x16 and system2 positions.
+            MotherboardLayoutComponentPositions system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH2;
             try
             {
                 // Parsing is inside the try block, so an invalid group number returns false and
@@ -118,43 +117,43 @@ namespace MB.CPNT.EZTune.Fan
 
                 switch (newDescriptionMotherboardGroupIdentification)
                 {
-                    // These four groups place VRM and EC on the right side of DDR1 and DDR2 and
+                    // These four groups place EC1 and EC2 on the right side of DDR1 and DDR2 and
                     // keep every other default.
                     case MotherboardGroupIdentification.MGIDA009090B:
                     case MotherboardGroupIdentification.MGIDA00A090B:
                     case MotherboardGroupIdentification.MGIDA00B090B:
                     case MotherboardGroupIdentification.MGIDA10A090B:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
-                    // These two groups place VRM left of the PCH and EC left of the 24-pin
-                    // connector. The EC value repeats the method's default.
+                    // These two groups place EC1 left of the PCH and EC2 left of the 24-pin
+                    // connector. The EC2 value repeats the method's default.
                     case MotherboardGroupIdentification.MGIDA008090B:
                     case MotherboardGroupIdentification.MGIDA108090B:
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfPCH;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
-                    // This one group moves the first PCIe x16 sensor to the right side of the CPU,
-                    // passes None for the second PCIe x16 position, and moves the second EC sensor
-                    // to the lower left of the CPU. Its VRM and EC assignments repeat the method's
-                    // defaults, so only the PCIe and second EC positions differ from them.
+                    // This one group moves the VRM sensor to the right side of the CPU, passes None
+                    // for the second PCIe x16 position, and moves the system2 sensor to the lower
+                    // left of the CPU. Its EC1 and EC2 assignments repeat the method's defaults, so
+                    // only the VRM, second PCIe x16 and system2 positions differ from them.
                     case MotherboardGroupIdentification.MGIDA00A080B:
-                        pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+                        ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
                         pcieX16_2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
-                        ecMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
-                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideBottomOfCPU;
+                        ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+                        system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideBottomOfCPU;
 
-                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, pcieX16MotherboardLayoutPosition, vrmMotherboardLayoutPosition,
-                            pcieX16_2MotherboardLayoutPosition, ecMotherboardLayoutPosition, ec2MotherboardLayoutPosition);
+                        ChangePosition4TemperatureInputCount9(true, pchMotherboardLayoutPosition, vrmMotherboardLayoutPosition, ec1MotherboardLayoutPosition,
+                            pcieX16_2MotherboardLayoutPosition, ec2MotherboardLayoutPosition, system2MotherboardLayoutPosition);
                         result = true;
                         break;
                 };
