@@ -263,8 +263,8 @@ namespace MB.CPNT.EZTune.Fan
                     // Type 4_AXX 15_X
                     case 9:
                         // Nine-input layout with system2 shown and no PCH button position. The
-                        // first x16 button goes to the left of the 24-pin power connector and
-                        // system1 goes behind the last PCIe slot.
+                        // EC1 button goes to the left of the 24-pin power connector and EC2
+                        // goes behind the last PCIe slot.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID4XXX09XX(
                             true,
                             MotherboardLayoutComponentPositions.None,
@@ -507,14 +507,14 @@ namespace MB.CPNT.EZTune.Fan
             bool result = false;
             int tempInputCount = 0;
 
-            // Defaults shared by the cases below. Case 5 overwrites the system1 position before
+            // Defaults shared by the cases below. Case 5 overwrites the system2 position before
             // using them.
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16;
-            MotherboardLayoutComponentPositions cpuMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-            MotherboardLayoutComponentPositions system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions pcieATXPower8PinMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
-            MotherboardLayoutComponentPositions pcieATXPower4PinMotherboardLayoutPositino = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+            MotherboardLayoutComponentPositions system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
             try
             {
@@ -526,14 +526,14 @@ namespace MB.CPNT.EZTune.Fan
                     // Type 9_5XX 15_X
                     // Type 9_BXX 15_X
                     case 9:
-                        // Only the nine-input helper receives the 4-pin and 8-pin power-connector
-                        // positions. Both are placed relative to the 24-pin connector.
+                        // Only the nine-input helper receives the EC1 and EC2 positions. Both are
+                        // placed relative to the 24-pin connector.
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID9XXX09XX(
                             true,
                             pchMotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            pcieATXPower4PinMotherboardLayoutPositino,
-                            pcieATXPower8PinMotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            ec1MotherboardLayoutPosition,
+                            ec2MotherboardLayoutPosition);
 
                         result = true;
 
@@ -551,8 +551,8 @@ namespace MB.CPNT.EZTune.Fan
                             newFormFactor,
                             pchMotherboardLayoutPosition,
                             pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            system2MotherboardLayoutPosition);
 
                         break;
 
@@ -563,17 +563,17 @@ namespace MB.CPNT.EZTune.Fan
                     // Type 9_AXX 07_X
                     // Type 9_BXX 05_X
                     case 5:
-                        // Five-input boards reuse the six-input helper; clearing system1 to None
+                        // Five-input boards reuse the six-input helper; clearing system2 to None
                         // is the only difference from case 6. Example: count 5 passes pch PCH,
-                        // pcieX16 PCIEX16, cpu RightSideOfCPU and system1 None.
-                        system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
+                        // pcieX16 PCIEX16, vrm RightSideOfCPU and system2 None.
+                        system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
 
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
                             newFormFactor,
                             pchMotherboardLayoutPosition,
                             pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            system2MotherboardLayoutPosition);
 
                         result = true;
 
@@ -597,7 +597,7 @@ namespace MB.CPNT.EZTune.Fan
 
         /// <summary>
         /// A narrower variant of the group 9 dispatcher covering 9, 6 and 5. Its five-input case
-        /// differs from the group 9 one: it keeps system1 at FrontOfCPU and instead clears the
+        /// differs from the group 9 one: it keeps system2 at FrontOfCPU and instead clears the
         /// first x16 position. It returns false for other counts or when an exception is caught.
         /// </summary>
         private bool ChangePosition4AmdTemperatureInputCount4MGID9XXX05XX(
@@ -609,10 +609,10 @@ namespace MB.CPNT.EZTune.Fan
 
             MotherboardLayoutComponentPositions pchMotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.PCIEX16;
-            MotherboardLayoutComponentPositions cpuMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
-            MotherboardLayoutComponentPositions system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
-            MotherboardLayoutComponentPositions pcieATXPower8PinMotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
-            MotherboardLayoutComponentPositions pcieATXPower4PinMotherboardLayoutPositino = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
+            MotherboardLayoutComponentPositions vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+            MotherboardLayoutComponentPositions system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+            MotherboardLayoutComponentPositions ec2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin2;
+            MotherboardLayoutComponentPositions ec1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.LeftSideOfATXPowerConnector24pin;
 
             try
             {
@@ -627,9 +627,9 @@ namespace MB.CPNT.EZTune.Fan
                         this.ChangePosition4AmdTemperatureInputCount9ATX4MGID9XXX09XX(
                             true,
                             pchMotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            pcieATXPower4PinMotherboardLayoutPositino,
-                            pcieATXPower8PinMotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            ec1MotherboardLayoutPosition,
+                            ec2MotherboardLayoutPosition);
 
                         result = true;
 
@@ -643,8 +643,8 @@ namespace MB.CPNT.EZTune.Fan
                             newFormFactor,
                             pchMotherboardLayoutPosition,
                             pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            system2MotherboardLayoutPosition);
 
                         break;
 
@@ -652,19 +652,19 @@ namespace MB.CPNT.EZTune.Fan
                     // Mini-ITX
                     // Type 9_5XX 05_X
                     case 5:
-                        // The CPU and system1 lines reassign the values the locals already hold.
+                        // The VRM and system2 lines reassign the values the locals already hold.
                         // The net change from case 6 is that pcieX16 becomes None, so the first
                         // x16 button gets no board position.
-                        cpuMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
+                        vrmMotherboardLayoutPosition = MotherboardLayoutComponentPositions.RightSideOfCPU;
                         pcieX16MotherboardLayoutPosition = MotherboardLayoutComponentPositions.None;
-                        system1MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
+                        system2MotherboardLayoutPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
 
                         this.ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(
                             newFormFactor,
                             pchMotherboardLayoutPosition,
                             pcieX16MotherboardLayoutPosition,
-                            cpuMotherboardLayoutPosition,
-                            system1MotherboardLayoutPosition);
+                            vrmMotherboardLayoutPosition,
+                            system2MotherboardLayoutPosition);
 
                         result = true;
 
