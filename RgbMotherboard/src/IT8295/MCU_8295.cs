@@ -1971,7 +1971,6 @@ namespace RgbMotherboard.IT8295
         {
             int i;
             uint ret = 0;
-            ushort usAck = 0;
 
             if (lstSData == null || lstSData.Count < 1)
             {
@@ -2025,39 +2024,7 @@ namespace RgbMotherboard.IT8295
                 }
             }
 
-            if (iApplyBit == -1)
-            {
-                if (this.bNew1)
-                {
-                    // Boards with 9 divisions take a word mask covering bits 0..8, boards with 10
-                    // take bits 0..9. The others take the byte 0xFF.
-                    ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x01FF, ref usAck);
-                }
-                else if (this.bNew2)
-                {
-                    ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x03FF, ref usAck);
-                }
-                else
-                {
-                    ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, 0xFF, ref pNull, 0, 0);
-                }
-            }
-            else
-            {
-                // Example: division 3 gives mask 8. On the byte path, divisions above 7 overflow
-                // the byte mask.
-                int applybit = (int)Math.Pow(2, iApplyBit);
-                if (this.bNew1 || this.bNew2)
-                {
-                    ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, (ushort)applybit, ref usAck);
-                }
-                else
-                {
-                    ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, (byte)applybit, ref pNull, 0, 0);
-                }
-            }
-
-            return ret;
+            return LatchSettings(iApplyBit);
         }
 
         public void Disabled_Flash_Timer()
@@ -2072,11 +2039,37 @@ namespace RgbMotherboard.IT8295
         /// </summary>
         public uint Apply(int iApplyBit = -1)
         {
-            uint ret = 0;
-            ushort usAck = 0;
             // Any flash timer from an earlier call is stopped first, so a new mode does not keep
             // blinking.
             Disabled_Flash_Timer();
+            uint ret = LatchSettings(iApplyBit);
+            if (iApplyBit == -1 && bPatchFlash && !bFlashPatchTaskRunning)
+            {
+                PrepareFlashPatch2();
+                FlashTimer.Interval = iFlashCycle;
+                FlashTimer.Enabled = true;
+
+                for (int i = 0; i < iFlashCount; i++)
+                {
+                    FlashAction(1);
+                    Thread.Sleep(iFlashOnTime);
+                    FlashAction(0);
+                    Thread.Sleep(iFlashOffTime);
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Latches the settings already written to the chip: all divisions for -1, else the one
+        /// division. Boards with 9 divisions take a word mask covering bits 0..8, boards with 10
+        /// take bits 0..9 (0x03FF), the others the byte 0xFF. On the byte path, divisions above 7
+        /// overflow the byte mask.
+        /// </summary>
+        private uint LatchSettings(int iApplyBit)
+        {
+            uint ret = 0;
+            ushort usAck = 0;
             if (iApplyBit == -1)
             {
                 if (this.bNew1)
@@ -2085,31 +2078,16 @@ namespace RgbMotherboard.IT8295
                 }
                 else if (this.bNew2)
                 {
-                    // Boards with 10 divisions take mask 0x03FF, which covers bits 0..9.
                     ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x03FF, ref usAck);
                 }
                 else
                 {
                     ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, 0xFF, ref pNull, 0, 0);
                 }
-
-                if (bPatchFlash && !bFlashPatchTaskRunning)
-                {
-                    PrepareFlashPatch2();
-                    FlashTimer.Interval = iFlashCycle;
-                    FlashTimer.Enabled = true;
-
-                    for (int i = 0; i < iFlashCount; i++)
-                    {
-                        FlashAction(1);
-                        Thread.Sleep(iFlashOnTime);
-                        FlashAction(0);
-                        Thread.Sleep(iFlashOffTime);
-                    }
-                }
             }
             else
             {
+                // Example: division 3 gives mask 8.
                 int dwMask = (int)Math.Pow(2, iApplyBit);
                 if (bNew1 || bNew2)
                 {
@@ -2436,7 +2414,6 @@ namespace RgbMotherboard.IT8295
             int i;
             byte cSize = 32;
             byte[] temp = new byte[32];
-            ushort usAck = 0;
 
             if (lstSData == null)
             {
@@ -2484,19 +2461,7 @@ namespace RgbMotherboard.IT8295
                 }
             }
 
-            if (bNew1)
-            {
-                ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x01FF, ref usAck);
-            }
-            else if (bNew2)
-            {
-                ret = InvkSMBCtrl.SMB_Word_RW(IT2958_slvAddr, 0x17, 0x00, 0x03FF, ref usAck);
-            }
-            else
-            {
-                ret = InvkSMBCtrl.MCU_Rw(IT2958_slvAddr, 0x17, 0xFF, ref pNull, 0, 0);
-            }
-            return ret;
+            return LatchSettings(-1);
         }
 
         /// <summary>
