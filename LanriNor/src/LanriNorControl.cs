@@ -232,6 +232,7 @@ namespace LanriNor
                 if (m_MbPlatformID == RgbCommon.MBIdentify.INTEL_UNKNOWN && !m_bIsSystemProjectID)
                 {
                     GCC_Main_COMM_Fun.Log_Fun.Save_to_Log("gettingALLUpdatesList", "Motherboard PlatformID is Unknown.");
+                    GetFakeDevInfo();
                     return rtString;
                 }
 
@@ -441,6 +442,7 @@ namespace LanriNor
                 if (m_MbPlatformID == RgbCommon.MBIdentify.INTEL_UNKNOWN)
                 {
                     GCC_Main_COMM_Fun.Log_Fun.Save_to_Log("gettingAllUpdatesList4Local", "Motherboard PlatformID is Unknown.");
+                    GetFakeDevInfo();
                     return rtString;
                 }
 

@@ -381,8 +381,13 @@ namespace LorroRen
                     PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 512, 512);
             }
 
+            // Only the server's own account, the administrators and the local system may connect.
             PipeSecurity ps = new PipeSecurity();
-            ps.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+            ps.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User,
+                PipeAccessRights.ReadWrite, AccessControlType.Allow));
+            ps.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
+                PipeAccessRights.ReadWrite, AccessControlType.Allow));
+            ps.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null),
                 PipeAccessRights.ReadWrite, AccessControlType.Allow));
 
             return new NamedPipeServerStream(

@@ -84,7 +84,7 @@ namespace MB.CPNT.EZTune.Languages
                 caption = "Warning";
             }
 
-            messageBoxText = (string)obj.TryFindResource("ERROR_MESSAGE_IMPORT_FAILED_INCORRECT_FORMAT");
+            messageBoxText = (string)obj.TryFindResource("ERROR_MESSAGE_IMPORT_FAILED_INCOMPATIBLE");
         }
 
         public static void GetMemoryIntegrityText(UserControl obj, out MemoryIntegrityText displayComboText)
