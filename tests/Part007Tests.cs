@@ -32,8 +32,13 @@ namespace Tests
         // Switches the emulated kit (passing through "none" resets its registers), then probes.
         static PeripheralDeviceManagement Detect(string kit, UleMemDeviceVendor vendor = UleMemDeviceVendor.Unknown)
         {
-            foreach (var k in new[] { "none", kit }) { Environment.SetEnvironmentVariable("ULE_SMB_MODULES", k); ule_stub_peek(0, 0); }
+            UseKit(kit);
             return PeripheralDeviceManagement.CreateInstance(vendor, ".");
+        }
+
+        static void UseKit(string kit)
+        {
+            foreach (var k in new[] { "none", kit }) { Environment.SetEnvironmentVariable("ULE_SMB_MODULES", k); ule_stub_peek(0, 0); }
         }
 
         static byte[] Peek(int addr, params int[] regs) { return regs.Select(r => ule_stub_peek(addr, r)).ToArray(); }
@@ -53,6 +58,19 @@ namespace Tests
             var e = Detect("ene");
             Assert.NotSame(m, e);
             Assert.Equal(UleMemDeviceVendor.ENE, e.Manufacturer);
+        }
+
+        [Fact]
+        public void KingstonOnSkx_TwoModulesOfFourAddressesDetected_FailedSpdCheckWritesNothing()
+        {
+            UseKit("kingston");
+            var m = new PeripheralDeviceManagement();
+            m.RAM_MCU_LED_Object("", "", null, UleMcuTypes.Mcu_IT7236, 0, UleMBIdentifyNumber.A_X399, true);
+            Assert.Equal(new object[] { true, UleMemDeviceVendor.Kingston }, new object[] { m.IsSupported, m.Manufacturer });
+            Assert.Equal(2, ule_stub_peek(K0, 0x27));
+            UseKit("kingston");
+            Assert.False(new Norrano.ULightingEffects.Devices.Kingston.MemoryModule.KingstonMemoryDevice(null, UleMcuTypes.Mcu_IT7236, 0, false, false).IsSupported);
+            Assert.Equal(0, ule_stub_peek(K0, 0x27));
         }
 
         [Fact]
@@ -212,7 +230,10 @@ namespace Tests
             var m = new PeripheralDeviceManagement();
             m.Miscellaneous_LED_Object();
             Assert.Equal(UleDeviceTypes.PCIeSSDModule, m.Type);
+            // A breath loop still running from an earlier effect stops before the device mode is sent.
+            Assert.Equal(0u, m.SetLEDEffect2((int)M.Breath, 0x12AB34, 2, 5, false));
             Assert.Equal(0u, m.MiscENESingleDeviceLedEffect(0, (int)M.Still, 0x00FF00, 4, 7, false));
+            System.Threading.Thread.Sleep(100);
             Assert.Equal(new[] { 1, 0, 255, 0, -1, 7 }, EneNativeMethods.DeviceState[0]);
         }
 

@@ -444,9 +444,9 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
         }
 
         /// <summary>
-        /// Sends one hardware-driven mode straight to a device without any background thread. Speed
-        /// levels 0..5 become a signed offset: 0→2, 1→1, 2 and 3→0, 4→-1, 5→-2. Other values and -1
-        /// give 0.
+        /// Stops any effect loop, then sends one hardware-driven mode straight to a device without
+        /// starting a background thread. Speed levels 0..5 become a signed offset: 0→2, 1→1, 2 and
+        /// 3→0, 4→-1, 5→-2. Other values and -1 give 0.
         /// </summary>
         public uint SetSingleDeviceLedEffect(int activedeviceindex, UleLightingEffectModes effectMode, int newColor, int newBrightness, int newSpeed)
         {
@@ -494,6 +494,9 @@ namespace Norrano.ULightingEffects.Devices.ENE.MiscModule
                         break;
                 }                
             }
+            //關閉之前模式的背景執行續
+            StopLedEffectThread();
+
             eneLedMode = ConvertToEne_LedMode(effectMode);
 
             // Off is sent as mode 0 with black.

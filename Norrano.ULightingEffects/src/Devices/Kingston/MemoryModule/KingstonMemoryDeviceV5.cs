@@ -50,9 +50,9 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
         #endregion
 
         /// <summary>
-        /// The constructor does real bus traffic. It checks the SPD data, then runs the full
-        /// register initialisation. IsSupported ends up true only if both the SPD check and that
-        /// initialisation succeed.
+        /// The constructor does real bus traffic. It checks the SPD data and, if that passes, runs
+        /// the full register initialisation. IsSupported ends up true only if both the SPD check
+        /// and that initialisation succeed.
         /// </summary>
         public KingstonMemoryDeviceV5(MemorySPDDumpFile spdDumpInfos, UleMcuTypes mom, UInt32 uMcuOnMBFwVer, bool _bIsSkx)
         {
@@ -69,9 +69,11 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
             mArrayMcuSAddressInfos = new List<KingstonMcuSAddrInfos>();
 
             IsSupported = IsKingsLedRamModule(spdDumpInfos);
-            // This runs even when the SPD check failed, so a module that is not supported still
-            // gets probed on the bus.
-            uStatus = InitIxtelioMode();
+            // Only modules that pass the SPD check are probed and initialised on the bus.
+            if (IsSupported)
+            {
+                uStatus = InitIxtelioMode();
+            }
             if (IsSupported && uStatus == Ule_Status.Status_SMB_SUCCESS)
             {
                 Vendor = UleMemDeviceVendor.Kingston_D5;
@@ -485,19 +487,19 @@ namespace Norrano.ULightingEffects.Devices.Kingston.MemoryModule
                     uStatus = InvkSMBCtrl.Skx_SMB_ByteRW(0, rAddr, bRegIndex, bRegVal, ref pNull);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
-                        // On the Skx path, the first address that fails aborts the whole probe and
-                        // returns its error, even if some addresses were already added.
-                        return uStatus;
+                        // On the Skx path, an address that does not respond on both buses is
+                        // skipped, as on the non-Skx path.
+                        continue;
                     }
                     Thread.Sleep(TimeGap);
                     uStatus = InvkSMBCtrl.Skx_SMB_ByteRW(1, rAddr, bRegIndex, bRegVal, ref pNull);
                     if (uStatus != Ule_Status.Status_SMB_SUCCESS)
                     {
-                        return uStatus;
+                        continue;
                     }
                     Thread.Sleep(TimeGap);
                     // This is always true here, because both failure cases above have already
-                    // returned.
+                    // moved on to the next address.
                     if (uStatus == Ule_Status.Status_SMB_SUCCESS)
                     {
                         KingstonMcuSAddrInfos ka = new KingstonMcuSAddrInfos(rAddr, true);
